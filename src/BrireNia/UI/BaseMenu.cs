@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BrireNia.UI
+{
+    /// <summary>
+    /// Empty MonoBehaviour base for menu components.
+    /// </summary>
+    public class BaseMenu : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+public class InitScene: MonoBehaviour
+{
+
+	public GameObject TutorialObject;
+
+
+	private static bool m_Initialized=false;
+
+
+	public static bool Initialized{
+		get{ return m_Initialized; }
+		private set{ m_Initialized = value; }
+	}
+
+
+	// Use this for initialization
+	void Awake ()
+	{
+		// Static, so it stays true across later scene loads; SplashScene reads it to skip loading
+		// the setup scene again.
+		m_Initialized = true;
+
+		int hasStartTutorial=PlayerPrefs.GetInt("TUTORIAL_STARTED",0);
+		int hasDoneTutorial=PlayerPrefs.GetInt("TUTORIAL_DONE",0);
+		int hasEditTrackDone = PlayerPrefs.GetInt("TUTORIAL_TRACKEDITOR_DONE", 0);
+		int hasTourProgress = PlayerPrefs.GetInt("KEY_TUTORIAL_TOUR_PROGRESS_DONE", 0);
+		int hasTrackConfig = PlayerPrefs.GetInt("KEY_TUTORIAL_TRACK_PUBLISH_DONE", 0);
+		if(hasStartTutorial==0||hasStartTutorial!=0){
+			// Missing keys read as 0, so a fresh install sees the tutorial. It is skipped only
+			// when TUTORIAL_DONE and all three step flags are nonzero.
+			if(hasDoneTutorial==0){
+				Instantiate(TutorialObject);
+			}else{
+				 if(hasTourProgress==0 || hasEditTrackDone==0 || hasTrackConfig==0){
+					Instantiate(TutorialObject);
+				}
+			}
+
+		}
+	}
+}

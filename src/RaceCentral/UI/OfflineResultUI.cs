@@ -1,0 +1,39 @@
+namespace RaceCentral.UI
+{
+    using GoKart;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// Lists finishers in offline race order, one line per racer in each column field.
+    /// </summary>
+    public class OfflineResultUI : MonoBehaviour
+    {
+        public Text PositionField, NameField, BestLapField, TotalTimeField;
+
+        /// <summary>
+        /// Text is appended, never reset, so the fields must be empty before this is called. Racers
+        /// whose Lap is below LapsInRace are skipped, and the position counter counts only
+        /// finishers.
+        /// </summary>
+        public void SetResultsToFields()
+        {
+            var i = 0;
+            for (var l = 0; l < GameManager.RaceHighScore.Count; l++)
+            {
+                if(GameManager.RaceHighScore[l].Lap < GameManager.LapsInRace) { continue; }
+                i++;
+                PositionField.text += i + "\n";
+                NameField.text += GameManager.RaceHighScore[l].Name + "\n";
+                TotalTimeField.text += GameManager.FloatToTime(GameManager.RaceHighScore[l].TotalRaceTime, "#0:00.00") + "\n";
+                BestLapField.text += GameManager.FloatToTime(GameManager.RaceHighScore[l].bestSingleLapTime, "#0:00.00") + "\n";
+                GameManager.instance.IsShowingRaceResults = true;
+            }
+        }
+
+        public void SetTrackTestTimeFields()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class SmoothCameraControl : MonoBehaviour {
+
+	public float interpVelocity;
+	public float minDistance;
+	public float followDistance;
+	public GameObject target;
+	public Vector3 offset;
+	private Vector3 targetPos;
+	public bool isMapCam;
+	private Vector3 camOffset;
+	private Vector3 lookDir;
+
+	public enum CameraStates {
+		Tracking,
+		Main
+	};
+
+	public CameraStates state;
+
+	void Start () 
+	{
+	}
+	
+	// Called every fixed physics step
+	void FixedUpdate () 
+	{
+		if (target)
+		{
+			Vector3 posNoZ = transform.position;
+			// Copying the target's z makes the direction purely x/y, so the camera never moves
+			// along z toward the target.
+			posNoZ.z = target.transform.position.z;
+
+			Vector3 targetDirection = (target.transform.position - posNoZ);
+
+			// Speed scales with distance, so each step covers a fixed share of the gap: with a gap
+			// of 10 and a 0.02 step, it moves 10*5*0.02 = 1 unit.
+			interpVelocity = targetDirection.magnitude * 5f;
+
+			targetPos = transform.position + (targetDirection.normalized * interpVelocity * Time.fixedDeltaTime); 
+
+			// The offset is added after the step, so the camera settles at offset from the target.
+			transform.position = Vector3.Lerp( transform.position, targetPos + offset, 0.95f);
+
+		}
+
+	}
+}
