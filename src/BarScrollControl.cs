@@ -1,7 +1,6 @@
 using UnityEngine;
 using RaceCentral.UI;
 using RaceCentral.Azure.Models;
-using RaceCentral.Map;
 
 /// <summary>
 /// Touch drag scrolls the bar horizontally, eases to a stop after release and is clamped between

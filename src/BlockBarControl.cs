@@ -1,5 +1,5 @@
 using UnityEngine;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.Trackeditor;
 
 public class BlockBarControl : MonoBehaviour

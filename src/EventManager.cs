@@ -1,9 +1,8 @@
 using Bellaria;
-using Bellaria.Analytics;
 using Bellaria.Azure;
 using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -5,7 +5,7 @@ using Bellaria;
 using RaceCentral.Azure.Models;
 using Bellaria.Facebook;
 using System.Collections.Generic;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 using System;
 using System.Linq;

@@ -51,7 +51,7 @@ namespace Bellaria
         {
             return global::System.Guid.NewGuid().ToString();
         }
-        private static string SerializeObject<X>(X requestData)
+        internal static string SerializeObject<X>(X requestData)
         {
             object myObject = requestData;
 
@@ -60,7 +60,7 @@ namespace Bellaria
                     new JsonSerializerSettings {NullValueHandling = NullValueHandling.Ignore});
             return jsonSerialized;
         }
-        private static Azure.Result<T> DeserializeObject<T>(HTTPResponse httpResponse)
+        internal static Azure.Result<T> DeserializeObject<T>(HTTPResponse httpResponse)
         {
             Azure.Result<T> result;
 

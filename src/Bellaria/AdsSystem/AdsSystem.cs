@@ -1,6 +1,4 @@
 using Bellaria.Azure;
-using Bellaria.Extensions;
-using Bellaria.Helpers;
 using Bellaria.Localization;
 using RaceCentral;
 using RaceCentral.Azure;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BrireNia.UI
+namespace RaceCentral.UI
 {
     /// <summary>
     /// Empty MonoBehaviour base for menu components.

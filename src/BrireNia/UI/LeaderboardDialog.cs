@@ -1,9 +1,9 @@
-using BrireNia.Azure.Models;
+using RaceCentral.Azure.Models;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace BrireNia.UI
+namespace RaceCentral.UI
 {
     /// <summary>
     /// Dialog that fills and switches the cup race, cup standings, global and friend score lists.
@@ -222,7 +222,7 @@ namespace BrireNia.UI
                                 tempLeaderboardItem.GetComponent<Image>().color = primaryColor;
                             }
 
-                            if (tempLeaderboardItem.Player.Id == BrireNiaClient.CurrentPlayer.Id)
+                            if (tempLeaderboardItem.Player.Id == RaceCentralClient.CurrentPlayer.Id)
                             {
                                 tempLeaderboardItem.GetComponent<Image>().color = userItemColor;
                                 // If the player appears more than once, the last matching row
@@ -470,10 +470,10 @@ namespace BrireNia.UI
 
             switch (paramSort)
             {
-                case BrireNia.Azure.Models.SortBy.BestLap:
+                case RaceCentral.Azure.Models.SortBy.BestLap:
                     paramLeaderboardItem.TimeText.text = GameManager.FloatToTime(paramLeaderboardItem.BestLap, "#0:00.00");
                     break;
-                case BrireNia.Azure.Models.SortBy.Total:
+                case RaceCentral.Azure.Models.SortBy.Total:
                     paramLeaderboardItem.TimeText.text = GameManager.FloatToTime(paramLeaderboardItem.Total, "#0:00.00");
                     break;
                 default:

@@ -2,7 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace BrireNia.UI
+namespace RaceCentral.UI
 {
     public class RewardCardItem : ListItem {
         public GameObject CardBackSide;

@@ -79,7 +79,7 @@ namespace RaceCentral.UI
             PlayerProgression.LevelUpEvent -= Refresh;
 		}
 
-        private void Refresh(System.Collections.Generic.List<LevelReward> rewards, StatsTransaction transaction)
+        private void Refresh(global::System.Collections.Generic.List<LevelReward> rewards, StatsTransaction transaction)
         {
             SetButtons();
         }

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Bellaria.MenuSystems.Dialogs;
 using RaceCentral.Azure.Models;
-using RaceCentralClient;
-using RaceCentralClient.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RaceCentralClient;
-using Bellaria.MenuSystems.Dialogs;
 
 namespace RaceCentral.UI
 {

@@ -1,4 +1,3 @@
-using RaceCentral.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 

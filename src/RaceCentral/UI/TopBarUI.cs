@@ -1,6 +1,5 @@
 using System;
 using RaceCentral.Azure;
-using RaceCentral.Data;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using RaceCentral.Azure.Models;
-using RaceCentral.Data;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

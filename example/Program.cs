@@ -1,0 +1,96 @@
+using System;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.Threading;
+using Bellaria.Azure;
+using RaceCentral.Azure;
+using RaceCentral.Azure.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The host's part for the start, as Unity would do it: builds SplashScene's object, registers the
+/// scenes it loads (InitScene with a blank tutorial object, MenuScene with the objects the login
+/// needs), runs 60 fps frames in real time and prints the log. It talks to the backend at
+/// MobileApp.CurrentServerAddress (RACECENTRAL_SERVER, else the loopback default), so start the
+/// backend stand-in first.
+/// </summary>
+public static class Program
+{
+    private const float FRAME = 1f / 60f;
+    private const double TIME_LIMIT = 20;
+
+    public static int Main(string[] args)
+    {
+        Debug.Log("Backend: " + MobileApp.CurrentServerAddress);
+        SceneManager.RegisterScene("SplashScene", BuildSplashScene);
+        SceneManager.RegisterScene("InitScene", BuildInitScene);
+        SceneManager.RegisterScene("MenuScene", BuildMenuScene);
+        SignalR.OnConnectionStateChanged += state => Debug.Log("SignalR: " + state);
+        SignalR.OnStatsUpdated += id => Debug.Log("Stats confirmed: " + id);
+        LoginManager.OnPlayerLogin += LogLogin;
+
+        SceneManager.LoadScene("SplashScene");
+        string scene = null;
+        bool statsSent = false;
+        Stopwatch watch = Stopwatch.StartNew();
+        while (watch.Elapsed.TotalSeconds < TIME_LIMIT)
+        {
+            PlayerLoop.RunFrame(FRAME);
+            if (scene != SceneManager.GetActiveScene().name)
+            {
+                scene = SceneManager.GetActiveScene().name;
+                Debug.Log("Scene " + scene + " at " + Time.time.ToString("0.00") + " s");
+            }
+            if (!statsSent && SignalR.IsConnected)
+            {
+                // One stats change through the hub: applied here at once, confirmed by the server.
+                PlayerProgression.UpdateStats(new StatsTransaction(250, 2, 120, 5), StatsChangeType.Default);
+                statsSent = true;
+                Debug.Log("Sent stats +250 coins +2 tickets +120 exp +5 lp; waiting: " + PlayerProgression.DeliveryCache.Count);
+            }
+            if (statsSent && PlayerProgression.DeliveryCache.Count == 0)
+            {
+                Debug.Log("Coins " + PlayerProgression.Coins + ", tickets " + PlayerProgression.Tickets + ", experience " + PlayerProgression.Experience
+                          + ", league points " + PlayerProgression.LeaguePoints + ", level " + PlayerProgression.CurrentUserLevel);
+                SignalR.Instance.Disconnect();
+                PlayerLoop.RunFrame(FRAME);
+                return 0;
+            }
+            Thread.Sleep((int)(FRAME * 1000));
+        }
+        Debug.LogError("The start did not finish within " + TIME_LIMIT + " s.");
+        return 1;
+    }
+
+    private static void BuildSplashScene()
+    {
+        new GameObject("SplashScene").AddComponent<SplashScene>();
+    }
+
+    /// <summary>
+    /// The tutorial object is blank: the tutorial itself is not part of the start.
+    /// </summary>
+    private static void BuildInitScene()
+    {
+        GameObject init = new GameObject("InitScene");
+        init.SetActive(false);
+        init.AddComponent<InitScene>().TutorialObject = new GameObject("Tutorial");
+        init.SetActive(true);
+        Debug.Log("InitScene loaded; tutorial " + (GameObject.Find("Tutorial(Clone)") != null ? "started" : "skipped"));
+    }
+
+    private static void BuildMenuScene()
+    {
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        GameObject client = new GameObject("RaceCentral");
+        client.AddComponent<RaceCentralClient>();
+        client.AddComponent<LoginManager>();
+    }
+
+    private static void LogLogin(LoginPlayerResult result)
+    {
+        Debug.Log("Logged in as " + result.Player.Nickname + " (" + result.Player.Id + "): coins " + PlayerProgression.Coins
+                  + ", tickets " + PlayerProgression.Tickets + ", level " + PlayerProgression.CurrentUserLevel
+                  + ", league " + PlayerProgression.PlayerCurrentLeague + ", cup entry fee " + RaceCentralClient.Config.CupEntryFee);
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace Bellaria.Azure
+{
+    /// <summary>
+    /// Builds the query part (without the "?") of MobileApp.Get calls.
+    /// </summary>
+    public static class AzureHelper
+    {
+        public static string QueryBuilder(string key, object value)
+        {
+            return Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(Format(value));
+        }
+
+        /// <summary>
+        /// The pairs in the dictionary's order, joined with "&amp;".
+        /// </summary>
+        public static string QueryBuilder(Dictionary<string, object> parameters)
+        {
+            return string.Join("&", parameters.Select(pair => QueryBuilder(pair.Key, pair.Value)));
+        }
+
+        /// <summary>
+        /// Null gives an empty value (the key is still sent), bools "true"/"false", enums their
+        /// name, numbers the invariant culture.
+        /// </summary>
+        private static string Format(object value)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            if (value is bool)
+            {
+                return (bool)value ? "true" : "false";
+            }
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using static RaceCentral.Enums;
+
+public class PopupManager : MonoBehaviour
+{
+    public static PopupManager instance;
+
+    /// <summary>
+    /// One notification: what it shows and what runs when it is closed.
+    /// </summary>
+    public class Notification
+    {
+        public string Header;
+        public string Text;
+        public PopupType Type;
+        public Size Size;
+        public Action OnClose;
+    }
+
+    /// <summary>
+    /// Blocks the input behind the popups; active while one is open.
+    /// </summary>
+    public GameObject MaskButton;
+
+    private readonly List<Notification> openPopups = new List<Notification>();
+
+    public bool IsPopUpOpen
+    {
+        get { return openPopups.Count > 0; }
+    }
+
+    /// <summary>
+    /// The popup on top, null when none is open.
+    /// </summary>
+    public Notification CurrentNotification
+    {
+        get { return IsPopUpOpen ? openPopups[openPopups.Count - 1] : null; }
+    }
+
+    /// <summary>
+    /// Opens a popup over the open ones. onClose (may be null) runs when the player closes it.
+    /// Without a PopupManager in the scene the text is only logged.
+    /// </summary>
+    public static void ShowNotification(string header, string text, PopupType type, Action onClose, Size size = Size.Medium)
+    {
+        if (instance == null)
+        {
+            Debug.LogError("No PopupManager for the popup: " + text);
+            return;
+        }
+        instance.openPopups.Add(new Notification() { Header = header, Text = text, Type = type, Size = size, OnClose = onClose });
+        instance.SetMask();
+    }
+
+    /// <summary>
+    /// The popup's close button: closes the top popup, then runs its onClose.
+    /// </summary>
+    public void ClosePopup()
+    {
+        Notification popup = CurrentNotification;
+        if (popup == null)
+        {
+            return;
+        }
+        openPopups.Remove(popup);
+        SetMask();
+        if (popup.OnClose != null)
+        {
+            popup.OnClose();
+        }
+    }
+
+    /// <summary>
+    /// Closes every popup without running their callbacks.
+    /// </summary>
+    public void CloseAllPopups()
+    {
+        openPopups.Clear();
+        SetMask();
+    }
+
+    private void SetMask()
+    {
+        if (MaskButton != null)
+        {
+            MaskButton.SetActive(IsPopUpOpen);
+        }
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for BestHTTP.SignalR's ConnectionStates: the life of a hub connection.
+namespace BestHTTP.SignalR
+{
+    public enum ConnectionStates
+    {
+        Initial,
+        Authenticating,
+        Negotiating,
+        Connecting,
+        Connected,
+        Reconnecting,
+        Closed
+    }
+}

@@ -1,0 +1,147 @@
+// Part of the RaceCentral backend stand-in: what the server knows, in memory. The fixed data
+// (config, level caps, league caps, the cup, the event) comes from ServerData.json beside the
+// assembly; everything else is what the requests created.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Store
+    {
+        public const string DATA_FILE = "ServerData.json";
+
+        public Store()
+        {
+            string folder = Path.GetDirectoryName(typeof(Store).Assembly.Location);
+            Data = JObject.Parse(File.ReadAllText(Path.Combine(folder, DATA_FILE)));
+            foreach (JObject map in ((JArray)Data["Cup"]["Maps"]).Append(Data["Event"]["Map"]))
+            {
+                Maps[(string)map["Id"]] = map;
+            }
+        }
+
+        /// <summary>
+        /// The contents of ServerData.json.
+        /// </summary>
+        public JObject Data { get; private set; }
+
+        /// <summary>
+        /// The RaceCentralConfig values sent on login.
+        /// </summary>
+        public JObject Config
+        {
+            get { return (JObject)Data["RaceCentralConfig"]; }
+        }
+
+        /// <summary>
+        /// Players (in the Player model's shape) by id.
+        /// </summary>
+        public Dictionary<string, JObject> Players { get; } = new Dictionary<string, JObject>();
+
+        /// <summary>
+        /// The player id each device logged in as.
+        /// </summary>
+        public Dictionary<string, string> Devices { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Nickname changes made per player id; the login allows another while it is below the
+        /// config's NickNameChangesAllowed.
+        /// </summary>
+        public Dictionary<string, int> NicknameChanges { get; } = new Dictionary<string, int>();
+
+        /// <summary>
+        /// Each player's published maps (MapData), sent back on login.
+        /// </summary>
+        public Dictionary<string, List<JObject>> PlayerMaps { get; } = new Dictionary<string, List<JObject>>();
+
+        /// <summary>
+        /// Every stats change the hub applied: PlayerId, Transaction and ChangeType.
+        /// </summary>
+        public List<JObject> StatsChanges { get; } = new List<JObject>();
+
+        /// <summary>
+        /// When the server started; the cup and the event run from then for their LengthHours.
+        /// </summary>
+        public DateTime Started { get; } = DateTime.UtcNow;
+
+        /// <summary>
+        /// Maps (MapData) by id: the cup's and the event's from the data file, then the published.
+        /// </summary>
+        public Dictionary<string, JObject> Maps { get; } = new Dictionary<string, JObject>();
+
+        /// <summary>
+        /// Published maps' creator and publishing time by map id (a map no slot holds is cleared).
+        /// </summary>
+        public Dictionary<string, string> Creators { get; } = new Dictionary<string, string>();
+        public Dictionary<string, DateTime> Published { get; } = new Dictionary<string, DateTime>();
+
+        /// <summary>
+        /// The players' track slots (MyTrack) by player id + "/" + slot.
+        /// </summary>
+        public Dictionary<string, JObject> Tracks { get; } = new Dictionary<string, JObject>();
+
+        /// <summary>
+        /// Every player's best run per board (highscore with Id, ScoreType, MapId and the cup or
+        /// event ids), and the ghosts (GhostCarData) by highscore id.
+        /// </summary>
+        public List<JObject> Scores { get; } = new List<JObject>();
+        public Dictionary<string, JObject> Ghosts { get; } = new Dictionary<string, JObject>();
+
+        /// <summary>
+        /// Voter ids by map id; players who joined by cup or event pool id.
+        /// </summary>
+        public Dictionary<string, HashSet<string>> Votes { get; } = new Dictionary<string, HashSet<string>>();
+        public Dictionary<string, HashSet<string>> Joined { get; } = new Dictionary<string, HashSet<string>>();
+
+        /// <summary>
+        /// Vehicles (VehicleData) by id, and the vehicle ids each player's garage holds.
+        /// </summary>
+        public Dictionary<string, JObject> Vehicles { get; } = new Dictionary<string, JObject>();
+        public Dictionary<string, HashSet<string>> Garages { get; } = new Dictionary<string, HashSet<string>>();
+
+        /// <summary>
+        /// Teams (TeamData with TeamMembers) by id; mailboxes (Mailbox) by player id; backups
+        /// (PlayerGameData) by ticket id; finished tours (Id, PlayerId, MapIds); error reports.
+        /// </summary>
+        public Dictionary<string, JObject> Teams { get; } = new Dictionary<string, JObject>();
+        public Dictionary<string, JObject> Mailboxes { get; } = new Dictionary<string, JObject>();
+        public Dictionary<string, JObject> Backups { get; } = new Dictionary<string, JObject>();
+        public List<JObject> Tours { get; } = new List<JObject>();
+        public List<JToken> Errors { get; } = new List<JToken>();
+
+        public JObject FindPlayer(string id)
+        {
+            JObject player;
+            return id != null && Players.TryGetValue(id, out player) ? player : null;
+        }
+
+        /// <summary>
+        /// The player the device logged in as before, or a new one with the config's start coins
+        /// and tickets.
+        /// </summary>
+        public JObject LoginDevice(string deviceId)
+        {
+            string id;
+            if (Devices.TryGetValue(deviceId, out id))
+            {
+                return Players[id];
+            }
+            id = Guid.NewGuid().ToString();
+            JObject player = new JObject
+            {
+                ["Id"] = id,
+                ["Nickname"] = "Racer" + (Players.Count + 1),
+                ["LeaguePoints"] = 0,
+                ["Coins"] = Config["StartCoins"],
+                ["Tickets"] = Config["StartTickets"],
+                ["Experience"] = 0
+            };
+            Players[id] = player;
+            Devices[deviceId] = id;
+            return player;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for Unity's built-in components and assets that src/ touches: renderers and
+// materials, sprites and fonts, 2D colliders and bodies, Animator, CanvasGroup, ParticleSystem.
+// Nothing is drawn or simulated; each keeps the state the game sets, and the drawing calls
+// record what was asked.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+    }
+
+    public class Sprite : Object { }
+
+    public class Font : Object { }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        // One material per renderer here, so material and sharedMaterial are the same.
+        public Material sharedMaterial;
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Collider2D : Component
+    {
+        public bool enabled = true;
+    }
+
+    public class BoxCollider2D : Collider2D { }
+    public class CircleCollider2D : Collider2D { }
+    public class PolygonCollider2D : Collider2D { }
+
+    public class Rigidbody2D : Component
+    {
+        public bool isKinematic;
+    }
+
+    public class Animator : Behaviour
+    {
+        // The state the last Play asked for.
+        public string LastPlayed { get; private set; }
+
+        public void Play(string stateName) { LastPlayed = stateName; }
+    }
+
+    public class CanvasGroup : Component
+    {
+        public bool blocksRaycasts = true;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}

@@ -1,0 +1,251 @@
+using System.Collections.Generic;
+using System.Linq;
+using GoKart;
+using RaceCentral.Azure.Models;
+using RaceCentral.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static RaceCentral.Enums;
+
+/// <summary>
+/// The race results and the leaderboard as the game fills them.
+/// </summary>
+public class ResultTests
+{
+    // Stacks the rows 100 high, as the list's layout group does in the scene.
+    class Stack : MonoBehaviour, ILayoutController
+    {
+        public void SetLayoutHorizontal() { }
+
+        public void SetLayoutVertical()
+        {
+            RectTransform rect = (RectTransform)transform;
+            for (int i = 0; i < rect.childCount; i++)
+            {
+                ((RectTransform)rect.GetChild(i)).anchoredPosition = new Vector2(0, -100 * i);
+            }
+            rect.sizeDelta = new Vector2(400, 100 * rect.childCount);
+        }
+    }
+
+    static BaseHighscore Score(string id, float lap, float total = 0)
+    {
+        return new BaseHighscore { Player = new CompactPlayer { Id = id, Nickname = "P" + id }, BestLap = lap, Total = total };
+    }
+
+    static HighscoreDialog Dialog()
+    {
+        GameManager.CurrentGameMode = GameModes.Tour;
+        new GameObject("Game").AddComponent<GameManager>();
+        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
+        new GameObject("Avatars").AddComponent<AvatarManager>();
+        new GameObject("FX").AddComponent<FXHandler>().RewardEffects = new[] { new GameObject("Confetti") };
+        Ui.Build<InGameUIManager>("InGameUI").gameObject.SetActive(true);
+        HighscoreDialog dialog = Ui.Build<HighscoreDialog>("Results");
+        dialog.HighscoreItemPrefab = Ui.Row<HighscoreItem>("Row");
+        dialog.CupStandingPrefab = Ui.Row<CupscoreItem>("Standing");
+        TimeAttackResultUI ta = Ui.Build<TimeAttackResultUI>("TA", dialog.transform);
+        ta.TierTrophieSprites = Ui.Sprites(4);
+        ta.TierTimeTexts = Ui.Many<Text>(3, ta.transform);
+        dialog.TimeAttackRewardPanel = ta.gameObject;
+        dialog.GenericFinishPanel = Ui.Build<GenericFinishPanel>("Finish", dialog.transform).gameObject;
+        dialog.ResultPanel = Ui.Build<ResultPanelUI>("Result", dialog.transform).gameObject;
+        dialog.gameObject.SetActive(true);
+        dialog.Init();
+        return dialog;
+    }
+
+    [Fact]
+    public void HighscoreDialogFillsScoreAndStandingListsWithStripesPlayerColourAndRacePoints()
+    {
+        using (BackendServer backend = new BackendServer())
+        {
+            backend.Login();
+            string me = RaceCentralClient.CurrentPlayer.Id;
+            HighscoreDialog dialog = Dialog();
+            GameManager.CurrentGameMode = GameModes.Cup;
+            dialog.SetScores(new List<BaseHighscore> { Score(me, 30, 95), Score("b", 31, 97), Score("c", 32, 99) });
+            HighscoreItem[] rows = dialog.HighscoreList.Items.Cast<HighscoreItem>().ToArray();
+            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(x => x.PositionText.text));
+            Assert.Equal("1:37:00", rows[1].TimeText.text);
+            Assert.Equal(new[] { true, true, false }, rows.Select(x => x.GetComponent<Image>().enabled));
+            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), rows[0].GetComponent<Image>().color);
+
+            dialog.SetCupStandings(new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList());
+            CupscoreItem[] standings = dialog.StandingsList.Items.Cast<CupscoreItem>().ToArray();
+            Assert.Equal(new[] { "+ 9", "+ 10", "+ 0" }, standings.Select(x => x.RacePointsText.text));
+            Assert.Equal(new[] { true, true, true }, standings.Select(x => x.GetComponent<Image>().enabled));
+            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), standings[1].GetComponent<Image>().color);
+        }
+    }
+
+    [Fact]
+    public void TourRunIsJudgedAgainstBoardBestAndTargetAndEachFinishOpensItsPanel()
+    {
+        using (BackendServer backend = new BackendServer())
+        {
+            backend.Login();
+            GameManager.selectedTrackTargetTime = 30;
+            GameManager.CurrentTrackId = "t1";
+            Ui.SetTour(Ui.Track("t1", RewardTier.Third));
+            HighscoreDialog dialog = Dialog();
+            TimeAttackResultUI ta = dialog.TimeAttackRewardPanel.GetComponent<TimeAttackResultUI>();
+            void Judge(bool found, float top, float session, string coins, GameObject notifier, int tier)
+            {
+                GameManagerBackendHandler.FindHighScores = found;
+                GameManager.RaceBestLap = session;
+                ta.RewardPanel.SetActive(true);
+                dialog.CheckPlayerTourResults(new List<BaseHighscore> { Score("b", top) }, session, 40, 5);
+                Assert.Equal(coins, ta.CoinText.text);
+                Assert.Equal(new[] { ta.GlobalRecordNotifier, ta.PersonalRecordNotifier }.Select(x => x == notifier), new[] { ta.GlobalRecordNotifier.activeSelf, ta.PersonalRecordNotifier.activeSelf });
+                Assert.Equal(Enumerable.Range(0, 3).Select(i => i == tier), ta.TierTimeTexts.Select(x => x.color == Color.green));
+            }
+            Judge(true, 29, 28, "+150", ta.GlobalRecordNotifier, 0);
+            Assert.Same(ta.TierTrophieSprites[0], ta.TierImage.sprite);
+            Assert.True(FXHandler.instance.RewardEffects[0].activeSelf);
+            Assert.Equal("RewardScreen", InGameUIManager.instance.AnimationHandler.RewardScreenAnimator.LastPlayed);
+            Judge(true, 29, 31, "+100", ta.PersonalRecordNotifier, 1);
+            Judge(true, 25, 28, "+150", ta.PersonalRecordNotifier, 0);
+            Judge(true, 29, 45, "+0", null, 3);
+            Assert.False(ta.RewardPanel.activeSelf);
+            Assert.Same(ta.TierTrophieSprites[3], ta.TierImage.sprite);
+            Assert.Equal("500", ta.CoinTotalText.text);
+            Judge(false, 29, 31, "+0", null, 1);
+            Assert.True(ta.RewardPanel.activeSelf);
+
+            dialog.ShowResultPanel(FinishedRaceType.TimeAttackScoreboards);
+            Assert.False(ta.gameObject.activeSelf);
+            ResultPanelUI result = dialog.ResultPanel.GetComponent<ResultPanelUI>();
+            Assert.Equal(new[] { true, false }, new[] { result.BestLapHeader.activeSelf, result.CupHeader.activeSelf });
+            Assert.Equal(RaceCentralClient.CurrentPlayer.Id, dialog.HighscoreList.Items.Cast<HighscoreItem>().Single().Player.Id);
+            Assert.True(dialog.ButtonsPanel.activeSelf && dialog.TourProgressPanel.activeSelf);
+
+            GenericFinishPanel finish = dialog.GenericFinishPanel.GetComponent<GenericFinishPanel>();
+            dialog.ShowResultPanel(FinishedRaceType.CupFinish);
+            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score("b", 30, 100), Score(RaceCentralClient.CurrentPlayer.Id, 30, 120) }, 110);
+            Assert.Equal("2", finish.PositionText.text);
+            Assert.True(finish.StandingsButton.activeSelf && finish.NewBestNotifier.activeSelf);
+            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score(RaceCentralClient.CurrentPlayer.Id, 30, 90) }, 110);
+            Assert.Equal("1", finish.PositionText.text);
+            Assert.False(finish.StandingsButton.activeSelf);
+            dialog.ShowResultPanel(FinishedRaceType.TutorialRace);
+            Assert.True(finish.TutorialFinishText.activeSelf && !finish.PositionText.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void LeaderboardFetchesATabOnlyUntilFoundAndScrollsTheGlobalListToThePlayer()
+    {
+        using (BackendServer backend = new BackendServer())
+        {
+            Ui.LoginWithCup(backend);
+            RaceMenu menu = Ui.Menus();
+            LeaderboardDialog board = UIDialogManager.instance.GetDialog<LeaderboardDialog>();
+            GameManager.CurrentGameMode = GameModes.Tour;
+            GameManager.CurrentTrackId = "map-1";
+            bool sent = false;
+            RaceCentralClient.HighscoreApi.SendTourScore("map-1", new List<float> { 33f, 32.5f }, null, r => sent = r.Success);
+            Assert.True(BackendServer.RunFramesUntil(() => sent));
+
+            board.SwitchLeaderboard(RaceMenu.TabTypes.GlobalScoreList, true);
+            Assert.True(BackendServer.RunFramesUntil(() => board.GlobalScoreList.Items.Count == 1));
+            LeaderboardItem row = (LeaderboardItem)board.GlobalScoreList.Items[0];
+            Assert.Equal(new[] { "1", RaceCentralClient.CurrentPlayer.Nickname, "0:32.50" }, new[] { row.PositionText.text, row.NameText.text, row.TimeText.text });
+            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), row.GetComponent<Image>().color);
+            Assert.Equal(new[] { false, false }, new[] { board.CupRaceList.gameObject.activeSelf, board.PlayerItem.activeSelf });
+            board.SwitchLeaderboard(RaceMenu.TabTypes.FriendScoreList, true);
+            board.SwitchLeaderboard(RaceMenu.TabTypes.GlobalScoreList, true);
+            BackendServer.RunFramesUntil(() => false, 0.5);
+            Assert.Single(board.GlobalScoreList.Items);
+
+            GameManager.CurrentGameMode = GameModes.Cup;
+            sent = false;
+            RaceCentralClient.HighscoreApi.SendCupScore("map-1", new List<float> { 33f }, null, CupManager.SelectedCup.CupId, CupManager.SelectedCup.CupPoolId, r => sent = r.Success);
+            Assert.True(BackendServer.RunFramesUntil(() => sent));
+            board.SwitchLeaderboard(RaceMenu.TabTypes.CupTotalList, true);
+            Assert.True(BackendServer.RunFramesUntil(() => board.CupStandingsList.Items.Count == 1));
+            Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, ((CupscoreItem)board.CupStandingsList.Items[0]).NameText.text);
+
+            board.SetPlayerScore(true, 11, Score("x", 40));
+            Assert.True(board.PlayerItem.activeSelf && board.PlayerItem.GetComponent<LeaderboardItem>().PositionText.text == "11");
+            board.SetPlayerScore(true, 10, Score("x", 40));
+            Assert.False(board.PlayerItem.activeSelf);
+
+            board.GlobalScoreList.gameObject.AddComponent<Stack>();
+            board.LeaderboardItemPrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 100);
+            board.LeaderboardScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 600);
+            board.SwitchLeaderboard(RaceMenu.TabTypes.GlobalScoreList, false);
+            List<BaseHighscore> scores = Enumerable.Range(0, 12).Select(i => Score("o" + i, 30 + i)).ToList();
+            scores[8].Player.Id = RaceCentralClient.CurrentPlayer.Id;
+            board.DeleteListScores(true);
+            PlayerLoop.RunFrame(1f / 60f);
+            board.SetScores(scores, RaceMenu.TabTypes.GlobalScoreList);
+            Assert.Equal(0.1736f, board.LeaderboardScrollRect.normalizedPosition.y, 3);
+        }
+    }
+
+    [Fact]
+    public void MyTracksOfflineTrackTestAndSendResultsAndRateBar()
+    {
+        PlayerLoop.Reset();
+        GameManager game = new GameObject("Game").AddComponent<GameManager>();
+        MyTracksResultUI myTracks = Ui.Build<MyTracksResultUI>("MyTracks");
+        myTracks.SetPlayerScores(70.5f, 72f);
+        Assert.Equal(new[] { "1:10.50", "1:10.50" }, new[] { myTracks.PBTimeField.text, myTracks.LastTimeField.text });
+        Assert.Equal(Color.green, myTracks.LastTimeField.color);
+        myTracks.SetPlayerScores(72f, 70.5f);
+        Assert.Equal(new[] { "1:10.50", "+ 1.50" }, new[] { myTracks.PBTimeField.text, myTracks.LastTimeField.text });
+        Assert.Equal(Color.yellow, myTracks.LastTimeField.color);
+
+        GameManager.LapsInRace = 3;
+        GameManager.RaceHighScore = new List<RacerResult>
+        {
+            new RacerResult { Name = "Ann", Lap = 3, TotalRaceTime = 95.5f, bestSingleLapTime = 31 },
+            new RacerResult { Name = "Bob", Lap = 2, TotalRaceTime = 70, bestSingleLapTime = 33 },
+            new RacerResult { Name = "Cid", Lap = 3, TotalRaceTime = 99, bestSingleLapTime = 32.25f }
+        };
+        OfflineResultUI offline = Ui.Build<OfflineResultUI>("Offline");
+        offline.SetResultsToFields();
+        Assert.Equal(new[] { "1\n2\n", "Ann\nCid\n", "1:35.50\n1:39.00\n", "0:31.00\n0:32.25\n" }, new[] { offline.PositionField.text, offline.NameField.text, offline.TotalTimeField.text, offline.BestLapField.text });
+        Assert.True(game.IsShowingRaceResults);
+
+        PlayerPrefs.SetInt("TUTORIAL_TRACKEDITOR_DONE", 1);
+        TutorialManager tutorial = Ui.Build<TutorialManager>("Tutorial");
+        tutorial.SingleTutorialObjects = new[] { new GameObject("Publish") };
+        tutorial.SingleTutorialObjects[0].SetActive(false);
+        tutorial.gameObject.SetActive(true);
+        GameManager.SendTrackValues = new TrackSendValues { Blocks = "3,2", Rotations = "0,1", Types = "2,1", Decorations = "0,0", TrackValue = 25, TrackValueCards = new List<CardData> { new CardData { Amount = 3 } } };
+        GameManager.RaceBestLap = 31.5f;
+        TrackEditorResultUI trackTest = Ui.Build<TrackEditorResultUI>("TrackTest");
+        trackTest.TrackTypes = Ui.Sprites(2);
+        trackTest.TrackValueContainer.CardTexts = Ui.Many<Text>(2, trackTest.transform);
+        trackTest.TrackValueContainer.BgBarImage.rectTransform.sizeDelta = new Vector2(200, 10);
+        trackTest.MapPreview.Cells = Ui.Many<Image>(2, trackTest.transform);
+        trackTest.MapPreview.AsphaltSprites = Ui.Sprites(4);
+        trackTest.MapPreview.GravelSprites = Ui.Sprites(4);
+        trackTest.gameObject.SetActive(true);
+        trackTest.SetTrackTestResults();
+        Assert.Same(trackTest.TrackTypes[1], trackTest.MapType.sprite);
+        Assert.Same(trackTest.MapPreview.GravelSprites[2], trackTest.MapPreview.Cells[1].sprite);
+        Assert.Equal("0:31.50", trackTest.BestLapField.text);
+        Assert.True(trackTest.PublishButton.activeSelf && tutorial.SingleTutorialObjects[0].activeSelf);
+        Assert.Equal(50f, trackTest.TrackValueContainer.ValueBar.rectTransform.sizeDelta.x);
+        Assert.Equal(new[] { true, false }, trackTest.TrackValueContainer.CardTexts.Select(x => x.gameObject.activeSelf));
+
+        GameManager.SendTrackValues.Types = "0,0";
+        Ui.Build<TrackSendStartPanel>("Send", null, p => p.MapPreview = trackTest.MapPreview).gameObject.SetActive(true);
+        Assert.Same(trackTest.MapPreview.AsphaltSprites[2], trackTest.MapPreview.Cells[1].sprite);
+
+        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
+        Ui.SetTour(Ui.Track("a", null, 5), Ui.Track("b", null, 10));
+        GameManager.CurrentGameMode = GameModes.MyTracks;
+        GameManager.CurrentTrackId = "a";
+        RateBar rate = Ui.Build<RateBar>("Rate");
+        rate.BgBarImage.rectTransform.sizeDelta = new Vector2(200, 10);
+        rate.gameObject.SetActive(true);
+        rate.UpdateRateBar();
+        PlayerLoop.RunFrames(240, 1f / 60f);
+        Assert.Equal(100f, rate.MovingBar.rectTransform.sizeDelta.x, 0);
+    }
+}
