@@ -66,8 +66,8 @@ public class UIDialogManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the card of the player, or closes it when it is open; RefreshPlayerCard-style callers
-    /// re-initialize an open card instead.
+    /// Opens the player's card, or closes it when it is open (LeaderboardItem.RefreshPlayerCard
+    /// re-initializes an open card instead).
     /// </summary>
     public void TogglePlayerCard(string userId)
     {

@@ -44,15 +44,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Stores the player's run on the board of sent (its map and its cup or event pool), or
-        /// takes its best lap, and its total with the vehicle, where they are faster.
+        /// Stores the player's run on the board of sent (its known map and its cup or event pool),
+        /// or takes its best lap, and its total with the vehicle, where they are faster.
         /// </summary>
         public static JObject Keep(Store store, JObject player, JObject sent, int type, out bool lapImproved, out bool totalImproved)
         {
-            if (string.IsNullOrEmpty((string)sent["MapId"]))
-            {
-                throw new ApiException(400, "MapId is missing.");
-            }
+            MapRoutes.Get(store, (string)sent["MapId"]);
             JObject run = RunOf(Runs(store, type, (string)sent["MapId"], (string)(sent["CupPoolId"] ?? sent["EventPoolId"])), (string)player["Id"]);
             lapImproved = run == null || (float)sent["BestLap"] < (float)run["BestLap"];
             totalImproved = run == null || (float)sent["Total"] < (float)run["Total"];

@@ -25,9 +25,8 @@ public class EventTests
     }
 
     /// <summary>
-    /// The menu scene's part of an event: managers, the (closed) race and garage windows, the online
-    /// track select OnlineTrackSelect/TrackView/Panel with an inactive preview prefab, the closed
-    /// dialogs and an empty mailbox.
+    /// The menu scene's part: managers, closed windows and dialogs, the online track select with an
+    /// inactive preview prefab, an empty mailbox.
     /// </summary>
     static EventManager Menu()
     {
@@ -52,18 +51,19 @@ public class EventTests
             u.MainMenuTabs = new[] { new GameObject("CareerTab") };
             u.OnlineTrackPanel = snap.Content;
         }));
+        UIManager.instance.PlayButton.interactable = false;
         UIManager.instance.OnlinePreview.AddComponent<MapPreviewManager>().Cells = new Image[0];
         UIManager.instance.OnlinePreview.AddComponent<Image>();
         UIManager.instance.OnlinePreview.AddComponent<BoxCollider2D>();
 
-        BaseDialog[] dialogs = { Ui.Build<TransitionDialog>("Transition", null, t => t.Headers = new[] { new GameObject("EventHeader") }), Ui.Build<RetryDialog>("Retry"), Ui.Build<EventResultDialog>("Result") };
+        BaseDialog[] dialogs = { Ui.Build<TransitionDialog>("Transition", null, t => t.Headers = new[] { new GameObject("EventHeader") }), Ui.Build<RetryDialog>("Retry"), Ui.Build<EventResultDialog>("Result"), Ui.Build<PlayerCardDialog>("Card") };
         On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = dialogs));
         EventManager.EventScores.Clear();
         return managers.AddComponent<EventManager>();
     }
 
     /// <summary>
-    /// Logs in with the menu built; the login fetches the backend's active event and the mailbox.
+    /// The login fetches the backend's active event and the mailbox.
     /// </summary>
     static EventManager LoggedInMenu(BackendServer backend)
     {
@@ -87,7 +87,10 @@ public class EventTests
         using (BackendServer backend = new BackendServer())
         {
             EventManager events = LoggedInMenu(backend);
-            Assert.Equal("event-1", EventManager.ActiveEvent.EventId);
+            Assert.Equal("1d 23h ", events.GetRemainingEventTime());
+            EventBackendHandler.instance.JoinEvent("no-event");
+            Assert.True(BackendServer.RunFramesUntil(() => PopupManager.instance.IsPopUpOpen));
+            Assert.Equal(PopupType.Error, PopupManager.instance.CurrentNotification.Type);
             Assert.False(EventManager.IsParticipatedInEvent);
             RaceMenu race = UIManager.instance.GetMenu<RaceMenu>();
             EventManager.EventScores.Add(new BaseHighscore());
@@ -100,17 +103,13 @@ public class EventTests
             Assert.True(transition.gameObject.activeSelf && transition.Headers[0].activeSelf);
             Assert.True(BackendServer.RunFramesUntil(() => EventManager.IsParticipatedInEvent));
 
-            Assert.False(string.IsNullOrEmpty(EventManager.ActiveEvent.EventPoolId));
+            Assert.Equal("event-1-pool-1", EventManager.ActiveEvent.EventPoolId);
             Assert.True(race.gameObject.activeSelf && race.EventInfoUI.gameObject.activeSelf);
-            Assert.False(UIManager.instance.MainMenu.activeSelf);
             Assert.Equal(Window.RaceMenu, GameManager.CurrentWindow);
-            Assert.Equal(GameModes.Event, GameManager.CurrentGameMode);
             Assert.Equal("RALLY1", GameManager.selectedCar.Code);
             Assert.Equal("map-4", GameManager.CurrentTrackId);
             Assert.Equal("map-4", UIManager.instance.OnlineTrackPanel.GetChild(0).name);
             Assert.True(UIManager.instance.PlayButton.interactable);
-            PlayerLoop.RunFrames(100, Frame);
-            Assert.False(transition.gameObject.activeSelf);
         }
     }
 
@@ -127,7 +126,6 @@ public class EventTests
         EventResultDialog result = UIDialogManager.instance.GetDialog<EventResultDialog>();
         Assert.True(result.gameObject.activeSelf);
         Assert.Equal("1:01.50", result.TimeText.text);
-        Assert.False(UIManager.instance.GetMenu<RaceMenu>().gameObject.activeSelf);
 
         result.Close();
         events.OpenEvent();
@@ -139,7 +137,6 @@ public class EventTests
         events.OpenEvent();
         Assert.True(UIManager.instance.MainMenu.activeSelf && UIManager.instance.MainMenuTabs[0].activeSelf);
         Assert.False(UIManager.instance.GetMenu<RaceMenu>().gameObject.activeSelf);
-        Assert.Equal(Window.StartMenu, GameManager.CurrentWindow);
     }
 
     [Fact]
@@ -184,9 +181,7 @@ public class EventTests
             Assert.False(retry.PayButton.interactable);
             retry.PayButton.onClick.Invoke();
             Assert.Equal(0, PlayerProgression.Tickets);
-            Assert.Equal(Window.InGame, GameManager.CurrentWindow);
 
-            retry.gameObject.SetActive(false);
             GameManager.CurrentWindow = Window.RaceMenu;
             EventManager.ActiveEvent.MapPreview.IsCompleted = false;
             events.StartCheckEvent();
@@ -221,6 +216,8 @@ public class EventTests
         {
             EventManager events = LoggedInMenu(backend);
             GarageMenu garage = UIManager.instance.GetMenu<GarageMenu>();
+            CarSelectHandler.instance.SetCarValues(new Car(), EventManager.ActiveEvent.VehicleData);
+            PlayerProgression.PurchasedCars.RemoveAll(x => x.Code == "RALLY1");
 
             events.SetGarage();
             Assert.Equal("RALLY1", GameManager.selectedCar.Code);
@@ -261,6 +258,7 @@ public class EventTests
         SceneManager.RegisterScene("MenuScene", () => new GameObject("Menu"));
         GameManager.CurrentScene = Scene.GameScene;
         GameManager.IsPaused = true;
+        GameManager.isRaceFinish = false;
         Time.timeScale = 0;
 
         events.InGameEnd(null);

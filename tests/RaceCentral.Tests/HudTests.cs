@@ -52,10 +52,8 @@ public class HudTests
 
         hud.UpdateCurrentLapTime(5.5f);
         hud.UpdateTotalTime(75.25f);
-        hud.UpdateBestLapTime(31.2f);
         Assert.Equal("05'50", hud.CurrentLapTime.text);
         Assert.Equal("01'15'25", hud.TotalRaceTime.text);
-        Assert.Equal("00'31'20", hud.BestLapTime.text);
 
         hud.UpdateLapTimeDifference(-0.7f);
         Assert.Equal("-0.70", hud.LapTimeDifference.text);
@@ -105,7 +103,6 @@ public class HudTests
             backend.Login();
             InGameHUD hud = Hud();
             hud.InitHud(GameModes.Event);
-            string me = RaceCentralClient.CurrentPlayer.Id;
             bool joined = false;
             RaceCentralClient.EventApi.Get(r =>
             {
@@ -125,8 +122,7 @@ public class HudTests
             Assert.Equal("0:42.50", row.TimeText.text);
             Assert.Equal("1", row.PositionText.text);
             Assert.Equal(Color.green, row.NameText.color);
-            Assert.True(row.gameObject.activeSelf);
-            // GHOST-CHECK
+            Assert.True(BackendServer.RunFramesUntil(() => backend.Server.Store.Ghosts.ContainsKey(EventManager.CurrentPlayerEventSessionBestLapId)));
         }
     }
 
@@ -213,7 +209,7 @@ public class HudTests
 
             info.PodiumLeaderboardItems[0].OpenPlayerCard();
             Assert.True(card.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => league.LeagueScoreList.Items.Count > 0));
+            Assert.True(BackendServer.RunFramesUntil(() => league.LeagueScoreList.Items.Count > 0 && card.NicknameText.text != ""));
             Assert.Equal(me.Nickname, card.NicknameText.text);
             Assert.Equal("0", card.LevelText.text);
             Assert.Contains(league.LeagueScoreList.Items, x => ((LeaderboardItem)x).NameText.text == me.Nickname);

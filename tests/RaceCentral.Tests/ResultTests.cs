@@ -29,6 +29,8 @@ public class ResultTests
         }
     }
 
+    static readonly Color Mine = new Color(0.66f, 0.26f, 0.26f);
+
     static BaseHighscore Score(string id, float lap, float total = 0)
     {
         return new BaseHighscore { Player = new CompactPlayer { Id = id, Nickname = "P" + id }, BestLap = lap, Total = total };
@@ -57,35 +59,12 @@ public class ResultTests
     }
 
     [Fact]
-    public void HighscoreDialogFillsScoreAndStandingListsWithStripesPlayerColourAndRacePoints()
+    public void HighscoreDialogJudgesTourRunsOpensEachFinishPanelAndFillsStripedLists()
     {
         using (BackendServer backend = new BackendServer())
         {
             backend.Login();
             string me = RaceCentralClient.CurrentPlayer.Id;
-            HighscoreDialog dialog = Dialog();
-            GameManager.CurrentGameMode = GameModes.Cup;
-            dialog.SetScores(new List<BaseHighscore> { Score(me, 30, 95), Score("b", 31, 97), Score("c", 32, 99) });
-            HighscoreItem[] rows = dialog.HighscoreList.Items.Cast<HighscoreItem>().ToArray();
-            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(x => x.PositionText.text));
-            Assert.Equal("1:37:00", rows[1].TimeText.text);
-            Assert.Equal(new[] { true, true, false }, rows.Select(x => x.GetComponent<Image>().enabled));
-            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), rows[0].GetComponent<Image>().color);
-
-            dialog.SetCupStandings(new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList());
-            CupscoreItem[] standings = dialog.StandingsList.Items.Cast<CupscoreItem>().ToArray();
-            Assert.Equal(new[] { "+ 9", "+ 10", "+ 0" }, standings.Select(x => x.RacePointsText.text));
-            Assert.Equal(new[] { true, true, true }, standings.Select(x => x.GetComponent<Image>().enabled));
-            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), standings[1].GetComponent<Image>().color);
-        }
-    }
-
-    [Fact]
-    public void TourRunIsJudgedAgainstBoardBestAndTargetAndEachFinishOpensItsPanel()
-    {
-        using (BackendServer backend = new BackendServer())
-        {
-            backend.Login();
             GameManager.selectedTrackTargetTime = 30;
             GameManager.CurrentTrackId = "t1";
             Ui.SetTour(Ui.Track("t1", RewardTier.Third));
@@ -118,19 +97,33 @@ public class ResultTests
             Assert.False(ta.gameObject.activeSelf);
             ResultPanelUI result = dialog.ResultPanel.GetComponent<ResultPanelUI>();
             Assert.Equal(new[] { true, false }, new[] { result.BestLapHeader.activeSelf, result.CupHeader.activeSelf });
-            Assert.Equal(RaceCentralClient.CurrentPlayer.Id, dialog.HighscoreList.Items.Cast<HighscoreItem>().Single().Player.Id);
+            Assert.Equal(me, dialog.HighscoreList.Items.Cast<HighscoreItem>().Single().Player.Id);
             Assert.True(dialog.ButtonsPanel.activeSelf && dialog.TourProgressPanel.activeSelf);
 
             GenericFinishPanel finish = dialog.GenericFinishPanel.GetComponent<GenericFinishPanel>();
             dialog.ShowResultPanel(FinishedRaceType.CupFinish);
-            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score("b", 30, 100), Score(RaceCentralClient.CurrentPlayer.Id, 30, 120) }, 110);
+            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score("b", 30, 100), Score(me, 30, 120) }, 110);
             Assert.Equal("2", finish.PositionText.text);
             Assert.True(finish.StandingsButton.activeSelf && finish.NewBestNotifier.activeSelf);
-            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score(RaceCentralClient.CurrentPlayer.Id, 30, 90) }, 110);
+            dialog.CheckPlayerCupResults(new List<BaseHighscore> { Score(me, 30, 90) }, 110);
             Assert.Equal("1", finish.PositionText.text);
             Assert.False(finish.StandingsButton.activeSelf);
             dialog.ShowResultPanel(FinishedRaceType.TutorialRace);
             Assert.True(finish.TutorialFinishText.activeSelf && !finish.PositionText.gameObject.activeSelf);
+
+            GameManager.CurrentGameMode = GameModes.Cup;
+            dialog.SetScores(new List<BaseHighscore> { Score(me, 30, 95), Score("b", 31, 97), Score("c", 32, 99) });
+            HighscoreItem[] rows = dialog.HighscoreList.Items.Cast<HighscoreItem>().ToArray();
+            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(x => x.PositionText.text));
+            Assert.Equal("1:37:00", rows[1].TimeText.text);
+            Assert.Equal(new[] { true, true, false }, rows.Select(x => x.GetComponent<Image>().enabled));
+            Assert.Equal(Mine, rows[0].GetComponent<Image>().color);
+
+            dialog.SetCupStandings(new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList());
+            CupscoreItem[] standings = dialog.StandingsList.Items.Cast<CupscoreItem>().ToArray();
+            Assert.Equal(new[] { "+ 9", "+ 10", "+ 0" }, standings.Select(x => x.RacePointsText.text));
+            Assert.Equal(new[] { true, true, true }, standings.Select(x => x.GetComponent<Image>().enabled));
+            Assert.Equal(Mine, standings[1].GetComponent<Image>().color);
         }
     }
 
@@ -152,7 +145,7 @@ public class ResultTests
             Assert.True(BackendServer.RunFramesUntil(() => board.GlobalScoreList.Items.Count == 1));
             LeaderboardItem row = (LeaderboardItem)board.GlobalScoreList.Items[0];
             Assert.Equal(new[] { "1", RaceCentralClient.CurrentPlayer.Nickname, "0:32.50" }, new[] { row.PositionText.text, row.NameText.text, row.TimeText.text });
-            Assert.Equal(new Color(0.66f, 0.26f, 0.26f), row.GetComponent<Image>().color);
+            Assert.Equal(Mine, row.GetComponent<Image>().color);
             Assert.Equal(new[] { false, false }, new[] { board.CupRaceList.gameObject.activeSelf, board.PlayerItem.activeSelf });
             board.SwitchLeaderboard(RaceMenu.TabTypes.FriendScoreList, true);
             board.SwitchLeaderboard(RaceMenu.TabTypes.GlobalScoreList, true);
