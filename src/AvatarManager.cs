@@ -61,7 +61,7 @@ public class AvatarManager : MonoBehaviour
     /// </summary>
     public Sprite GetPlayerAvatar(string avatarCode, string facebookId, int size, GlobalUser.PictureFetchEventHandler onPicture)
     {
-        if (avatarCode == FACEBOOK_AVATAR && !string.IsNullOrEmpty(facebookId) && onPicture != null)
+        if (avatarCode == FACEBOOK_AVATAR && !string.IsNullOrEmpty(facebookId))
         {
             StartCoroutine(FetchPicture(facebookId, onPicture));
         }

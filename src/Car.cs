@@ -5,7 +5,6 @@
 public class Car
 {
     public string Code;
-    public string Skin;
     public int GripUpgrades;
     public int TopSpeedUpgrades;
     public int TurnSpeedUpgrades;

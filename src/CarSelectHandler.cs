@@ -14,12 +14,11 @@ public class CarSelectHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Copies the vehicle's code, skin and upgrades into the car and makes it the selected car.
+    /// Copies the vehicle's code and upgrades into the car and makes it the selected car.
     /// </summary>
     public void SetCarValues(Car car, VehicleData vehicle)
     {
         car.Code = vehicle.Code;
-        car.Skin = vehicle.Skin;
         car.GripUpgrades = vehicle.GripUpgrades;
         car.TopSpeedUpgrades = vehicle.TopSpeedUpgrades;
         car.TurnSpeedUpgrades = vehicle.TurnSpeedUpgrades;

@@ -21,7 +21,7 @@ public class CupManager : MonoBehaviour
     /// </summary>
     public int?[] Positions = new int?[0];
 
-    public float CupRefreshTime;
+    private float cupRefreshTime;
 
     void Awake()
     {
@@ -39,17 +39,9 @@ public class CupManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Each login (every menu load) fetches afresh.
+    /// Each login (every menu load) fetches the cup afresh, then the player's positions in its pool.
     /// </summary>
     private void LoginEventHandler(LoginPlayerResult value)
-    {
-        GetCup();
-    }
-
-    /// <summary>
-    /// Fetches the cup, then the player's positions in its pool.
-    /// </summary>
-    public void GetCup()
     {
         RaceCentralClient.CupApi.Get(GetCupCallback);
     }
@@ -59,7 +51,7 @@ public class CupManager : MonoBehaviour
         if (response.Success)
         {
             SelectedCup = response.Data;
-            CupRefreshTime = Time.realtimeSinceStartup;
+            cupRefreshTime = Time.realtimeSinceStartup;
             RaceCentralClient.CupApi.GetCupPositions(RaceCentralClient.CurrentPlayer.Id, SelectedCup.CupPoolId, GetCupPositionsCallback);
         }
         else
@@ -139,7 +131,7 @@ public class CupManager : MonoBehaviour
         {
             return BellariaLanguageManager.GetText("UI.CupUnavailable");
         }
-        TimeSpan diffTimeSpan = TimeSpan.FromSeconds(Time.realtimeSinceStartup - CupRefreshTime);
+        TimeSpan diffTimeSpan = TimeSpan.FromSeconds(Time.realtimeSinceStartup - cupRefreshTime);
         if (diffTimeSpan > SelectedCup.TimeLeft)
         {
             return "0h 0m";

@@ -6,9 +6,17 @@ using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
 
+/// <summary>
+/// The event calls to the backend: the active event, joining it and its scores.
+/// </summary>
 public class EventBackendHandler : MonoBehaviour
 {
     public static EventBackendHandler instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
 
     void OnEnable()
     {
@@ -21,17 +29,10 @@ public class EventBackendHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Every login (the first and the one after a soft reset) fetches the active event.
+    /// Every login (the first and the one after a soft reset) fetches the active event and hands
+    /// it (null when there is none) to EventManager.SetEvent.
     /// </summary>
     void LoginEventHandler(LoginPlayerResult result)
-    {
-        GetActiveEvent();
-    }
-
-    /// <summary>
-    /// Hands the backend's active event (null when there is none) to EventManager.SetEvent.
-    /// </summary>
-    public void GetActiveEvent()
     {
         RaceCentralClient.EventApi.Get(GetActiveEventCallback);
     }
@@ -66,11 +67,6 @@ public class EventBackendHandler : MonoBehaviour
         {
             ErrorManager.ShowFatalError(result.Error.Message);
         }
-    }
-
-    void Awake()
-    {
-        instance = this;
     }
 
     /// <summary>

@@ -5,6 +5,10 @@ using RaceCentral.Azure.Models;
 using UnityEngine;
 using static RaceCentral.Enums;
 
+/// <summary>
+/// The race and session hub: scenes, windows, the game mode, the chosen track and car, and the
+/// race's times and scores.
+/// </summary>
 public class GameManager : MonoBehaviour
 {
     public static GameManager instance;
@@ -12,7 +16,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Cells of a track grid (4 by 4); the track arrays hold one entry per cell.
     /// </summary>
-    public const int TRACK_CELLS = 16;
+    private const int TRACK_CELLS = 16;
 
     public static int[] Track = new int[TRACK_CELLS];
     public static int[] Track_rotates = new int[TRACK_CELLS];

@@ -36,19 +36,12 @@ public class OnlineTrackHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Each login (every menu load) fetches afresh.
+    /// Each login (every menu load) reloads the maps of the active tour; without one, a new random
+    /// tour is drawn and kept.
     /// </summary>
     private void LoginEventHandler(LoginPlayerResult value)
     {
-        GetOnlineTracks();
-    }
-
-    /// <summary>
-    /// Reloads the maps of the active tour; without one, a new random tour is drawn and kept.
-    /// </summary>
-    public void GetOnlineTracks()
-    {
-        if (PlayerProgression.ActiveTour != null && PlayerProgression.ActiveTour.MapIds != null && PlayerProgression.ActiveTour.MapIds.Length > 0)
+        if (PlayerProgression.ActiveTour != null && PlayerProgression.ActiveTour.MapIds.Length > 0)
         {
             RaceCentralClient.TourApi.GetMaps(PlayerProgression.ActiveTour.MapIds, GetTracksCallback);
         }

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using static RaceCentral.Enums;
 
+/// <summary>
+/// The notification popups, newest on top, over a mask that blocks the input behind them.
+/// </summary>
 public class PopupManager : MonoBehaviour
 {
     public static PopupManager instance;
@@ -41,15 +44,9 @@ public class PopupManager : MonoBehaviour
 
     /// <summary>
     /// Opens a popup over the open ones. onClose (may be null) runs when the player closes it.
-    /// Without a PopupManager in the scene the text is only logged.
     /// </summary>
     public static void ShowNotification(string header, string text, PopupType type, Action onClose, Size size = Size.Medium)
     {
-        if (instance == null)
-        {
-            Debug.LogError("No PopupManager for the popup: " + text);
-            return;
-        }
         instance.openPopups.Add(new Notification() { Header = header, Text = text, Type = type, Size = size, OnClose = onClose });
         instance.SetMask();
     }

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Music and sound effects, and whether each is on.
+/// </summary>
 public class SoundManager : MonoBehaviour
 {
     public static SoundManager instance;

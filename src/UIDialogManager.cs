@@ -4,6 +4,9 @@ using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
 
+/// <summary>
+/// The modal dialogs: opens and closes them by type and queues the level-ups to show.
+/// </summary>
 public class UIDialogManager : MonoBehaviour
 {
     public static UIDialogManager instance;
@@ -27,10 +30,7 @@ public class UIDialogManager : MonoBehaviour
         {
             Dialogs[i].gameObject.SetActive(false);
         }
-        if (MaskButton != null)
-        {
-            MaskButton.SetActive(false);
-        }
+        MaskButton.SetActive(false);
     }
 
     public T GetDialog<T>() where T : BaseDialog

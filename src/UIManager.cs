@@ -3,6 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using static RaceCentral.Enums;
 
+/// <summary>
+/// The menu scene's windows and main-menu tabs, and the track chosen in the race menu.
+/// </summary>
 public class UIManager : MonoBehaviour
 {
     public static UIManager instance;

@@ -24,7 +24,6 @@ namespace BestHTTP
             this.uri = uri;
             this.method = method;
             this.callback = callback;
-            State = HTTPRequestStates.Initial;
         }
 
         /// <summary>
@@ -32,32 +31,22 @@ namespace BestHTTP
         /// </summary>
         public byte[] RawData { get; set; }
 
-        public HTTPRequestStates State { get; private set; }
-
-        /// <summary>
-        /// Set when the request failed before an answer came back.
-        /// </summary>
-        public Exception Exception { get; private set; }
-
         public void AddHeader(string name, string value)
         {
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
 
         /// <summary>
-        /// Sends on a worker. The callback gets the response, or null with State Error and
-        /// Exception set when no answer came back.
+        /// Sends on a worker. The callback gets the response, or null when no answer came back.
         /// </summary>
         public void Send()
         {
-            State = HTTPRequestStates.Processing;
             Task.Run(Run);
         }
 
         private async Task Run()
         {
             HTTPResponse response = null;
-            Exception error = null;
             try
             {
                 HttpRequestMessage message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, uri);
@@ -77,20 +66,11 @@ namespace BestHTTP
                     response = new HTTPResponse((int)answer.StatusCode, await answer.Content.ReadAsByteArrayAsync());
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                error = ex;
+                // No answer: the callback gets null.
             }
-
-            PlayerLoop.QueueOnMainThread(() =>
-            {
-                Exception = error;
-                State = error == null ? HTTPRequestStates.Finished : HTTPRequestStates.Error;
-                if (callback != null)
-                {
-                    callback(this, response);
-                }
-            });
+            PlayerLoop.QueueOnMainThread(() => callback(this, response));
         }
     }
 }

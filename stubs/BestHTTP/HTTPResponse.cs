@@ -1,4 +1,4 @@
-// Stand-in for BestHTTP's HTTPResponse: the status and body of an answered request.
+// Stand-in for BestHTTP's HTTPResponse: whether an answered request succeeded, and its body.
 using System.Text;
 
 namespace BestHTTP
@@ -7,19 +7,14 @@ namespace BestHTTP
     {
         public HTTPResponse(int statusCode, byte[] data)
         {
-            StatusCode = statusCode;
+            IsSuccess = statusCode >= 200 && statusCode < 300;
             Data = data;
         }
-
-        public int StatusCode { get; private set; }
 
         /// <summary>
         /// True for the 2xx status codes.
         /// </summary>
-        public bool IsSuccess
-        {
-            get { return StatusCode >= 200 && StatusCode < 300; }
-        }
+        public bool IsSuccess { get; private set; }
 
         public byte[] Data { get; private set; }
 

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening) with its UI module: tweens and sequences that move a value
-// over their duration as the player loop runs frames (scaled time unless SetUpdate(true)),
-// with SetDelay, SetEase, From, OnComplete, Kill and Complete/DOComplete.
+// over their duration as the player loop runs frames (scaled time), with SetDelay, From,
+// OnComplete and DOComplete.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,31 +9,21 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack }
-
     public abstract class Tween
     {
         internal object target;
         internal float delay, duration, elapsed = -1f;
-        internal Ease ease;
-        internal bool independentUpdate, nested, started, completed, killed;
+        // Eased by OutQuad (DOTween's default) unless linear.
+        internal bool linear, nested, started, completed;
         internal TweenCallback onComplete;
         internal readonly int createdFrame = Time.frameCount;
 
         internal float Span { get { return delay + duration; } }
 
-        public void Kill(bool complete = false)
-        {
-            if (killed) return;
-            if (complete) Complete();
-            killed = true;
-            DOTween.tweens.Remove(this);
-        }
-
         // Jumps to the end value and fires OnComplete.
-        public void Complete()
+        internal void Complete()
         {
-            if (!killed && !completed) Goto(Span);
+            if (!completed) Goto(Span);
         }
 
         // The start value is taken when the delay is over; OnComplete fires on reaching the end.
@@ -42,7 +32,8 @@ namespace DG.Tweening
             elapsed = Math.Min(time, Span);
             if (elapsed < delay || completed) return;
             if (!started) { started = true; Startup(); }
-            Render(duration > 0f ? DOTween.Evaluate(ease, (elapsed - delay) / duration) : 1f);
+            float p = duration > 0f ? (elapsed - delay) / duration : 1f;
+            Render(linear ? p : p * (2f - p));
             if (elapsed < Span) return;
             completed = true;
             if (!nested) DOTween.tweens.Remove(this);
@@ -58,45 +49,36 @@ namespace DG.Tweening
         internal Action startup, makeFrom;
         internal Action<float> render;
 
-        internal Tweener() { ease = DOTween.defaultEaseType; }
-
         internal override void Startup() { startup(); }
         internal override void Render(float position) { render(position); }
     }
 
-    // A timeline of tweens: Append puts one after the others, Join starts one with the last
-    // appended, AppendInterval adds a pause. Its own ease is Linear unless set.
+    // A timeline of tweens, each appended one after the others; it runs linearly.
     public sealed class Sequence : Tween
     {
         readonly List<(float at, Tween tween)> items = new List<(float, Tween)>();
-        float lastAt;
 
-        internal Sequence() { ease = Ease.Linear; }
+        internal Sequence() { linear = true; }
 
-        public Sequence Append(Tween t) { lastAt = duration; return Add(lastAt, t); }
-        public Sequence Join(Tween t) { return Add(lastAt, t); }
-        public Sequence AppendInterval(float interval) { lastAt = duration; duration += interval; return this; }
-
-        Sequence Add(float at, Tween t)
+        public Sequence Append(Tween t)
         {
             t.nested = true;
             DOTween.tweens.Remove(t);
-            items.Add((at, t));
-            duration = Math.Max(duration, at + t.Span);
+            items.Add((duration, t));
+            duration += t.Span;
             return this;
         }
 
         internal override void Render(float position)
         {
             float local = position * duration;
-            foreach (var item in items) if (!item.tween.killed) item.tween.Goto(local - item.at);
+            foreach (var item in items) item.tween.Goto(local - item.at);
         }
     }
 
     public static class DOTween
     {
         internal static readonly List<Tween> tweens = new List<Tween>();
-        internal const Ease defaultEaseType = Ease.OutQuad;
 
         public static Sequence Sequence() { return Add(new Sequence()); }
 
@@ -107,42 +89,19 @@ namespace DG.Tweening
         }
 
         // Called by the player loop each frame; a tween made during a frame starts moving in the next.
-        internal static void Step(float deltaTime, float unscaledDeltaTime)
+        internal static void Step(float deltaTime)
         {
             foreach (Tween t in tweens.ToArray())
-                if (!t.killed && t.createdFrame < Time.frameCount)
-                    t.Goto(Math.Max(t.elapsed, 0f) + (t.independentUpdate ? unscaledDeltaTime : deltaTime));
+                if (t.createdFrame < Time.frameCount) t.Goto(Math.Max(t.elapsed, 0f) + deltaTime);
         }
 
-        internal static int Complete(object target)
+        internal static void Complete(object target)
         {
-            int count = 0;
             foreach (Tween t in tweens.ToArray())
-                if (ReferenceEquals(t.target, target) && !t.completed) { t.Complete(); count++; }
-            return count;
+                if (ReferenceEquals(t.target, target)) t.Complete();
         }
 
         internal static void Clear() { tweens.Clear(); }
-
-        internal static float Evaluate(Ease ease, float p)
-        {
-            const float back = 1.70158f;
-            switch (ease)
-            {
-                case Ease.Linear: return p;
-                case Ease.InSine: return 1f - (float)Math.Cos(p * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(p * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * p) - 1f) / 2f;
-                case Ease.InQuad: return p * p;
-                case Ease.InOutQuad: return p < 0.5f ? 2f * p * p : 1f - 2f * (1f - p) * (1f - p);
-                case Ease.InCubic: return p * p * p;
-                case Ease.OutCubic: return 1f - (1f - p) * (1f - p) * (1f - p);
-                case Ease.InOutCubic: return p < 0.5f ? 4f * p * p * p : 1f - 4f * (1f - p) * (1f - p) * (1f - p);
-                case Ease.InBack: return (back + 1f) * p * p * p - back * p * p;
-                case Ease.OutBack: return 1f + (back + 1f) * (p - 1f) * (p - 1f) * (p - 1f) + back * (p - 1f) * (p - 1f);
-                default: return p * (2f - p);
-            }
-        }
 
         // A tween of one value from where it is when the tween starts to the end value.
         internal static Tweener To<T>(object target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> lerp)
@@ -160,8 +119,6 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (!t.started) t.delay = delay; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independentUpdate = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
         // The target jumps to the given value at once and the tween goes back to where it was.
@@ -184,13 +141,15 @@ namespace DG.Tweening
 
         // Scales out by punch and springs back to the start scale, vibrato times; elasticity
         // (0..1) is how far it swings back past the start.
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)
         {
-            return DOTween.To(target, () => target.localScale, v => target.localScale = v, Vector3.zero, duration, (start, end, p) =>
+            Tweener t = DOTween.To(target, () => target.localScale, v => target.localScale = v, Vector3.zero, duration, (start, end, p) =>
             {
                 float wave = (float)Math.Sin(p * Math.PI * vibrato);
                 return start + punch * ((1f - p) * (wave >= 0f ? wave : wave * Mathf.Clamp01(elasticity)));
-            }).SetEase(Ease.Linear);
+            });
+            t.linear = true;
+            return t;
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
@@ -215,6 +174,6 @@ namespace DG.Tweening
         }
 
         // Completes the tweens of this target: each jumps to its end and fires OnComplete.
-        public static int DOComplete(this Component target, bool withCallbacks = false) { return DOTween.Complete(target); }
+        public static void DOComplete(this Component target) { DOTween.Complete(target); }
     }
 }

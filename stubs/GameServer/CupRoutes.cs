@@ -34,9 +34,9 @@ namespace GameServer
                 ["CupPoolId"] = pool,
                 ["Name"] = cup["Name"],
                 ["Participated"] = EventRoutes.Joined(store, pool).Contains(playerId),
-                ["CoinPrizes"] = cup["CoinPrizes"],
-                ["LeaguePointPrizes"] = cup["LeaguePointPrizes"],
-                ["ExperiencePrizes"] = cup["ExperiencePrizes"],
+                ["CoinPrizes"] = new JArray(store.Numbers("CupRewardCoins").Select(prize => (int)prize)),
+                ["LeaguePointPrizes"] = new JArray(store.Numbers("CupRewardLeaguePoints").Select(prize => (int)prize)),
+                ["ExperiencePrizes"] = new JArray(store.Numbers("CupRewardExperiences").Select(prize => (int)prize)),
                 ["MapPreviews"] = new JArray(cup["Maps"].Select(map => MapRoutes.Preview(store, (JObject)map, playerId, HighscoreRoutes.CUP, pool))),
                 ["Expired"] = left <= TimeSpan.Zero,
                 ["TimeLeft"] = left > TimeSpan.Zero ? left : TimeSpan.Zero

@@ -1,5 +1,5 @@
-// Part of the RaceCentral backend stand-in: the event of the data file, running LengthHours from
-// the server's start, its pool's players and their results.
+// Part of the RaceCentral backend stand-in: the event of the data file, running the config's
+// EventLengthHours from the server's start, its pool's players and their results.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,21 +20,24 @@ namespace GameServer
             JObject ev = (JObject)store.Data["Event"];
             server.Map("GET", "event", request => Preview(store, ev, (string)request.RequirePlayer()["Id"]));
             server.Map("POST", "event/join", request => Join(store, request, ev["EventId"], ev["EventPoolId"]));
-            server.Map("GET", "event/stats", request => new JObject
-            {
-                ["Participants"] = Joined(store, request.Require("eventPoolId")).Count,
-                ["TopScores"] = new JArray(HighscoreRoutes.Runs(store, HighscoreRoutes.EVENT, null, request.Query["eventPoolId"]).OrderBy(r => (float)r["Total"]).Take(TOP_SCORES).Select(r => r.DeepClone()))
-            });
+            server.Map("GET", "event/stats", request => Statistics(store, request.Require("eventPoolId")));
         }
 
         public static HashSet<string> Joined(Store store, string pool)
         {
-            HashSet<string> players;
-            if (!store.Joined.TryGetValue(pool, out players))
+            return Store.Set(store.Joined, pool);
+        }
+
+        /// <summary>
+        /// EventStatistics of the pool: how many joined it and its best runs.
+        /// </summary>
+        private static JObject Statistics(Store store, string pool)
+        {
+            return new JObject
             {
-                players = store.Joined[pool] = new HashSet<string>();
-            }
-            return players;
+                ["Participants"] = Joined(store, pool).Count,
+                ["TopScores"] = new JArray(HighscoreRoutes.Runs(store, HighscoreRoutes.EVENT, null, pool).OrderBy(r => (float)r["Total"]).Take(TOP_SCORES).Select(r => r.DeepClone()))
+            };
         }
 
         /// <summary>
@@ -53,11 +56,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// EventPreview for the player (its pool only once joined), null once the event is over.
+        /// EventPreview for the player (its pool only once joined), null once the event is over:
+        /// it runs the config's EventLengthHours, a session EventSessionLengthSeconds.
         /// </summary>
         private static object Preview(Store store, JObject ev, string playerId)
         {
-            TimeSpan left = store.Started.AddHours((double)ev["LengthHours"]) - DateTime.UtcNow;
+            TimeSpan left = store.Started.AddHours((double)store.Config["EventLengthHours"]) - DateTime.UtcNow;
             bool joined = Joined(store, (string)ev["EventPoolId"]).Contains(playerId);
             return left <= TimeSpan.Zero ? null : new JObject
             {
@@ -65,7 +69,7 @@ namespace GameServer
                 ["EventPoolId"] = joined ? ev["EventPoolId"] : null,
                 ["MapPreview"] = MapRoutes.Preview(store, (JObject)ev["Map"], playerId, HighscoreRoutes.EVENT, (string)ev["EventPoolId"]),
                 ["Name"] = ev["Name"],
-                ["SessionLengthSeconds"] = ev["SessionLengthSeconds"],
+                ["SessionLengthSeconds"] = store.Config["EventSessionLengthSeconds"],
                 ["VehicleData"] = ev["VehicleData"],
                 ["Participated"] = joined,
                 ["TimeLeft"] = left
@@ -109,8 +113,8 @@ namespace GameServer
         /// </summary>
         private static int Prize(Store store, string key, int place)
         {
-            string[] values = ((string)store.Config[key]).Split(',');
-            return place <= values.Length ? int.Parse(values[place - 1]) : 0;
+            float[] values = store.Numbers(key);
+            return place <= values.Length ? (int)values[place - 1] : 0;
         }
     }
 }

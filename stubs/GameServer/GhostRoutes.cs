@@ -104,9 +104,7 @@ namespace GameServer
 
         private static int ScoreType(ApiRequest request)
         {
-            string type = request.Require("scoreType");
-            int number = Array.IndexOf(SCORE_TYPES, type);
-            return number >= 0 ? number : int.Parse(type);
+            return Array.IndexOf(SCORE_TYPES, request.Require("scoreType"));
         }
 
         private static int Count(ApiRequest request)

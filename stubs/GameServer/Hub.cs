@@ -11,6 +11,8 @@ namespace GameServer
 {
     public class Hub
     {
+        private static readonly string[] STATS = { "Coins", "Tickets", "Experience", "LeaguePoints" };
+
         /// <summary>
         /// How long a poll waits for a message before it answers an empty array.
         /// </summary>
@@ -56,6 +58,19 @@ namespace GameServer
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Adds the change's stats (Coins, Tickets, Experience, LeaguePoints; a missing one is 0)
+        /// to the player and pushes the player ("PlayerUpdated").
+        /// </summary>
+        public void Credit(JObject player, JObject change)
+        {
+            foreach (string stat in STATS)
+            {
+                player[stat] = (int)player[stat] + (int)(change[stat] ?? 0);
+            }
+            Send((string)player["Id"], "PlayerUpdated", player);
         }
 
         private object Connect(ApiRequest request)
@@ -112,11 +127,11 @@ namespace GameServer
             HubConnection connection = Find(request);
             string method = (string)request.Body["M"];
             Action<JObject, JArray> hubMethod;
-            if (method == null || !methods.TryGetValue(method, out hubMethod))
+            if (!methods.TryGetValue(method, out hubMethod))
             {
                 throw new ApiException(404, "No hub method " + method + ".");
             }
-            hubMethod(server.Store.FindPlayer(connection.PlayerId), (JArray)request.Body["A"] ?? new JArray());
+            hubMethod(server.Store.FindPlayer(connection.PlayerId), (JArray)request.Body["A"]);
             return true;
         }
 
@@ -131,26 +146,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Arguments: the StatsTransaction and its StatsChangeType. The deltas are added to the
-        /// stored player, who is then pushed ("PlayerUpdated"), followed by the confirmation with
-        /// the transaction's id ("StatsUpdated").
+        /// Arguments: the StatsTransaction and its StatsChangeType. The deltas are credited to the
+        /// stored player, followed by the confirmation with the transaction's id ("StatsUpdated").
         /// </summary>
         private void UpdateStats(JObject player, JArray args)
         {
             JObject transaction = (JObject)args[0];
-            foreach (string stat in new[] { "Coins", "Tickets", "Experience", "LeaguePoints" })
-            {
-                player[stat] = (int)player[stat] + (int)transaction[stat];
-            }
-            server.Store.StatsChanges.Add(new JObject
-            {
-                ["PlayerId"] = player["Id"],
-                ["Transaction"] = transaction,
-                ["ChangeType"] = args.Count > 1 ? args[1] : null
-            });
-            string id = (string)player["Id"];
-            Send(id, "PlayerUpdated", player);
-            Send(id, "StatsUpdated", (string)transaction["Id"]);
+            server.Store.StatsChanges.Add(new JObject { ["PlayerId"] = player["Id"], ["Transaction"] = transaction, ["ChangeType"] = args[1] });
+            Credit(player, transaction);
+            Send((string)player["Id"], "StatsUpdated", (string)transaction["Id"]);
         }
 
         /// <summary>
@@ -158,10 +162,7 @@ namespace GameServer
         /// </summary>
         private void ResetStats(JObject player, JArray args)
         {
-            player["Coins"] = server.Store.Config["StartCoins"];
-            player["Tickets"] = server.Store.Config["StartTickets"];
-            player["Experience"] = 0;
-            player["LeaguePoints"] = 0;
+            server.Store.ResetStats(player);
             Send((string)player["Id"], "PlayerUpdated", player);
         }
     }

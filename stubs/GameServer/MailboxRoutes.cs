@@ -7,8 +7,6 @@ namespace GameServer
 {
     public static class MailboxRoutes
     {
-        private static readonly string[] STATS = { "Coins", "Tickets", "Experience", "LeaguePoints" };
-
         public static void Register(Server server)
         {
             Store store = server.Store;
@@ -34,8 +32,7 @@ namespace GameServer
         {
             ProfileRoutes.Get(store, playerId);
             JObject mailbox = (JObject)Mailbox(store, playerId).DeepClone();
-            mailbox["MyTracksRewards"] = new JArray(store.Tracks.Where(t => t.Key.StartsWith(playerId + "/") && (int)t.Value["RewardData"]["Coins"] > 0)
-                .Select(t => t.Value["RewardData"].DeepClone()));
+            mailbox["MyTracksRewards"] = new JArray(store.TracksOf(playerId).Where(t => (int)t["RewardData"]["Coins"] > 0).Select(t => t["RewardData"].DeepClone()));
             return mailbox;
         }
 
@@ -53,7 +50,7 @@ namespace GameServer
                 throw new ApiException(404, "No reward " + request.Body["FirstItem"] + ".");
             }
             result.Remove();
-            Credit(server, player, (JObject)result["RewardData"]);
+            server.Hub.Credit(player, (JObject)result["RewardData"]);
             return request.Body["FirstItem"];
         }
 
@@ -64,28 +61,15 @@ namespace GameServer
         private static object ClaimTrack(Server server, ApiRequest request)
         {
             JObject player = request.RequirePlayer();
-            JObject track = server.Store.Tracks.Where(t => t.Key.StartsWith(player["Id"] + "/")).Select(t => t.Value)
-                .FirstOrDefault(t => (string)t["MapData"]["Id"] == (string)request.Body["FirstItem"]);
+            JObject track = server.Store.TracksOf((string)player["Id"]).FirstOrDefault(t => (string)t["MapData"]["Id"] == (string)request.Body["FirstItem"]);
             if (track == null)
             {
                 throw new ApiException(404, "No track of the player with map " + request.Body["FirstItem"] + ".");
             }
             JObject reward = (JObject)track["RewardData"].DeepClone();
             track["RewardData"]["Coins"] = 0;
-            Credit(server, player, reward);
+            server.Hub.Credit(player, reward);
             return reward;
-        }
-
-        /// <summary>
-        /// Adds the reward's stats to the player and pushes the player over the hub.
-        /// </summary>
-        private static void Credit(Server server, JObject player, JObject reward)
-        {
-            foreach (string stat in STATS)
-            {
-                player[stat] = (int)player[stat] + (int)(reward[stat] ?? 0);
-            }
-            server.Hub.Send((string)player["Id"], "PlayerUpdated", player);
         }
     }
 }

@@ -22,12 +22,7 @@ namespace GameServer
 
         public static JObject Get(Store store, string mapId)
         {
-            JObject map;
-            if (mapId == null || !store.Maps.TryGetValue(mapId, out map))
-            {
-                throw new ApiException(404, "No map " + mapId + ".");
-            }
-            return map;
+            return Store.Find(store.Maps, mapId, "map");
         }
 
         /// <summary>
@@ -71,7 +66,6 @@ namespace GameServer
             bool lapImproved, totalImproved;
             JObject run = HighscoreRoutes.Keep(store, player, (JObject)request.Body["Highscore"], HighscoreRoutes.LEAGUE, out lapImproved, out totalImproved);
             GhostRoutes.Keep(store, run, (JObject)request.Body["GhostCarData"]);
-            Sync(store, playerId);
             return map;
         }
 
@@ -87,16 +81,7 @@ namespace GameServer
                 return null;
             }
             store.Tracks.Remove(playerId + "/" + slot);
-            Sync(store, playerId);
             return track["MapData"];
-        }
-
-        /// <summary>
-        /// The player's maps sent back on login are those its slots hold.
-        /// </summary>
-        private static void Sync(Store store, string playerId)
-        {
-            store.PlayerMaps[playerId] = store.Tracks.Where(t => t.Key.StartsWith(playerId + "/")).Select(t => (JObject)t.Value["MapData"]).ToList();
         }
 
         /// <summary>
@@ -151,12 +136,7 @@ namespace GameServer
 
         public static HashSet<string> Voters(Store store, string mapId)
         {
-            HashSet<string> voters;
-            if (!store.Votes.TryGetValue(mapId, out voters))
-            {
-                voters = store.Votes[mapId] = new HashSet<string>();
-            }
-            return voters;
+            return Store.Set(store.Votes, mapId);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-// Part of the RaceCentral backend stand-in: the login and the player paths.
-using System.Collections.Generic;
+// Part of the RaceCentral backend stand-in: the login.
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -18,25 +18,17 @@ namespace GameServer
         /// </summary>
         private static object Login(Store store, ApiRequest request)
         {
-            string deviceId = request.Body == null ? null : (string)request.Body["UniqueId"];
-            if (string.IsNullOrEmpty(deviceId))
-            {
-                throw new ApiException(400, "UniqueId is missing.");
-            }
-            JObject player = store.LoginDevice(deviceId);
+            JObject player = store.LoginDevice((string)request.Body["UniqueId"]);
             string id = (string)player["Id"];
-
             int changes;
             store.NicknameChanges.TryGetValue(id, out changes);
-            List<JObject> maps;
-            store.PlayerMaps.TryGetValue(id, out maps);
 
             return new JObject
             {
                 ["Player"] = player.DeepClone(),
                 ["LevelCaps"] = store.Data["LevelCaps"],
                 ["LeagueRankCaps"] = store.Data["LeagueRankCaps"],
-                ["Maps"] = new JArray(maps ?? new List<JObject>()),
+                ["Maps"] = new JArray(store.TracksOf(id).Select(track => track["MapData"])),
                 ["RaceCentralConfig"] = store.Config,
                 ["IsNicknameChangeAllowed"] = changes < (int)store.Config["NickNameChangesAllowed"]
             };

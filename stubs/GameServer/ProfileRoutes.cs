@@ -34,12 +34,7 @@ namespace GameServer
 
         public static JObject Get(Store store, string id)
         {
-            JObject player = store.FindPlayer(id);
-            if (player == null)
-            {
-                throw new ApiException(404, "No player " + id + ".");
-            }
-            return player;
+            return Store.Find(store.Players, id, "player");
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ namespace GameServer
         public const string PLAYER_HEADER = "X-Player-Id";
 
         private readonly HttpListener listener = new HttpListener();
+        private readonly int port;
         private readonly Dictionary<string, Func<ApiRequest, object>> routes = new Dictionary<string, Func<ApiRequest, object>>();
 
         /// <summary>
@@ -29,7 +30,7 @@ namespace GameServer
 
         private Server(int port)
         {
-            Port = port;
+            this.port = port;
             Store = new Store();
             Hub = new Hub(this);
             PlayerRoutes.Register(this);
@@ -47,11 +48,9 @@ namespace GameServer
             TeamRoutes.Register(this);
         }
 
-        public int Port { get; private set; }
-
         public string Address
         {
-            get { return "http://127.0.0.1:" + Port + "/"; }
+            get { return "http://127.0.0.1:" + port + "/"; }
         }
 
         public Store Store { get; private set; }
@@ -70,7 +69,6 @@ namespace GameServer
         {
             Server server = new Server(port);
             server.listener.Prefixes.Add(server.Address);
-            server.listener.Prefixes.Add("http://localhost:" + port + "/");
             server.listener.Start();
             Task.Run(server.Listen);
             return server;

@@ -3,6 +3,7 @@
 // assembly; everything else is what the requests created.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -11,7 +12,7 @@ namespace GameServer
 {
     public class Store
     {
-        public const string DATA_FILE = "ServerData.json";
+        private const string DATA_FILE = "ServerData.json";
 
         public Store()
         {
@@ -51,11 +52,6 @@ namespace GameServer
         /// config's NickNameChangesAllowed.
         /// </summary>
         public Dictionary<string, int> NicknameChanges { get; } = new Dictionary<string, int>();
-
-        /// <summary>
-        /// Each player's published maps (MapData), sent back on login.
-        /// </summary>
-        public Dictionary<string, List<JObject>> PlayerMaps { get; } = new Dictionary<string, List<JObject>>();
 
         /// <summary>
         /// Every stats change the hub applied: PlayerId, Transaction and ChangeType.
@@ -112,6 +108,32 @@ namespace GameServer
         public List<JObject> Tours { get; } = new List<JObject>();
         public List<JToken> Errors { get; } = new List<JToken>();
 
+        /// <summary>
+        /// The item under the id; answers 404 when there is none.
+        /// </summary>
+        public static JObject Find(Dictionary<string, JObject> items, string id, string what)
+        {
+            JObject item;
+            if (id == null || !items.TryGetValue(id, out item))
+            {
+                throw new ApiException(404, "No " + what + " " + id + ".");
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// The set under the key, added empty the first time.
+        /// </summary>
+        public static HashSet<string> Set(Dictionary<string, HashSet<string>> sets, string key)
+        {
+            HashSet<string> set;
+            if (!sets.TryGetValue(key, out set))
+            {
+                set = sets[key] = new HashSet<string>();
+            }
+            return set;
+        }
+
         public JObject FindPlayer(string id)
         {
             JObject player;
@@ -119,8 +141,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player the device logged in as before, or a new one with the config's start coins
-        /// and tickets.
+        /// The player the device logged in as before, or a new one with the start stats.
         /// </summary>
         public JObject LoginDevice(string deviceId)
         {
@@ -130,18 +151,38 @@ namespace GameServer
                 return Players[id];
             }
             id = Guid.NewGuid().ToString();
-            JObject player = new JObject
-            {
-                ["Id"] = id,
-                ["Nickname"] = "Racer" + (Players.Count + 1),
-                ["LeaguePoints"] = 0,
-                ["Coins"] = Config["StartCoins"],
-                ["Tickets"] = Config["StartTickets"],
-                ["Experience"] = 0
-            };
+            JObject player = new JObject { ["Id"] = id, ["Nickname"] = "Racer" + (Players.Count + 1) };
+            ResetStats(player);
             Players[id] = player;
             Devices[deviceId] = id;
             return player;
+        }
+
+        /// <summary>
+        /// Puts the player's stats at the start values: the config's start coins and tickets.
+        /// </summary>
+        public void ResetStats(JObject player)
+        {
+            player["LeaguePoints"] = 0;
+            player["Coins"] = Config["StartCoins"];
+            player["Tickets"] = Config["StartTickets"];
+            player["Experience"] = 0;
+        }
+
+        /// <summary>
+        /// The track slots (MyTrack) the player's id keys.
+        /// </summary>
+        public IEnumerable<JObject> TracksOf(string playerId)
+        {
+            return Tracks.Where(t => t.Key.StartsWith(playerId + "/")).Select(t => t.Value);
+        }
+
+        /// <summary>
+        /// A comma-separated list of the config as numbers.
+        /// </summary>
+        public float[] Numbers(string key)
+        {
+            return ((string)Config[key]).Split(',').Select(value => float.Parse(value, CultureInfo.InvariantCulture)).ToArray();
         }
     }
 }

@@ -30,12 +30,7 @@ namespace GameServer
 
         private static JObject Find(Store store, string teamId)
         {
-            JObject team;
-            if (teamId == null || !store.Teams.TryGetValue(teamId, out team))
-            {
-                throw new ApiException(404, "No team " + teamId + ".");
-            }
-            return team;
+            return Store.Find(store.Teams, teamId, "team");
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 // Part of the RaceCentral backend stand-in: tours, drawn from every known map but the player's own;
 // a tour run's tier comes from the map's TargetTime and the config's TourTimeMultipliers.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -33,8 +32,7 @@ namespace GameServer
             {
                 return null;
             }
-            float[] multipliers = ((string)store.Config["TourTimeMultipliers"]).Split(',').Select(m => float.Parse(m, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-            return Math.Min(3, multipliers.TakeWhile(m => lap >= (float)map["TargetTime"] * m).Count());
+            return Math.Min(3, store.Numbers("TourTimeMultipliers").TakeWhile(m => lap >= (float)map["TargetTime"] * m).Count());
         }
 
         /// <summary>

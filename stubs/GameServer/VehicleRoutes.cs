@@ -45,12 +45,7 @@ namespace GameServer
 
         private static HashSet<string> Garage(Store store, JObject player)
         {
-            HashSet<string> garage;
-            if (!store.Garages.TryGetValue((string)player["Id"], out garage))
-            {
-                garage = store.Garages[(string)player["Id"]] = new HashSet<string>();
-            }
-            return garage;
+            return Store.Set(store.Garages, (string)player["Id"]);
         }
     }
 }

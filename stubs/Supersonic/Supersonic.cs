@@ -5,65 +5,51 @@ public static class Supersonic
 {
     public static class Agent
     {
-        static bool started;
-        static bool initialized;
-        static bool videoAvailable;
-        static bool showing;
+        static bool started, initialized, videoAvailable, showing;
 
-        /// <summary>The user id the rewarded video was last initialised with.</summary>
+        // The user id the rewarded video was last initialised with.
         public static string UserId { get; private set; }
 
-        public static void start()
-        {
-            started = true;
-        }
+        public static void start() { started = true; }
 
-        /// <summary>Raises the init success event, or the fail event when start() was not called or a key is empty.</summary>
+        // Raises the init success event, or the fail event when start() was not called or a key is empty.
         public static void initRewardedVideo(string appKey, string userId)
         {
             UserId = userId;
             initialized = started && !string.IsNullOrEmpty(appKey) && !string.IsNullOrEmpty(userId);
-            if (initialized)
-                SupersonicEvents.RaiseInitSuccess();
-            else
-                SupersonicEvents.RaiseInitFail(new SupersonicError(started ? "Missing app key or user id" : "Agent not started"));
+            if (initialized) SupersonicEvents.RaiseInitSuccess();
+            else SupersonicEvents.RaiseInitFail(new SupersonicError());
         }
 
-        public static bool isRewardedVideoAvailable()
-        {
-            return initialized && videoAvailable;
-        }
+        public static bool isRewardedVideoAvailable() { return initialized && videoAvailable; }
 
-        /// <summary>Opens the available video (consuming it); does nothing when none is available.</summary>
+        // Opens the available video (consuming it); does nothing when none is available.
         public static void showRewardedVideo()
         {
-            if (!isRewardedVideoAvailable())
-                return;
+            if (!isRewardedVideoAvailable()) return;
             showing = true;
             SetVideoAvailable(false);
             SupersonicEvents.RaiseAdOpened();
             SupersonicEvents.RaiseVideoStart();
         }
 
-        /// <summary>Test hook: makes a video available or not, as the ad network would.</summary>
+        // Test hook: makes a video available or not, as the ad network would.
         public static void SetVideoAvailable(bool available)
         {
             bool changed = videoAvailable != available;
             videoAvailable = available;
-            if (changed && initialized && SupersonicConfig.Instance.ClientSideCallbacks)
-                SupersonicEvents.RaiseAvailabilityChanged(available);
+            if (changed && initialized && SupersonicConfig.Instance.ClientSideCallbacks) SupersonicEvents.RaiseAvailabilityChanged(available);
         }
 
-        /// <summary>Test hook: ends the shown video; watched to the end, it is rewarded before it closes.</summary>
+        // Test hook: ends the shown video; watched to the end, it is rewarded before it closes.
         public static void CloseVideo(bool watchedToEnd)
         {
-            if (!showing)
-                return;
+            if (!showing) return;
             showing = false;
             if (watchedToEnd)
             {
                 SupersonicEvents.RaiseVideoEnd();
-                SupersonicEvents.RaiseRewarded(new SupersonicPlacement("DefaultRewardedVideo"));
+                SupersonicEvents.RaiseRewarded(new SupersonicPlacement());
             }
             SupersonicEvents.RaiseAdClosed();
         }

@@ -5,9 +5,6 @@ public class SupersonicConfig
 
     internal bool ClientSideCallbacks { get; private set; }
 
-    /// <summary>When true, availability changes are raised through SupersonicEvents.onVideoAvailabilityChangedEvent.</summary>
-    public void setClientSideCallbacks(bool enabled)
-    {
-        ClientSideCallbacks = enabled;
-    }
+    // When true, availability changes are raised through SupersonicEvents.onVideoAvailabilityChangedEvent.
+    public void setClientSideCallbacks(bool enabled) { ClientSideCallbacks = enabled; }
 }

@@ -23,32 +23,8 @@ public static class SupersonicEvents
     internal static void RaiseVideoEnd() { onVideoEndEvent?.Invoke(); }
 }
 
-public class SupersonicError
-{
-    readonly string description;
+// The error and placement objects are only passed to the game's handlers, which read nothing
+// from them.
+public class SupersonicError { }
 
-    public SupersonicError(string description)
-    {
-        this.description = description;
-    }
-
-    public override string ToString()
-    {
-        return description;
-    }
-}
-
-public class SupersonicPlacement
-{
-    readonly string name;
-
-    public SupersonicPlacement(string name)
-    {
-        this.name = name;
-    }
-
-    public override string ToString()
-    {
-        return name;
-    }
-}
+public class SupersonicPlacement { }

@@ -11,8 +11,7 @@ namespace UnityEngine
         English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic,
         Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
         Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hindi,
-        Hugarian = Hungarian
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hindi
     }
 
     public static class Application

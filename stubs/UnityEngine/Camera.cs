@@ -25,7 +25,7 @@ namespace UnityEngine
         }
 
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-        public float aspect { get { Rect p = pixelRect; return p.height == 0f ? 1f : p.width / p.height; } }
+        public float aspect { get { Rect p = pixelRect; return p.width / p.height; } }
 
         // x/y in pixels, z the distance in front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)

@@ -1,12 +1,10 @@
 // Stand-in for Unity's built-in components and assets that src/ touches: renderers and
-// materials, sprites and fonts, 2D colliders and bodies, Animator, CanvasGroup, ParticleSystem.
+// materials, sprites and fonts, 2D colliders and bodies, Animator, CanvasGroup.
 // Nothing is drawn or simulated; each keeps the state the game sets, and the drawing calls
 // record what was asked.
 namespace UnityEngine
 {
-    public class Material : Object
-    {
-    }
+    public class Material : Object { }
 
     public class Sprite : Object { }
 
@@ -15,9 +13,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        // One material per renderer here, so material and sharedMaterial are the same.
-        public Material sharedMaterial;
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        public Material material;
     }
 
     public class MeshRenderer : Renderer { }
@@ -47,13 +43,5 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public bool blocksRaycasts = true;
-    }
-
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 }

@@ -1,28 +1,18 @@
 // Stand-in for UnityEngine.GUI (immediate-mode buttons) and Gizmos. Nothing is drawn: GUI.Button
-// records its label and returns true once for a label the host pressed; Gizmos record the
-// spheres asked for.
+// answers from the mouse the host sets; Gizmos record the spheres asked for.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class GUI
     {
-        static readonly HashSet<string> presses = new HashSet<string>();
-
-        // Labels of the buttons drawn in this frame's OnGUI.
-        public static List<string> Buttons { get; } = new List<string>();
-
-        // Host side: the next GUI.Button with this label returns true.
-        public static void Press(string text) { presses.Add(text); }
-
+        // Clicked when the left button is released over it in this frame; GUI's y runs down from
+        // the top of the screen.
         public static bool Button(Rect position, string text)
         {
-            Buttons.Add(text);
-            return presses.Remove(text);
+            float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+            return Input.GetMouseButtonUp(0) && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
         }
-
-        internal static void BeginFrame() { Buttons.Clear(); }
-        internal static void Clear() { Buttons.Clear(); presses.Clear(); Gizmos.Clear(); }
     }
 
     public static class Gizmos

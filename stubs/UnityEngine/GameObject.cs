@@ -12,16 +12,8 @@ namespace UnityEngine
         [NonSerialized] internal int sceneHandle;
 
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
-        {
-            foreach (Type type in components)
-                if (type != typeof(Transform) && type != typeof(RectTransform)) AddComponent(type);
-        }
 
         internal GameObject(string name, bool rectTransform)
         {
@@ -98,12 +90,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var found = new List<T>();
@@ -111,25 +97,25 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Self first, then the children depth first; inactive objects only when asked.
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        // Self first, then the children depth first; inactive objects are skipped.
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found);
+            Collect(this, found);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+        static void Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             foreach (Component c in go.components) if (c is T t && !c.destroyed) found.Add(t);
-            foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, found);
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, found);
         }
 
         // Calls the method on every MonoBehaviour of the object (the host uses it for the mouse

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (coroutines, Invoke) and the
-// yield instructions (Coroutine, WaitForSeconds, WaitForSecondsRealtime, CustomYieldInstruction).
+// yield instructions (Coroutine, WaitForSeconds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,10 +16,8 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -60,18 +58,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray()) if (co.routine == routine) StopCoroutine(co);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines) co.done = true;
@@ -92,29 +78,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-
-    // A running coroutine: a stack of routines (a yielded IEnumerator runs nested) and what the
-    // top one waits for.
+    // A running coroutine and when it may go on.
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        object waitFor;
+        readonly MonoBehaviour owner;
+        readonly IEnumerator routine;
         float resumeAt;
         int stepFrame;
         internal bool done;
@@ -123,36 +91,20 @@ namespace UnityEngine
         {
             this.owner = owner;
             this.routine = routine;
-            stack.Push(routine);
         }
 
-        // yield null resumes in the next frame; WaitForSeconds after the scaled time has passed;
-        // a Coroutine or AsyncOperation when it is done.
-        internal bool Ready
-        {
-            get
-            {
-                if (done || stepFrame == Time.frameCount) return false;
-                if (waitFor is WaitForSeconds) return Time.time >= resumeAt;
-                if (waitFor is Coroutine other) return other.done;
-                if (waitFor is AsyncOperation op) return op.isDone;
-                return true;
-            }
-        }
+        // yield null resumes in the next frame; WaitForSeconds after the scaled time has passed.
+        internal bool Ready { get { return !done && stepFrame != Time.frameCount && Time.time >= resumeAt; } }
 
         internal void Step()
         {
             stepFrame = Time.frameCount;
-            while (!done && stack.Count > 0)
+            bool more;
+            try { more = routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); more = false; }
+            if (more)
             {
-                IEnumerator top = stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); break; }
-                if (!more) { stack.Pop(); continue; }
-                waitFor = top.Current;
-                if (waitFor is IEnumerator nested) { stack.Push(nested); continue; }
-                if (waitFor is WaitForSeconds w) resumeAt = Time.time + w.seconds;
+                resumeAt = routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0f;
                 return;
             }
             done = true;

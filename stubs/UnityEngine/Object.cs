@@ -42,31 +42,22 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Clone(original, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, (position, rotation)); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, (position, rotation)); }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        // The object stays usable until the end of the frame (or until t seconds have passed).
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsAlive(obj)) PlayerLoop.QueueDestroy(obj, Time.time + t);
-        }
+        // The object stays usable until the end of the frame.
+        public static void Destroy(Object obj) { PlayerLoop.QueueDestroy(obj); }
 
         // Keeps the object's root (and so the whole hierarchy) through single scene loads.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (IsAlive(go)) go.transform.root.gameObject.sceneHandle = SceneManagement.SceneManager.DontDestroyHandle;
+            GameObject go = target as GameObject ?? ((Component)target).gameObject;
+            go.transform.root.gameObject.sceneHandle = SceneManagement.SceneManager.DontDestroyHandle;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in PlayerLoop.FindActive(type)) return o;
+            foreach (Object o in PlayerLoop.FindActive(typeof(T))) return (T)o;
             return null;
         }
 
@@ -79,7 +70,6 @@ namespace UnityEngine
 
         static Object Clone(Object original, (Vector3 pos, Quaternion rot)? place)
         {
-            if (!IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
             {
@@ -106,7 +96,6 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name, source.transform is RectTransform);
             go.tag = source.tag;
-            go.layer = source.layer;
             go.activeSelfField = source.activeSelfField;
             map[source] = go;
             map[source.transform] = go.transform;

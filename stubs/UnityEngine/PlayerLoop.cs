@@ -3,7 +3,6 @@
 // Unity's order, the coroutines, Invoke, the DOTween tweens, the main-thread queue and the
 // deferred Destroy. Reset gives a fresh world for each test.
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,7 +14,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly ConcurrentQueue<Action> mainThread = new ConcurrentQueue<Action>();
-        static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static bool inFrame;
@@ -57,12 +56,11 @@ namespace UnityEngine
                 foreach (MonoBehaviour m in scripts)
                     foreach (Coroutine co in m.coroutines.ToArray())
                         if (co.Ready && m.gameObject.activeInHierarchy) co.Step();
-                DG.Tweening.DOTween.Step(Time.deltaTime, Time.unscaledDeltaTime);
-                Each(scripts, "LateUpdate");
-                GUI.BeginFrame();
+                DG.Tweening.DOTween.Step(Time.deltaTime);
                 Each(scripts, "OnGUI");
-                foreach (var entry in destroyQueue.ToArray())
-                    if (entry.at <= Time.time) { destroyQueue.Remove(entry); DestroyNow(entry.obj); }
+                Object[] due = destroyQueue.ToArray();
+                destroyQueue.Clear();
+                foreach (Object obj in due) DestroyNow(obj);
                 SceneManager.FinishPendingLoads();
             }
             finally { inFrame = false; }
@@ -86,7 +84,7 @@ namespace UnityEngine
             Resources.Clear();
             SceneManager.Clear();
             Application.Clear();
-            GUI.Clear();
+            Gizmos.Clear();
         }
 
         static List<MonoBehaviour> Scripts()
@@ -124,16 +122,12 @@ namespace UnityEngine
             return found;
         }
 
-        // Calls a message if the script has it; an IEnumerator result runs as a coroutine (as
-        // `IEnumerator Start()` does in Unity). Exceptions are logged and the loop goes on.
+        // Calls a message if the script has it. Exceptions are logged and the loop goes on.
         internal static bool Send(MonoBehaviour m, string message, params object[] args)
         {
             MethodInfo mi = Method(m.GetType(), message, args.Length);
             if (mi == null) return false;
-            try
-            {
-                if (mi.Invoke(m, args) is IEnumerator routine && m.gameObject.activeInHierarchy) m.StartCoroutine(routine);
-            }
+            try { mi.Invoke(m, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
@@ -178,7 +172,7 @@ namespace UnityEngine
             else if (m.onEnableCalled) { m.onEnableCalled = false; Send(m, "OnDisable"); }
         }
 
-        internal static void QueueDestroy(Object obj, float at) { destroyQueue.Add((obj, at)); }
+        internal static void QueueDestroy(Object obj) { destroyQueue.Add(obj); }
 
         // OnDisable, then OnDestroy for the scripts that had woken, then the objects read as null.
         internal static void DestroyNow(Object obj)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.PlayerPrefs: typed values in memory, also kept in one JSON file at
-// PlayerPrefs.FilePath (null = memory only), written on every Set/Delete and on Save.
+// Stand-in for UnityEngine.PlayerPrefs: int and string values in memory, also kept in one JSON file
+// at PlayerPrefs.FilePath (null = memory only), written on every Set/Delete and on Save.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -26,24 +26,19 @@ namespace UnityEngine
                         JsonProperty v = default;
                         foreach (JsonProperty typed in p.Value.EnumerateObject()) v = typed;
                         if (v.Name == "i") values[p.Name] = v.Value.GetInt32();
-                        else if (v.Name == "f") values[p.Name] = v.Value.GetSingle();
                         else values[p.Name] = v.Value.GetString();
                     }
             }
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        // A value stored as another type reads as the default, as in Unity.
-        public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        // A value missing or stored as another type reads as the default ("" for a string), as in Unity.
+        public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static string GetString(string key) { return values.TryGetValue(key, out object v) && v is string s ? s : ""; }
 
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
 
         public static void Save()
         {
@@ -57,7 +52,6 @@ namespace UnityEngine
                     {
                         w.WriteStartObject(pair.Key);
                         if (pair.Value is int i) w.WriteNumber("i", i);
-                        else if (pair.Value is float f) w.WriteNumber("f", f);
                         else w.WriteString("s", (string)pair.Value);
                         w.WriteEndObject();
                     }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset: objects the host registered under a path,
-// and text files under the Resources.Folder setting.
+// and text files in the Resources folder beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         readonly string content;
 
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
 
         public string text { get { return content; } }
@@ -20,9 +19,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 
-        // Where Load finds "<path>.txt" or "<path>.json" (by default the Resources folder beside
-        // the program).
-        public static string Folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // Where Load finds "<path>.txt" or "<path>.json": the Resources folder beside the program.
+        static readonly string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // A registered root GameObject becomes an asset, as a prefab is: it leaves the scene (no
         // frame messages, not found by Find, kept through scene loads) and Instantiate copies it.
@@ -35,10 +33,10 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object Load(string path, Type type)
         {
-            if (registered.TryGetValue(path, out Object obj) && Object.IsAlive(obj) && systemTypeInstance.IsInstanceOfType(obj)) return obj;
-            if (Folder == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+            if (registered.TryGetValue(path, out Object obj) && Object.IsAlive(obj) && type.IsInstanceOfType(obj)) return obj;
+            if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
             foreach (string extension in new[] { ".txt", ".json" })
             {
                 string file = Path.Combine(Folder, path + extension);

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-    }
+    // The load LoadSceneAsync started; it happens at the start of the next frame.
+    public class AsyncOperation : YieldInstruction { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -20,19 +17,13 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
-        public override bool Equals(object other) { return other is Scene s && s.handle == handle; }
-        public override int GetHashCode() { return handle; }
     }
 
     public static class SceneManager
     {
         internal const int DontDestroyHandle = -1, AssetHandle = -2;
         static readonly List<(string name, Action builder)> registered = new List<(string, Action)>();
-        internal static readonly List<Scene> loaded = new List<Scene>();
-        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(string name, LoadSceneMode mode, bool async)> pending = new List<(string, LoadSceneMode, bool)>();
         static Scene active;
         static int nextHandle;
         static Scene? building;
@@ -56,17 +47,15 @@ namespace UnityEngine.SceneManagement
         // Called during a frame, the load happens at the end of that frame; between frames, at once.
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (PlayerLoop.inFrame) pending.Add((sceneName, mode, null));
+            if (PlayerLoop.inFrame) pending.Add((sceneName, mode, false));
             else Load(sceneName, mode);
         }
 
-        // Loads at the start of the next frame; the operation is done from then on.
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        // Loads at the start of the next frame.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            var op = new AsyncOperation();
-            pending.Add((sceneName, mode, op));
-            return op;
+            pending.Add((sceneName, mode, true));
+            return new AsyncOperation();
         }
 
         internal static void FinishAsyncLoads() { Finish(true); }
@@ -76,10 +65,9 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var p in pending.ToArray())
             {
-                if ((p.op != null) != async) continue;
+                if (p.async != async) continue;
                 pending.Remove(p);
                 Load(p.name, p.mode);
-                if (p.op != null) p.op.isDone = true;
             }
         }
 
@@ -92,18 +80,16 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered.");
                 return;
             }
-            var scene = new Scene { handle = ++nextHandle, name = sceneName, buildIndex = index };
+            var scene = new Scene { handle = ++nextHandle, name = sceneName };
             if (mode == LoadSceneMode.Single)
             {
                 foreach (GameObject go in PlayerLoop.objects.ToArray())
                     if (go.transform.parentTransform == null && go.sceneHandle > 0) PlayerLoop.DestroyNow(go);
-                loaded.Clear();
                 active = scene;
                 Time.LevelLoaded();
             }
-            loaded.Add(scene);
             building = scene;
-            try { registered[index].builder?.Invoke(); }
+            try { registered[index].builder(); }
             finally { building = null; }
         }
 
@@ -111,9 +97,7 @@ namespace UnityEngine.SceneManagement
         {
             registered.Clear();
             pending.Clear();
-            loaded.Clear();
-            active = new Scene { handle = ++nextHandle, name = "Untitled", buildIndex = -1 };
-            loaded.Add(active);
+            active = new Scene { handle = ++nextHandle, name = "Untitled" };
         }
     }
 }

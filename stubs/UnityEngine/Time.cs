@@ -11,7 +11,8 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        // Unity's default fixed step (FixedUpdate runs once a frame here).
+        public static float fixedDeltaTime { get { return 0.02f; } }
         public static float timeScale { get; set; } = 1f;
         static float levelLoadTime;
 
@@ -32,7 +33,6 @@ namespace UnityEngine
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
             timeScale = 1f;
         }
     }
@@ -41,13 +41,12 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
 
+        // There is no window here, so fullscreen changes nothing.
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Clear() { SetResolution(1920, 1080, true); }

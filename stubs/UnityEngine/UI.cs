@@ -21,7 +21,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     [Serializable]
@@ -46,34 +45,28 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    // The scroll position from the content's place in the view: 0 is left/bottom, 1 right/top.
-    // The content is taken to hang from the view's top-left corner (its anchoredPosition is how
-    // far it has scrolled).
+    // The scroll position from the content's place in the view (the ScrollRect's own
+    // RectTransform): 0 is left/bottom, 1 right/top. The content is taken to hang from the view's
+    // top-left corner (its anchoredPosition is how far it has scrolled).
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
-        public RectTransform viewport;
 
-        RectTransform View { get { return viewport != null ? viewport : (RectTransform)transform; } }
-
-        float Range(int axis) { return (axis == 0 ? content.sizeDelta.x - View.sizeDelta.x : content.sizeDelta.y - View.sizeDelta.y); }
-
-        public float horizontalNormalizedPosition
-        {
-            get { float r = Range(0); return r <= 0f ? 0f : -content.anchoredPosition.x / r; }
-            set { float r = Range(0); content.anchoredPosition = new Vector2(r <= 0f ? 0f : -value * r, content.anchoredPosition.y); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { float r = Range(1); return r <= 0f ? 1f : 1f - content.anchoredPosition.y / r; }
-            set { float r = Range(1); content.anchoredPosition = new Vector2(content.anchoredPosition.x, r <= 0f ? 0f : (1f - value) * r); }
-        }
+        // How far the content can scroll: its size less the view's.
+        Vector2 Range { get { return content.sizeDelta - ((RectTransform)transform).sizeDelta; } }
 
         public Vector2 normalizedPosition
         {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
+            get
+            {
+                Vector2 r = Range, at = content.anchoredPosition;
+                return new Vector2(r.x <= 0f ? 0f : -at.x / r.x, r.y <= 0f ? 1f : 1f - at.y / r.y);
+            }
+            set
+            {
+                Vector2 r = Range;
+                content.anchoredPosition = new Vector2(r.x <= 0f ? 0f : -value.x * r.x, r.y <= 0f ? 0f : (1f - value.y) * r.y);
+            }
         }
     }
 
@@ -89,7 +82,6 @@ namespace UnityEngine.UI
         // Runs the layout controllers of the hierarchy, children first, horizontal then vertical.
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
-            if (layoutRoot == null) return;
             foreach (Transform child in layoutRoot) if (child is RectTransform rect) ForceRebuildLayoutImmediate(rect);
             foreach (ILayoutController c in layoutRoot.GetComponents<ILayoutController>()) c.SetLayoutHorizontal();
             foreach (ILayoutController c in layoutRoot.GetComponents<ILayoutController>()) c.SetLayoutVertical();

@@ -1,10 +1,11 @@
 using Bellaria.AdsSystem;
 using Bellaria.Localization;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Rewarded video ads through AdsSystem and the Supersonic stand-in after a login against the
-/// backend stand-in. The stand-in has no video until a test makes one available.
+/// Rewarded ads through AdsSystem after a login; the Supersonic stand-in has no video until a
+/// test makes one available.
 /// </summary>
 public class AdsTests
 {
@@ -17,9 +18,9 @@ public class AdsTests
 
     private static AdsSystem LogIn(BackendServer backend)
     {
-        MenuTests.Make<SoundManager>("Sound");
-        MenuTests.Make<PopupManager>("Popups");
-        AdsSystem ads = MenuTests.Make<AdsSystem>("Ads");
+        new GameObject("Sound").AddComponent<SoundManager>();
+        new GameObject("Popups").AddComponent<PopupManager>();
+        AdsSystem ads = new GameObject("Ads").AddComponent<AdsSystem>();
         backend.Login();
         return ads;
     }
@@ -36,54 +37,50 @@ public class AdsTests
     [Fact]
     public void AdsStartAfterLoginShowNoAdWithoutVideoAndGiveEachPlacementsReward()
     {
-        using (BackendServer backend = new BackendServer())
+        using BackendServer backend = new BackendServer();
+        AdsSystem ads = LogIn(backend);
+        Assert.Equal(RaceCentralClient.CurrentPlayer.Id, Supersonic.Agent.UserId);
+
+        ads.ShowRewardedAd();
+        ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.MenuCoins);
+        ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.RaceDouble, 300);
+        for (int i = 0; i < 3; i++)
         {
-            AdsSystem ads = LogIn(backend);
-            Assert.Equal(RaceCentralClient.CurrentPlayer.Id, Supersonic.Agent.UserId);
-
-            ads.ShowRewardedAd();
-            ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.MenuCoins);
-            ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.RaceDouble, 300);
-            for (int i = 0; i < 3; i++)
-            {
-                Assert.Equal(BellariaLanguageManager.GetText("Popup.VideoAd.NoAd"), PopupManager.instance.CurrentNotification.Text);
-                PopupManager.instance.ClosePopup();
-            }
-            Assert.False(PopupManager.instance.IsPopUpOpen);
-            Assert.False(SoundManager.instance.MusicPaused);
-
-            AdsSystem.AdFinishedEvent += Finished;
-            Play(ads, AdsSystem.AdPlacement.MenuCoins, true);
-            Assert.False(SoundManager.instance.MusicPaused);
-            Assert.Equal(1500, PlayerProgression.Coins);
-            Play(ads, AdsSystem.AdPlacement.MenuTickets, true);
-            Assert.Equal(11, PlayerProgression.Tickets);
-            Assert.Equal(0, finished);
-
-            Supersonic.Agent.SetVideoAvailable(true);
-            ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.RaceDouble, 300);
-            Supersonic.Agent.CloseVideo(true);
-            Assert.Equal(1800, PlayerProgression.Coins);
-            Assert.Equal(1, finished);
-            AdsSystem.AdFinishedEvent -= Finished;
-            Assert.False(PopupManager.instance.IsPopUpOpen);
+            Assert.Equal(BellariaLanguageManager.GetText("Popup.VideoAd.NoAd"), PopupManager.instance.CurrentNotification.Text);
+            PopupManager.instance.ClosePopup();
         }
+        Assert.False(PopupManager.instance.IsPopUpOpen);
+        Assert.False(SoundManager.instance.MusicPaused);
+
+        AdsSystem.AdFinishedEvent += Finished;
+        Play(ads, AdsSystem.AdPlacement.MenuCoins, true);
+        Assert.False(SoundManager.instance.MusicPaused);
+        Assert.Equal(1500, PlayerProgression.Coins);
+        Play(ads, AdsSystem.AdPlacement.MenuTickets, true);
+        Assert.Equal(11, PlayerProgression.Tickets);
+        Assert.Equal(0, finished);
+
+        Supersonic.Agent.SetVideoAvailable(true);
+        ads.ShowRewardedAdByPlacement(AdsSystem.AdPlacement.RaceDouble, 300);
+        Supersonic.Agent.CloseVideo(true);
+        Assert.Equal(1800, PlayerProgression.Coins);
+        Assert.Equal(1, finished);
+        AdsSystem.AdFinishedEvent -= Finished;
+        Assert.False(PopupManager.instance.IsPopUpOpen);
     }
 
     [Fact]
     public void AVideoClosedBeforeItsEndGivesNoRewardAndOnlyARacePlacementReportsIt()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            AdsSystem ads = LogIn(backend);
-            AdsSystem.AdFinishedEvent += Finished;
-            Play(ads, AdsSystem.AdPlacement.MenuCoins, false);
-            Assert.Equal(0, finished);
-            Play(ads, AdsSystem.AdPlacement.RaceRetry, false);
-            Assert.Equal(1, finished);
-            AdsSystem.AdFinishedEvent -= Finished;
-            Assert.Equal(500, PlayerProgression.Coins);
-            Assert.Empty(PlayerProgression.DeliveryCache);
-        }
+        using BackendServer backend = new BackendServer();
+        AdsSystem ads = LogIn(backend);
+        AdsSystem.AdFinishedEvent += Finished;
+        Play(ads, AdsSystem.AdPlacement.MenuCoins, false);
+        Assert.Equal(0, finished);
+        Play(ads, AdsSystem.AdPlacement.RaceRetry, false);
+        Assert.Equal(1, finished);
+        AdsSystem.AdFinishedEvent -= Finished;
+        Assert.Equal(500, PlayerProgression.Coins);
+        Assert.Empty(PlayerProgression.DeliveryCache);
     }
 }

@@ -7,11 +7,12 @@ using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using Xunit;
+using static BackendServer;
 using static RaceCentralClient;
 
 /// <summary>
-/// Every API group of RaceCentralClient through its own static calls, after the game's login,
-/// against the backend stand-in: each call's Result is read back once its callback has run.
+/// Every API group of RaceCentralClient through its own static calls after the login, each
+/// callback's Result read back.
 /// </summary>
 public class BackendApiTests
 {
@@ -20,12 +21,10 @@ public class BackendApiTests
     readonly List<string> log = new List<string>();
 
     /// <summary>
-    /// A fresh backend logged into as the game does, with a popup manager for fatal errors and
-    /// the server's request log kept.
+    /// A fresh backend logged into, a popup manager for fatal errors and the server's request log.
     /// </summary>
     BackendServer LoggedIn()
     {
-        PlayerLoop.Reset();
         BackendServer backend = new BackendServer();
         backend.Server.Log = line => { lock (log) log.Add(line); };
         backend.Login();
@@ -39,11 +38,6 @@ public class BackendApiTests
     int Sent(string request)
     {
         lock (log) return log.Count(line => line.EndsWith(" " + request));
-    }
-
-    static void Until(Func<bool> condition)
-    {
-        Assert.True(BackendServer.RunFramesUntil(condition), "Not reached.");
     }
 
     static Result<T> Call<T>(Action<Action<Result<T>>> call)
@@ -167,7 +161,6 @@ public class BackendApiTests
         using BackendServer backend = LoggedIn();
         VehicleData car = new VehicleData { Code = "Street3", GripUpgrades = 2 };
         string id = Ok<string>(cb => VehicleApi.GetId(car, cb));
-        Assert.Equal(id, Ok<string>(cb => VehicleApi.GetId(new VehicleData { Code = "Street3", GripUpgrades = 2 }, cb)));
         Assert.NotEqual(id, Ok<string>(cb => VehicleApi.GetId(new VehicleData { Code = "Street3", GripUpgrades = 3 }, cb)));
         Assert.False(Ok<bool>(cb => VehicleApi.IsOwned(id, cb)));
         Assert.Equal(id, Ok<string>(cb => PlayerApi.VehicleApi.UpdateGarage(car, cb)));

@@ -2,21 +2,19 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using Bellaria.Azure;
+using Newtonsoft.Json.Linq;
 using RaceCentral.Azure;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
-/// A fresh game session against the backend stand-in: the constructor resets the world
-/// (PlayerLoop.Reset), the session state the login fills (PlayerProgression, ProgressionUnlocks,
-/// MobileApp's signed-in id), starts GameServer in-process on a free loopback port with fresh data
-/// and points MobileApp.CurrentServerAddress at it. Dispose closes the SignalR link and stops the
-/// server. Use it as "using (BackendServer backend = new BackendServer()) { ... }".
+/// A fresh world and session state with GameServer in-process on a free loopback port, which
+/// MobileApp.CurrentServerAddress points at; Dispose closes the SignalR link and stops the server.
 /// </summary>
 public sealed class BackendServer : IDisposable
 {
     /// <summary>
-    /// The test's frame loop holds a pool thread while the HTTP stand-ins and the server work on
-    /// the others; a few spare threads keep a busy machine from delaying them.
+    /// Spare pool threads for the HTTP stand-ins and the server while a test runs frames.
     /// </summary>
     static BackendServer()
     {
@@ -45,20 +43,27 @@ public sealed class BackendServer : IDisposable
     }
 
     /// <summary>
-    /// The running server: Server.Store holds what it keeps (Players, Devices, StatsChanges...),
-    /// Server.Hub.Send pushes a hub message to a player.
+    /// The running server; Server.Store holds what it keeps (Players, Devices, StatsChanges...).
     /// </summary>
     public GameServer.Server Server { get; private set; }
 
     /// <summary>
-    /// Builds the menu scene's login object (RaceCentralClient and LoginManager on "RaceCentral"),
-    /// whose Start logs in, and runs frames until the login is done and SignalR is connected.
+    /// The menu scene's login object: RaceCentralClient and LoginManager, whose Start logs in.
     /// </summary>
-    public GameObject Login()
+    public static GameObject LoginObject()
     {
         GameObject client = new GameObject("RaceCentral");
         client.AddComponent<RaceCentralClient>();
         client.AddComponent<LoginManager>();
+        return client;
+    }
+
+    /// <summary>
+    /// Builds the login object and runs frames until the login is done and SignalR is connected.
+    /// </summary>
+    public GameObject Login()
+    {
+        GameObject client = LoginObject();
         bool loggedIn = false;
         LoginManager.PlayerLoginHandler handler = result => loggedIn = true;
         LoginManager.OnPlayerLogin += handler;
@@ -89,6 +94,24 @@ public sealed class BackendServer : IDisposable
             Thread.Sleep(4);
         }
         return true;
+    }
+
+    /// <summary>
+    /// Sets a value of the logged-in player on the server and sends its player update.
+    /// </summary>
+    public void Push(string key, JToken value)
+    {
+        JObject stored = Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        stored[key] = value;
+        Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
+    }
+
+    /// <summary>
+    /// RunFramesUntil that fails the test when the condition is not reached in time.
+    /// </summary>
+    public static void Until(Func<bool> condition, double seconds = 10)
+    {
+        Assert.True(RunFramesUntil(condition, seconds), "Not reached.");
     }
 
     public void Dispose()

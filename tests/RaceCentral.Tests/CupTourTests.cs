@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Newtonsoft.Json.Linq;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
@@ -63,6 +62,24 @@ internal static class Ui
         }
     }
 
+    public static T On<T>(T component) where T : Component
+    {
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
+    /// <summary>
+    /// The player card (its league tab's list with a row prefab) and the other dialogs in an active
+    /// UIDialogManager.
+    /// </summary>
+    public static PlayerCardDialog PlayerCard(params BaseDialog[] others)
+    {
+        LeagueCardUI league = Build<LeagueCardUI>("League", null, l => l.ScoreItemPrefab = Build<LeaderboardItem>("Row"));
+        PlayerCardDialog card = Build<PlayerCardDialog>("PlayerCard", null, c => c.LeagueTab = Build<PlayerCardLeagueTab>("LeagueTab", null, t => t._leagueCardUI = league));
+        On(Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = others.Append(card).ToArray()));
+        return card;
+    }
+
     public static T[] Many<T>(int count, Transform parent) where T : Component
     {
         return Enumerable.Range(0, count).Select(i => Build<T>(typeof(T).Name + i, parent)).ToArray();
@@ -116,7 +133,7 @@ internal static class Ui
         }
         foreach (Component c in new Component[] { ui, menu, dialogs, board })
         {
-            c.gameObject.SetActive(true);
+            On(c);
         }
         return menu;
     }
@@ -129,8 +146,13 @@ internal static class Ui
         CupManager.SelectedCup = null;
         CupManager cups = new GameObject("Cups").AddComponent<CupManager>();
         backend.Login();
-        Assert.True(BackendServer.RunFramesUntil(() => CupManager.SelectedCup != null && cups.Positions.Length == 3));
+        BackendServer.Until(() => CupManager.SelectedCup != null && cups.Positions.Length == 3);
         return cups;
+    }
+
+    public static BaseHighscore Score(string id, float lap, float total = 0)
+    {
+        return new BaseHighscore { Player = new CompactPlayer { Id = id, Nickname = "P" + id }, BestLap = lap, Total = total };
     }
 
     public static TourMapPreview Track(string id, RewardTier? tier, int score = 0)
@@ -147,8 +169,7 @@ internal static class Ui
 }
 
 /// <summary>
-/// Cups, tours and the career tab as the menu runs them, against the backend stand-in where the
-/// data comes from the server.
+/// Cups, tours and the career tab as the menu runs them.
 /// </summary>
 public class CupTourTests
 {
@@ -160,57 +181,52 @@ public class CupTourTests
     [Fact]
     public void CupPreviewAndStartPanelShowTheServersCup()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            Ui.LoginWithCup(backend);
-            CupPreviewUI preview = Ui.Build<CupPreviewUI>("Preview");
-            preview.PreviewItems = Ui.Many<CupPreviewItem>(3, preview.transform);
-            preview.gameObject.SetActive(true);
-            Assert.Equal(new[] { "1000", "600", "300" }, preview.PreviewItems.Select(x => x.CoinText.text));
-            Assert.Equal(new[] { "300", "20", "-2", "3" }, new[] { preview.PreviewItems[0].XpText.text, preview.PreviewItems[1].LpText.text, preview.FeeText.text, preview.TrackAmountText.text });
-            Assert.Matches(@"^\d+d \d+h $", preview.TimeLeftText.text);
+        using BackendServer backend = new BackendServer();
+        Ui.LoginWithCup(backend);
+        CupPreviewUI preview = Ui.Build<CupPreviewUI>("Preview");
+        preview.PreviewItems = Ui.Many<CupPreviewItem>(3, preview.transform);
+        Ui.On(preview);
+        Assert.Equal(new[] { "1000", "600", "300" }, preview.PreviewItems.Select(x => x.CoinText.text));
+        Assert.Equal(new[] { "300", "20", "-2", "3" }, new[] { preview.PreviewItems[0].XpText.text, preview.PreviewItems[1].LpText.text, preview.FeeText.text, preview.TrackAmountText.text });
+        Assert.Matches(@"^\d+d \d+h $", preview.TimeLeftText.text);
 
-            GameManager.CurrentTrackId = "map-2";
-            CupStartPanel start = Ui.Build<CupStartPanel>("Start");
-            start.gameObject.SetActive(true);
-            Assert.Equal(new[] { "Canyon Run", "2", "3" }, new[] { start.MapPreview.TrackNameText.text, start.TrackNumText.text, start.CupMapsNum.text });
-        }
+        GameManager.CurrentTrackId = "map-2";
+        CupStartPanel start = Ui.On(Ui.Build<CupStartPanel>("Start"));
+        Assert.Equal(new[] { "Canyon Run", "2", "3" }, new[] { start.MapPreview.TrackNameText.text, start.TrackNumText.text, start.CupMapsNum.text });
     }
 
     [Fact]
     public void CupInfoMarksTheCurrentTrackAndPlacesAndAMarkerClickOpensItsRace()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            CupManager cups = Ui.LoginWithCup(backend);
-            GameManager.CurrentGameMode = GameModes.Cup;
-            GameManager.CurrentWindow = Window.RaceMenu;
-            GameManager.CurrentTrackId = "map-1";
-            cups.Positions = new int?[] { 4, null, null };
-            CupManager.SelectedCup.MapPreviews[1].IsCompleted = true;
-            RaceMenu menu = Ui.Menus();
-            CupInfo info = menu.CupInfoUI;
-            info.RaceMarkerPrefab = Ui.Row<ProgressPanelRaceMarker>("Marker");
-            info.gameObject.SetActive(true);
-            info.UpdateCupProgress();
-            PlayerLoop.RunFrames(20, 1f / 60f);
+        using BackendServer backend = new BackendServer();
+        CupManager cups = Ui.LoginWithCup(backend);
+        GameManager.CurrentGameMode = GameModes.Cup;
+        GameManager.CurrentWindow = Window.RaceMenu;
+        GameManager.CurrentTrackId = "map-1";
+        cups.Positions = new int?[] { 4, null, null };
+        CupManager.SelectedCup.MapPreviews[1].IsCompleted = true;
+        RaceMenu menu = Ui.Menus();
+        CupInfo info = menu.CupInfoUI;
+        info.RaceMarkerPrefab = Ui.Row<ProgressPanelRaceMarker>("Marker");
+        Ui.On(info);
+        info.UpdateCupProgress();
+        PlayerLoop.RunFrames(20, 1f / 60f);
 
-            ProgressPanelRaceMarker[] markers = info.ProgressionPanel.GetComponentsInChildren<ProgressPanelRaceMarker>();
-            Assert.Equal(3, markers.Length);
-            Assert.Same(info.SelectedRaceMarker, markers[0].GetComponent<Image>().sprite);
-            Assert.Equal(1.4f, markers[0].transform.localScale.x, 3);
-            Assert.Same(info.UnselectedRaceMarker, markers[1].GetComponent<Image>().sprite);
-            Assert.Equal(new[] { "4", "DNF", "" }, markers.Select(x => x.PositionText.text));
-            Assert.Equal(new[] { true, true, false }, markers.Select(x => x.PositionText.gameObject.activeSelf));
-            Assert.False(markers[0].TierImage.gameObject.activeSelf);
+        ProgressPanelRaceMarker[] markers = info.ProgressionPanel.GetComponentsInChildren<ProgressPanelRaceMarker>();
+        Assert.Equal(3, markers.Length);
+        Assert.Same(info.SelectedRaceMarker, markers[0].GetComponent<Image>().sprite);
+        Assert.Equal(1.4f, markers[0].transform.localScale.x, 3);
+        Assert.Same(info.UnselectedRaceMarker, markers[1].GetComponent<Image>().sprite);
+        Assert.Equal(new[] { "4", "DNF", "" }, markers.Select(x => x.PositionText.text));
+        Assert.Equal(new[] { true, true, false }, markers.Select(x => x.PositionText.gameObject.activeSelf));
+        Assert.False(markers[0].TierImage.gameObject.activeSelf);
 
-            markers[2].GetComponent<Button>().onClick.Invoke();
-            PlayerLoop.RunFrames(20, 1f / 60f);
-            Assert.Equal("map-3", GameManager.CurrentTrackId);
-            Assert.Equal(36.2f, GameManager.selectedTrackTargetTime, 3);
-            Assert.Same(info.SelectedRaceMarker, markers[2].GetComponent<Image>().sprite);
-            Assert.Equal(1f, markers[0].transform.localScale.x, 3);
-        }
+        markers[2].GetComponent<Button>().onClick.Invoke();
+        PlayerLoop.RunFrames(20, 1f / 60f);
+        Assert.Equal("map-3", GameManager.CurrentTrackId);
+        Assert.Equal(36.2f, GameManager.selectedTrackTargetTime, 3);
+        Assert.Same(info.SelectedRaceMarker, markers[2].GetComponent<Image>().sprite);
+        Assert.Equal(1f, markers[0].transform.localScale.x, 3);
     }
 
     [Fact]
@@ -224,7 +240,7 @@ public class CupTourTests
         TourInfo info = menu.TourInfoUI;
         info.RaceMarkerPrefab = Ui.Row<ProgressPanelRaceMarker>("Marker");
         info.TierTrophieSprites = Ui.Sprites(4);
-        info.gameObject.SetActive(true);
+        Ui.On(info);
         info.UpdateTourProgress();
         PlayerLoop.RunFrame(1f / 60f);
 
@@ -239,7 +255,7 @@ public class CupTourTests
         panel.TierMarkers = Ui.Many<Image>(3, panel.transform);
         panel.TierTrophieSprites = Ui.Sprites(4);
         panel.ProgressBar.rectTransform.sizeDelta = new Vector2(119, 10);
-        panel.gameObject.SetActive(true);
+        Ui.On(panel);
         PlayerLoop.RunFrames(120, 1f / 60f);
         Assert.Equal(119 * 18 / 50f, panel.ProgressBar.rectTransform.sizeDelta.x, 2);
         Assert.Equal("36%", panel.ProgressBarText.text);
@@ -253,51 +269,47 @@ public class CupTourTests
     [Fact]
     public void CareerTabFollowsLevelTracksMailboxAndQueuedLevelUps()
     {
-        using (BackendServer backend = new BackendServer())
+        using BackendServer backend = new BackendServer();
+        Ui.SetTour();
+        UIDialogManager.LevelUpQueue.Clear();
+        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
+        new GameObject("Events").AddComponent<EventManager>();
+        UIDialogManager dialogs = Ui.Build<UIDialogManager>("Dialogs");
+        dialogs.LevelUpDialog.SetActive(false);
+        Ui.On(dialogs);
+        GameManager game = new GameObject("Game").AddComponent<GameManager>();
+        game.Mailbox = new Mailbox { CupResults = new List<CupResultData> { new CupResultData() }, EventResults = new List<EventResultData>() };
+        Ui.LoginWithCup(backend);
+        BackendServer.Until(() => OnlineTrackHandler.NumOfTracks > 0);
+
+        backend.Push("Experience", 450);
+        BackendServer.Until(() => PlayerProgression.CurrentUserLevel == 3);
+
+        CareerTab tab = Ui.Build<CareerTab>("Career");
+        foreach (GameObject button in new[] { tab.CupButton, tab.EventButton, tab.TourButton })
         {
-            Ui.SetTour();
-            UIDialogManager.LevelUpQueue.Clear();
-            new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
-            new GameObject("Events").AddComponent<EventManager>();
-            UIDialogManager dialogs = Ui.Build<UIDialogManager>("Dialogs");
-            dialogs.LevelUpDialog.SetActive(false);
-            dialogs.gameObject.SetActive(true);
-            GameManager game = new GameObject("Game").AddComponent<GameManager>();
-            game.Mailbox = new Mailbox { CupResults = new List<CupResultData> { new CupResultData() }, EventResults = new List<EventResultData>() };
-            Ui.LoginWithCup(backend);
-            Assert.True(BackendServer.RunFramesUntil(() => OnlineTrackHandler.NumOfTracks > 0));
-
-            JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
-            stored["Experience"] = 450;
-            backend.Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.CurrentUserLevel == 3));
-
-            CareerTab tab = Ui.Build<CareerTab>("Career");
-            foreach (GameObject button in new[] { tab.CupButton, tab.EventButton, tab.TourButton })
-            {
-                button.AddComponent<Button>();
-                new GameObject("RewardIndicatorEffect").transform.SetParent(button.transform);
-            }
-            foreach (GameObject mask in new[] { tab.CupLockMask, tab.EventLockMask })
-            {
-                mask.AddComponent<Text>();
-                mask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
-            }
-            tab.gameObject.SetActive(true);
-            Assert.Equal(new[] { true, true, false }, new[] { tab.TourButton, tab.CupButton, tab.EventButton }.Select(x => x.GetComponent<Button>().interactable));
-            Assert.Equal(new[] { false, true }, new[] { tab.CupLockMask.activeSelf, tab.EventLockMask.activeSelf });
-            Assert.Equal("Unlocks at level 5", tab.EventLockMask.GetComponent<Text>().text);
-            Assert.Equal(new[] { true, false }, Gifts(tab));
-            Assert.True(dialogs.LevelUpDialog.activeSelf);
-            Assert.NotEmpty(dialogs.ShownLevelUpRewards);
-            Assert.Empty(UIDialogManager.LevelUpQueue);
-
-            game.Mailbox = new Mailbox { CupResults = new List<CupResultData>(), EventResults = new List<EventResultData> { new EventResultData() } };
-            Assert.Equal(new[] { false, true }, Gifts(tab));
-
-            PlayerLoop.RunFrame(1f / 60f);
-            Assert.Equal(CupManager.instance.GetRemainingCupTime(), tab.DailyTimeLeftText.text);
-            Assert.Equal(EventManager.Instance.GetRemainingEventTime(), tab.EventTimeLeftText.text);
+            button.AddComponent<Button>();
+            new GameObject("RewardIndicatorEffect").transform.SetParent(button.transform);
         }
+        foreach (GameObject mask in new[] { tab.CupLockMask, tab.EventLockMask })
+        {
+            mask.AddComponent<Text>();
+            mask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
+        }
+        Ui.On(tab);
+        Assert.Equal(new[] { true, true, false }, new[] { tab.TourButton, tab.CupButton, tab.EventButton }.Select(x => x.GetComponent<Button>().interactable));
+        Assert.Equal(new[] { false, true }, new[] { tab.CupLockMask.activeSelf, tab.EventLockMask.activeSelf });
+        Assert.Equal("Unlocks at level 5", tab.EventLockMask.GetComponent<Text>().text);
+        Assert.Equal(new[] { true, false }, Gifts(tab));
+        Assert.True(dialogs.LevelUpDialog.activeSelf);
+        Assert.NotEmpty(dialogs.ShownLevelUpRewards);
+        Assert.Empty(UIDialogManager.LevelUpQueue);
+
+        game.Mailbox = new Mailbox { CupResults = new List<CupResultData>(), EventResults = new List<EventResultData> { new EventResultData() } };
+        Assert.Equal(new[] { false, true }, Gifts(tab));
+
+        PlayerLoop.RunFrame(1f / 60f);
+        Assert.Equal(CupManager.instance.GetRemainingCupTime(), tab.DailyTimeLeftText.text);
+        Assert.Equal(EventManager.Instance.GetRemainingEventTime(), tab.EventTimeLeftText.text);
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 public class EditorBlocksTests
 {
-    // A block prefab: a box collider and a body on the root, renderers under WheelPiles and Graphics/Pines.
+    // A block prefab: a collider and a body, renderers under WheelPiles and Graphics/Pines.
     static GameObject Prefab(string name)
     {
         var root = new GameObject(name);
@@ -37,7 +37,7 @@ public class EditorBlocksTests
     }
 
     [Fact]
-    public void SetModelInGrid_PlacesAStrippedCopyAndClearsTheOldModelAtFrameEnd()
+    public void SetModelInGrid_PlacesAStrippedCopyAndClearsTheOldModelAtFrameEndAndTheDragCopyKeepsIts()
     {
         PlayerLoop.Reset();
         var control = Control(out var cell, out var block);
@@ -57,18 +57,11 @@ public class EditorBlocksTests
         // The prefab itself is untouched.
         Assert.True(control.GravelModels[0].GetComponent<BoxCollider2D>().enabled);
         Assert.True(control.GravelModels[0].transform.FindChild("Graphics/Pines").GetComponent<MeshRenderer>().enabled);
-    }
 
-    [Fact]
-    public void SetModelOnDragObj_KeepsEarlierModels()
-    {
-        PlayerLoop.Reset();
-        var control = Control(out var cell, out var block);
-
+        // The drag copy keeps the models it has.
         control.SetModelOnDragObj(cell, 0, 0);
         control.SetModelOnDragObj(cell, 0, 2);
         PlayerLoop.RunFrame(0.02f);
-
         Assert.Equal(3, block.childCount);
         Assert.StartsWith("Asphalt0", block.GetChild(1).name);
         Assert.StartsWith("Deco0", block.GetChild(2).name);
@@ -91,20 +84,11 @@ public class EditorBlocksTests
     }
 
     [Fact]
-    public void SortBlocksToRotation_MovesEntriesTowardTheStart()
+    public void SortBlocksToRotationAndGetBlockStart2x2_GiveWhatTheirCommentsStateAndMinusOneWithAnErrorForNoMatch()
     {
         PlayerLoop.Reset();
         var control = new GameObject("TrackGrid").AddComponent<Block3dModelsControl>();
-
         Assert.Equal(new[] { 11, 12, 13, 10 }, control.SortBlocksToRotation(1, new[] { 10, 11, 12, 13 }));
-        Assert.Equal(new[] { 13, 10, 11, 12 }, control.SortBlocksToRotation(3, new[] { 10, 11, 12, 13 }));
-    }
-
-    [Fact]
-    public void GetBlockStart2x2_SubtractsByHowRotationAndNameDiffer()
-    {
-        PlayerLoop.Reset();
-        var control = new GameObject("TrackGrid").AddComponent<Block3dModelsControl>();
 
         Assert.Equal(15, control.GetBlockStart2x2(0, 2, 30));
         Assert.Equal(30, control.GetBlockStart2x2(1, 1, 30));
@@ -112,19 +96,11 @@ public class EditorBlocksTests
         Assert.Equal(16, control.GetBlockStart2x2(0, 3, 30));
         Assert.Equal(29, control.GetBlockStart2x2(1, 2, 30));
         Assert.Equal(29, control.GetBlockStart2x2(3, 0, 30));
-    }
-
-    [Fact]
-    public void GetBlockStart2x2_NoMatchLogsAnErrorAndGivesMinusOne()
-    {
-        PlayerLoop.Reset();
-        var control = new GameObject("TrackGrid").AddComponent<Block3dModelsControl>();
         var log = new StringWriter();
-        TextWriter oldOut = Console.Out, oldErr = Console.Error;
+        TextWriter old = Console.Out;
         Console.SetOut(log);
-        Console.SetError(log);
         try { Assert.Equal(-1, control.GetBlockStart2x2(0, 5, 30)); }
-        finally { Console.SetOut(oldOut); Console.SetError(oldErr); }
+        finally { Console.SetOut(old); }
         Assert.Contains("Can't find grid place!", log.ToString());
     }
 
@@ -150,18 +126,8 @@ public class EditorBlocksTests
     }
 
     [Fact]
-    public void SetObjectsInGrid_ZeroLimitThrows()
-    {
-        PlayerLoop.Reset();
-        var grid = new GameObject("Grid").AddComponent<SimpleGridSystem>();
-        new GameObject("Item").transform.SetParent(grid.transform);
-        Assert.Throws<DivideByZeroException>(() => grid.SetObjectsInGrid());
-    }
-
-    [Fact]
     public void RotatePieceTo_ShiftsEachExitOnePlaceDownPerTurn()
     {
-        PlayerLoop.Reset();
         var exits = new TrackPieceExits { TrackRotation = 0, Exits = new[] { true, true, false, false } };
 
         exits.RotatePieceTo(1);

@@ -11,22 +11,15 @@ using static RaceCentral.Enums;
 using Scene = RaceCentral.Enums.Scene;
 
 /// <summary>
-/// The event jobs as the menu and the race call them, on the objects they touch; the backend
-/// stand-in for the jobs that talk to it.
+/// The event jobs as the menu and the race call them.
 /// </summary>
 public class EventTests
 {
     const float Frame = 1f / 60f;
 
-    static T On<T>(T component) where T : Component
-    {
-        component.gameObject.SetActive(true);
-        return component;
-    }
-
     /// <summary>
-    /// The menu scene's part: managers, closed windows and dialogs, the online track select with an
-    /// inactive preview prefab, an empty mailbox.
+    /// The menu scene's part: managers, closed windows and dialogs, the online track select, an
+    /// empty mailbox.
     /// </summary>
     static EventManager Menu()
     {
@@ -36,16 +29,16 @@ public class EventTests
             managers.AddComponent(type);
         }
         GameManager.instance.Mailbox = new Mailbox { EventResults = new List<EventResultData>() };
-        On(Ui.Build<TransitionManager>("Transitions"));
+        Ui.On(Ui.Build<TransitionManager>("Transitions"));
 
         ScrollRectSnap snap = new GameObject("OnlineTrackSelect").AddComponent<ScrollRectSnap>();
         GameObject view = new GameObject("TrackView");
         view.transform.SetParent(snap.transform);
         snap.Content = Ui.Build<RectTransform>("Panel", view.transform);
-        snap.Content.gameObject.SetActive(true);
+        Ui.On(snap.Content);
         EventInfo podium = Ui.Build<EventInfo>("EventInfo", null, e => e.PodiumLeaderboardItems = Ui.Many<LeaderboardItem>(3, null));
         BaseMenu[] menus = { Ui.Build<RaceMenu>("RaceMenu", null, m => m.EventInfoUI = podium), Ui.Build<GarageMenu>("Garage") };
-        On(Ui.Build<UIManager>("UI", null, u =>
+        Ui.On(Ui.Build<UIManager>("UI", null, u =>
         {
             u.Menus = menus;
             u.MainMenuTabs = new[] { new GameObject("CareerTab") };
@@ -57,7 +50,7 @@ public class EventTests
         UIManager.instance.OnlinePreview.AddComponent<BoxCollider2D>();
 
         BaseDialog[] dialogs = { Ui.Build<TransitionDialog>("Transition", null, t => t.Headers = new[] { new GameObject("EventHeader") }), Ui.Build<RetryDialog>("Retry"), Ui.Build<EventResultDialog>("Result"), Ui.Build<PlayerCardDialog>("Card") };
-        On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = dialogs));
+        Ui.On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = dialogs));
         EventManager.EventScores.Clear();
         return managers.AddComponent<EventManager>();
     }
@@ -71,7 +64,7 @@ public class EventTests
         EventManager events = Menu();
         Mailbox empty = GameManager.instance.Mailbox;
         backend.Login();
-        Assert.True(BackendServer.RunFramesUntil(() => EventManager.ActiveEvent != null && GameManager.instance.Mailbox != empty));
+        BackendServer.Until(() => EventManager.ActiveEvent != null && GameManager.instance.Mailbox != empty);
         return events;
     }
 
@@ -84,33 +77,31 @@ public class EventTests
     [Fact]
     public void OpenEventJoinsTheActiveEventOnTheBackendThenOpensTheRaceMenuWithItsCarAndTrack()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            EventManager events = LoggedInMenu(backend);
-            Assert.Equal("1d 23h ", events.GetRemainingEventTime());
-            EventBackendHandler.instance.JoinEvent("no-event");
-            Assert.True(BackendServer.RunFramesUntil(() => PopupManager.instance.IsPopUpOpen));
-            Assert.Equal(PopupType.Error, PopupManager.instance.CurrentNotification.Type);
-            Assert.False(EventManager.IsParticipatedInEvent);
-            RaceMenu race = UIManager.instance.GetMenu<RaceMenu>();
-            EventManager.EventScores.Add(new BaseHighscore());
+        using BackendServer backend = new BackendServer();
+        EventManager events = LoggedInMenu(backend);
+        Assert.Equal("1d 23h ", events.GetRemainingEventTime());
+        EventBackendHandler.instance.JoinEvent("no-event");
+        BackendServer.Until(() => PopupManager.instance.IsPopUpOpen);
+        Assert.Equal(PopupType.Error, PopupManager.instance.CurrentNotification.Type);
+        Assert.False(EventManager.IsParticipatedInEvent);
+        RaceMenu race = UIManager.instance.GetMenu<RaceMenu>();
+        EventManager.EventScores.Add(new BaseHighscore());
 
-            events.OpenEvent();
+        events.OpenEvent();
 
-            Assert.Empty(EventManager.EventScores);
-            Assert.All(race.EventInfoUI.PodiumLeaderboardItems, x => Assert.False(x.gameObject.activeSelf));
-            TransitionDialog transition = UIDialogManager.instance.GetDialog<TransitionDialog>();
-            Assert.True(transition.gameObject.activeSelf && transition.Headers[0].activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => EventManager.IsParticipatedInEvent));
+        Assert.Empty(EventManager.EventScores);
+        Assert.All(race.EventInfoUI.PodiumLeaderboardItems, x => Assert.False(x.gameObject.activeSelf));
+        TransitionDialog transition = UIDialogManager.instance.GetDialog<TransitionDialog>();
+        Assert.True(transition.gameObject.activeSelf && transition.Headers[0].activeSelf);
+        BackendServer.Until(() => EventManager.IsParticipatedInEvent);
 
-            Assert.Equal("event-1-pool-1", EventManager.ActiveEvent.EventPoolId);
-            Assert.True(race.gameObject.activeSelf && race.EventInfoUI.gameObject.activeSelf);
-            Assert.Equal(Window.RaceMenu, GameManager.CurrentWindow);
-            Assert.Equal("RALLY1", GameManager.selectedCar.Code);
-            Assert.Equal("map-4", GameManager.CurrentTrackId);
-            Assert.Equal("map-4", UIManager.instance.OnlineTrackPanel.GetChild(0).name);
-            Assert.True(UIManager.instance.PlayButton.interactable);
-        }
+        Assert.Equal("event-1-pool-1", EventManager.ActiveEvent.EventPoolId);
+        Assert.True(race.gameObject.activeSelf && race.EventInfoUI.gameObject.activeSelf);
+        Assert.Equal(Window.RaceMenu, GameManager.CurrentWindow);
+        Assert.Equal("RALLY1", GameManager.selectedCar.Code);
+        Assert.Equal("map-4", GameManager.CurrentTrackId);
+        Assert.Equal("map-4", UIManager.instance.OnlineTrackPanel.GetChild(0).name);
+        Assert.True(UIManager.instance.PlayButton.interactable);
     }
 
     [Fact]
@@ -119,8 +110,7 @@ public class EventTests
         PlayerLoop.Reset();
         EventManager events = Menu();
         EventManager.ActiveEvent = TestEvent();
-        EventResultData pending = new EventResultData { Name = "Weekend", Position = 2, Time = 61.5f };
-        GameManager.instance.Mailbox.EventResults.Add(pending);
+        GameManager.instance.Mailbox.EventResults.Add(new EventResultData { Name = "Weekend", Position = 2, Time = 61.5f });
 
         events.OpenEvent();
         EventResultDialog result = UIDialogManager.instance.GetDialog<EventResultDialog>();
@@ -142,53 +132,49 @@ public class EventTests
     [Fact]
     public void StartCheckEventOffersThePaidRetryOnACompletedMapAndStartEventTakesTheTicketAndLeavesForTheRace()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            EventManager events = LoggedInMenu(backend);
-            SceneManager.RegisterScene("GameScene", () => new GameObject("Race"));
-            EventManager.ActiveEvent.MapPreview.IsCompleted = true;
+        using BackendServer backend = new BackendServer();
+        EventManager events = LoggedInMenu(backend);
+        SceneManager.RegisterScene("GameScene", () => new GameObject("Race"));
+        EventManager.ActiveEvent.MapPreview.IsCompleted = true;
 
-            events.StartCheckEvent();
-            RetryDialog retry = UIDialogManager.instance.GetDialog<RetryDialog>();
-            Assert.True(retry.gameObject.activeSelf && retry.PayButton.interactable);
-            Assert.Equal("1", retry.FeeText.text);
-            retry.PayButton.onClick.Invoke();
+        events.StartCheckEvent();
+        RetryDialog retry = UIDialogManager.instance.GetDialog<RetryDialog>();
+        Assert.True(retry.gameObject.activeSelf && retry.PayButton.interactable);
+        Assert.Equal("1", retry.FeeText.text);
+        retry.PayButton.onClick.Invoke();
 
-            Assert.Equal(9, PlayerProgression.Tickets);
-            Assert.Equal(new[] { 3, 2, 2, 3, 1, 18, 18, 1, 1, 18, 18, 1, 3, 2, 2, 3 }, GameManager.Track);
-            Assert.Equal(new[] { 0, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 3, 1, 1, 2 }, GameManager.Track_rotates);
-            Assert.Equal(new[] { 0, 1, 0, 1, 1, 2, 2, 0, 0, 2, 2, 1, 1, 0, 1, 0 }, GameManager.Track_Block_Type);
-            Assert.Equal(GameModes.Event, GameManager.CurrentGameMode);
-            Assert.Equal(Window.InGame, GameManager.CurrentWindow);
-            Assert.Equal("CloseScene", TransitionManager.instance.TransitionAnimator.LastPlayed);
-            PlayerLoop.RunFrames(40, Frame);
-            Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
-            Assert.Equal(Scene.GameScene, GameManager.CurrentScene);
-        }
+        Assert.Equal(9, PlayerProgression.Tickets);
+        Assert.Equal(new[] { 3, 2, 2, 3, 1, 18, 18, 1, 1, 18, 18, 1, 3, 2, 2, 3 }, GameManager.Track);
+        Assert.Equal(new[] { 0, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 3, 1, 1, 2 }, GameManager.Track_rotates);
+        Assert.Equal(new[] { 0, 1, 0, 1, 1, 2, 2, 0, 0, 2, 2, 1, 1, 0, 1, 0 }, GameManager.Track_Block_Type);
+        Assert.Equal(GameModes.Event, GameManager.CurrentGameMode);
+        Assert.Equal(Window.InGame, GameManager.CurrentWindow);
+        Assert.Equal("CloseScene", TransitionManager.instance.TransitionAnimator.LastPlayed);
+        PlayerLoop.RunFrames(40, Frame);
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(Scene.GameScene, GameManager.CurrentScene);
     }
 
     [Fact]
     public void WithTooFewTicketsBothRetryChoicesAreFreeAndANewMapStartsWithoutTheDialog()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            EventManager events = LoggedInMenu(backend);
-            PlayerProgression.UpdateStats(new StatsTransaction(0, -PlayerProgression.Tickets, 0, 0));
-            EventManager.ActiveEvent.MapPreview.IsCompleted = true;
+        using BackendServer backend = new BackendServer();
+        EventManager events = LoggedInMenu(backend);
+        PlayerProgression.UpdateStats(new StatsTransaction(0, -PlayerProgression.Tickets, 0, 0));
+        EventManager.ActiveEvent.MapPreview.IsCompleted = true;
 
-            events.StartCheckEvent();
-            RetryDialog retry = UIDialogManager.instance.GetDialog<RetryDialog>();
-            Assert.False(retry.PayButton.interactable);
-            retry.PayButton.onClick.Invoke();
-            Assert.Equal(0, PlayerProgression.Tickets);
+        events.StartCheckEvent();
+        RetryDialog retry = UIDialogManager.instance.GetDialog<RetryDialog>();
+        Assert.False(retry.PayButton.interactable);
+        retry.PayButton.onClick.Invoke();
+        Assert.Equal(0, PlayerProgression.Tickets);
 
-            GameManager.CurrentWindow = Window.RaceMenu;
-            EventManager.ActiveEvent.MapPreview.IsCompleted = false;
-            events.StartCheckEvent();
-            Assert.False(retry.gameObject.activeSelf);
-            Assert.Equal(Window.InGame, GameManager.CurrentWindow);
-            Assert.True(EventManager.ActiveEvent.MapPreview.IsCompleted);
-        }
+        GameManager.CurrentWindow = Window.RaceMenu;
+        EventManager.ActiveEvent.MapPreview.IsCompleted = false;
+        events.StartCheckEvent();
+        Assert.False(retry.gameObject.activeSelf);
+        Assert.Equal(Window.InGame, GameManager.CurrentWindow);
+        Assert.True(EventManager.ActiveEvent.MapPreview.IsCompleted);
     }
 
     [Fact]
@@ -212,29 +198,27 @@ public class EventTests
     [Fact]
     public void SetGaragePricesTheEventCarAndRentCarPaysAndUpdatesTheGarage()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            EventManager events = LoggedInMenu(backend);
-            GarageMenu garage = UIManager.instance.GetMenu<GarageMenu>();
-            CarSelectHandler.instance.SetCarValues(new Car(), EventManager.ActiveEvent.VehicleData);
-            PlayerProgression.PurchasedCars.RemoveAll(x => x.Code == "RALLY1");
+        using BackendServer backend = new BackendServer();
+        EventManager events = LoggedInMenu(backend);
+        GarageMenu garage = UIManager.instance.GetMenu<GarageMenu>();
+        CarSelectHandler.instance.SetCarValues(new Car(), EventManager.ActiveEvent.VehicleData);
+        PlayerProgression.PurchasedCars.RemoveAll(x => x.Code == "RALLY1");
 
-            events.SetGarage();
-            Assert.Equal("RALLY1", GameManager.selectedCar.Code);
-            Assert.Equal(2, GameManager.selectedCar.Cost);
-            Assert.Equal(1, GameManager.selectedCar.CarPerformanceClass);
+        events.SetGarage();
+        Assert.Equal("RALLY1", GameManager.selectedCar.Code);
+        Assert.Equal(2, GameManager.selectedCar.Cost);
+        Assert.Equal(1, GameManager.selectedCar.CarPerformanceClass);
 
-            events.RentCar();
-            Assert.Equal(498, PlayerProgression.Coins);
-            Assert.True(EventManager.IsCarRentedInEvent);
-            Assert.Equal("2", garage.PriceText.text);
-            Assert.False(garage.RentButton.interactable);
-            Assert.True(garage.PlayButton.interactable);
+        events.RentCar();
+        Assert.Equal(498, PlayerProgression.Coins);
+        Assert.True(EventManager.IsCarRentedInEvent);
+        Assert.Equal("2", garage.PriceText.text);
+        Assert.False(garage.RentButton.interactable);
+        Assert.True(garage.PlayButton.interactable);
 
-            PlayerProgression.PurchasedCars.Add(new CarData { Code = "RALLY1" });
-            events.SetGarage();
-            Assert.Equal(0, GameManager.selectedCar.Cost);
-        }
+        PlayerProgression.PurchasedCars.Add(new CarData { Code = "RALLY1" });
+        events.SetGarage();
+        Assert.Equal(0, GameManager.selectedCar.Cost);
     }
 
     [Fact]
@@ -253,7 +237,7 @@ public class EventTests
         Assert.True(UIManager.instance.MainMenu.activeSelf);
 
         InGameHUD hud = Ui.Build<InGameHUD>("HUD");
-        On(Ui.Build<InGameUIManager>("InGameUI", null, m => m.HUD = hud));
+        Ui.On(Ui.Build<InGameUIManager>("InGameUI", null, m => m.HUD = hud));
         hud.EventPausePanel.SetActive(true);
         SceneManager.RegisterScene("MenuScene", () => new GameObject("Menu"));
         GameManager.CurrentScene = Scene.GameScene;

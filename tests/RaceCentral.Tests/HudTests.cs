@@ -5,22 +5,15 @@ using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static RaceCentral.Enums;
 
 /// <summary>
-/// The race HUD, lap times, speedometer and event podium, built as the scenes hold them.
+/// The race HUD, lap times, speedometer and event podium.
 /// </summary>
 public class HudTests
 {
     const float Frame = 1f / 60f;
-
-    static T On<T>(T component) where T : Component
-    {
-        component.gameObject.SetActive(true);
-        return component;
-    }
 
     /// <summary>
     /// The HUD with its mode panels off, the badge resting at x 320 and three hidden board rows.
@@ -33,12 +26,7 @@ public class HudTests
             panel.SetActive(false);
         }
         hud.LapFeedbackImage.rectTransform.anchoredPosition = new Vector2(320, 0);
-        return On(hud);
-    }
-
-    static BaseHighscore Score(string id, string nick, float lap)
-    {
-        return new BaseHighscore { Player = new CompactPlayer { Id = id, Nickname = nick }, BestLap = lap, Total = lap };
+        return Ui.On(hud);
     }
 
     [Fact]
@@ -97,33 +85,31 @@ public class HudTests
     [Fact]
     public void RefreshEventSessionScoresPostsTheLapRedrawsTheBoardAroundThePlayerAndSendsTheGhost()
     {
-        using (BackendServer backend = new BackendServer())
+        using BackendServer backend = new BackendServer();
+        new GameObject("Managers").AddComponent<EventManager>();
+        backend.Login();
+        InGameHUD hud = Hud();
+        hud.InitHud(GameModes.Event);
+        bool joined = false;
+        RaceCentralClient.EventApi.Get(r =>
         {
-            new GameObject("Managers").AddComponent<EventManager>();
-            backend.Login();
-            InGameHUD hud = Hud();
-            hud.InitHud(GameModes.Event);
-            bool joined = false;
-            RaceCentralClient.EventApi.Get(r =>
-            {
-                EventManager.ActiveEvent = r.Data;
-                RaceCentralClient.EventApi.Join(r.Data.EventId, j => { r.Data.EventPoolId = j.Data; joined = true; });
-            });
-            Assert.True(BackendServer.RunFramesUntil(() => joined));
-            GhostManager.Instance.StartRecording();
-            GhostManager.Instance.RecordFrame(0f, Vector3.zero, 0f);
+            EventManager.ActiveEvent = r.Data;
+            RaceCentralClient.EventApi.Join(r.Data.EventId, j => { r.Data.EventPoolId = j.Data; joined = true; });
+        });
+        BackendServer.Until(() => joined);
+        GhostManager.Instance.StartRecording();
+        GhostManager.Instance.RecordFrame(0f, Vector3.zero, 0f);
 
-            hud.RefreshEventSessionScores(42.5f);
-            Assert.True(BackendServer.RunFramesUntil(() => !string.IsNullOrEmpty(EventManager.CurrentPlayerEventSessionBestLapId)));
+        hud.RefreshEventSessionScores(42.5f);
+        BackendServer.Until(() => !string.IsNullOrEmpty(EventManager.CurrentPlayerEventSessionBestLapId));
 
-            Assert.Equal(1, EventManager.CurrentPlayerEventSessionPosition);
-            HighscoreItem row = hud.EventMiniScoreItemList[0];
-            Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, row.NameText.text);
-            Assert.Equal("0:42.50", row.TimeText.text);
-            Assert.Equal("1", row.PositionText.text);
-            Assert.Equal(Color.green, row.NameText.color);
-            Assert.True(BackendServer.RunFramesUntil(() => backend.Server.Store.Ghosts.ContainsKey(EventManager.CurrentPlayerEventSessionBestLapId)));
-        }
+        Assert.Equal(1, EventManager.CurrentPlayerEventSessionPosition);
+        HighscoreItem row = hud.EventMiniScoreItemList[0];
+        Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, row.NameText.text);
+        Assert.Equal("0:42.50", row.TimeText.text);
+        Assert.Equal("1", row.PositionText.text);
+        Assert.Equal(Color.green, row.NameText.color);
+        BackendServer.Until(() => backend.Server.Store.Ghosts.ContainsKey(EventManager.CurrentPlayerEventSessionBestLapId));
     }
 
     [Fact]
@@ -135,8 +121,8 @@ public class HudTests
         typeof(RaceCentralClient).GetProperty("CurrentPlayer").SetValue(null, new Player { Id = "me" });
         List<ScoreboardItem> board = new List<ScoreboardItem>
         {
-            new ScoreboardItem { Position = 6, Highscore = Score("a", "Ann", 40f) },
-            new ScoreboardItem { Position = 7, Highscore = Score("me", "Me", 41f) }
+            new ScoreboardItem { Position = 6, Highscore = Ui.Score("a", 40f) },
+            new ScoreboardItem { Position = 7, Highscore = Ui.Score("me", 41f) }
         };
         hud.InitEventHudScoreboard(board);
 
@@ -147,14 +133,14 @@ public class HudTests
         Assert.True(hud.EventMiniScoreItemList[2].gameObject.activeSelf);
 
         hud.RefreshSessionScoreCallBack(new Result<PostEventScoreResult>(new Exception("offline")));
-        Assert.Equal("Ann", hud.EventMiniScoreItemList[0].NameText.text);
+        Assert.Equal("Pa", hud.EventMiniScoreItemList[0].NameText.text);
     }
 
     [Fact]
     public void ToggledLapTimesPanelListsLapsTimesAndGapsToTheBestLap()
     {
         PlayerLoop.Reset();
-        LapTimesDialog dialog = On(Ui.Build<LapTimesDialog>("LapTimes"));
+        LapTimesDialog dialog = Ui.On(Ui.Build<LapTimesDialog>("LapTimes"));
         GameManager.lapTimes = new List<float> { 31.2f, 30.5f, 91f };
 
         dialog.ToggledLapTimesPanel();
@@ -171,7 +157,7 @@ public class HudTests
         PlayerControl car = new GameObject("Car").AddComponent<PlayerControl>();
         SpeedoMeter meter = Ui.Build<SpeedoMeter>("Speedo");
         meter.SpeedoMask.rectTransform.sizeDelta = new Vector2(200, 20);
-        On(meter);
+        Ui.On(meter);
 
         for (int i = 0; i < 60; i++)
         {
@@ -187,37 +173,34 @@ public class HudTests
     [Fact]
     public void UpdateEventInfoShowsAtMostThreeRowsWithDashesForNoTimeAndARowOpensThePlayerCard()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            backend.Login();
-            On(Ui.Build<AvatarManager>("Avatars"));
-            EventInfo info = On(Ui.Build<EventInfo>("EventInfo", null, e => e.PodiumLeaderboardItems = Ui.Many<LeaderboardItem>(3, null)));
-            Player me = RaceCentralClient.CurrentPlayer;
-            List<BaseHighscore> scores = new List<BaseHighscore> { Score(me.Id, me.Nickname, 30.5f), Score("b", "Bo", 0f), Score("c", "Cy", 33f), Score("d", "Di", 34f) };
-            EventManager.ActiveEvent = new EventPreview();
+        using BackendServer backend = new BackendServer();
+        backend.Login();
+        Ui.On(Ui.Build<AvatarManager>("Avatars"));
+        EventInfo info = Ui.On(Ui.Build<EventInfo>("EventInfo", null, e => e.PodiumLeaderboardItems = Ui.Many<LeaderboardItem>(3, null)));
+        Player me = RaceCentralClient.CurrentPlayer;
+        List<BaseHighscore> scores = new List<BaseHighscore> { Ui.Score(me.Id, 30.5f, 30.5f), Ui.Score("b", 0f), Ui.Score("c", 33f, 33f), Ui.Score("d", 34f, 34f) };
+        EventManager.ActiveEvent = new EventPreview();
 
-            info.UpdateEventInfo(scores);
+        info.UpdateEventInfo(scores);
 
-            Assert.Equal(3, scores.Count);
-            Assert.Equal(new[] { me.Nickname, "-", "Cy" }, Array.ConvertAll(info.PodiumLeaderboardItems, x => x.NameText.text));
-            Assert.Equal(new[] { "0:30.50", "-", "0:33.00" }, Array.ConvertAll(info.PodiumLeaderboardItems, x => x.TimeText.text));
-            Assert.All(info.PodiumLeaderboardItems, x => Assert.True(x.gameObject.activeSelf));
+        Assert.Equal(3, scores.Count);
+        Assert.Equal(new[] { "P" + me.Id, "-", "Pc" }, Array.ConvertAll(info.PodiumLeaderboardItems, x => x.NameText.text));
+        Assert.Equal(new[] { "0:30.50", "-", "0:33.00" }, Array.ConvertAll(info.PodiumLeaderboardItems, x => x.TimeText.text));
+        Assert.All(info.PodiumLeaderboardItems, x => Assert.True(x.gameObject.activeSelf));
 
-            LeagueCardUI league = Ui.Build<LeagueCardUI>("League", null, l => l.ScoreItemPrefab = Ui.Build<LeaderboardItem>("Row"));
-            PlayerCardDialog card = Ui.Build<PlayerCardDialog>("PlayerCard", null, c => c.LeagueTab = Ui.Build<PlayerCardLeagueTab>("LeagueTab", null, t => t._leagueCardUI = league));
-            On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = new BaseDialog[] { card }));
+        PlayerCardDialog card = Ui.PlayerCard();
+        LeagueCardUI league = card.LeagueTab._leagueCardUI;
 
-            info.PodiumLeaderboardItems[0].OpenPlayerCard();
-            Assert.True(card.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => league.LeagueScoreList.Items.Count > 0 && card.NicknameText.text != ""));
-            Assert.Equal(me.Nickname, card.NicknameText.text);
-            Assert.Equal("0", card.LevelText.text);
-            Assert.Contains(league.LeagueScoreList.Items, x => ((LeaderboardItem)x).NameText.text == me.Nickname);
+        info.PodiumLeaderboardItems[0].OpenPlayerCard();
+        Assert.True(card.gameObject.activeSelf);
+        BackendServer.Until(() => league.LeagueScoreList.Items.Count > 0 && card.NicknameText.text != "");
+        Assert.Equal(me.Nickname, card.NicknameText.text);
+        Assert.Equal("0", card.LevelText.text);
+        Assert.Contains(league.LeagueScoreList.Items, x => ((LeaderboardItem)x).NameText.text == me.Nickname);
 
-            info.PodiumLeaderboardItems[0].RefreshPlayerCard();
-            Assert.Empty(league.LeagueScoreList.Items);
-            Assert.True(BackendServer.RunFramesUntil(() => league.LeagueScoreList.Items.Count > 0));
-            Assert.True(card.gameObject.activeSelf);
-        }
+        info.PodiumLeaderboardItems[0].RefreshPlayerCard();
+        Assert.Empty(league.LeagueScoreList.Items);
+        BackendServer.Until(() => league.LeagueScoreList.Items.Count > 0);
+        Assert.True(card.gameObject.activeSelf);
     }
 }

@@ -4,7 +4,6 @@ using Bellaria.Azure;
 using Bellaria.Facebook;
 using Bellaria.Localization;
 using Facebook.Unity;
-using Newtonsoft.Json.Linq;
 using RaceCentral;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
@@ -13,147 +12,95 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu's top bar, settings, language, track slot tabs, popup, team rows and reward card, and
-/// the AI side tracker, as the game drives them.
+/// The menu's bars, tabs, popup, rows and reward card, and the AI side tracker.
 /// </summary>
 public class MenuTests
 {
-    internal static T Make<T>(string name, bool active = true, Component parent = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(active);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent.transform);
-        }
-        return go.AddComponent<T>();
-    }
-
-    static RectTransform Rect(float width)
-    {
-        RectTransform rect = (RectTransform)new GameObject("Rect", typeof(RectTransform)).transform;
-        rect.sizeDelta = new Vector2(width, 20);
-        return rect;
-    }
-
-    static void Push(BackendServer backend, string key, JToken value)
-    {
-        JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
-        stored[key] = value;
-        backend.Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
-    }
-
     [Fact]
     public void TopBarShowsThePlayerAfterLoginAndTheEffectsOfStatsAndServerUpdates()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            Make<SoundManager>("Sound");
-            AvatarManager avatars = Make<AvatarManager>("Avatars");
-            // Built after the login, whose PlayerProgression.Init subscribes to the player
-            // updates: a bar subscribed before it would read the totals before they change.
-            backend.Login();
-            TopBarUI bar = Make<TopBarUI>("TopBar", false);
-            bar.PlayerAvatar = Make<Image>("Avatar");
-            bar.LeagueIcon = Make<Image>("League");
-            bar.LevelBar = Rect(200);
-            bar.BarFill = Rect(0);
-            bar.CoinsText = Make<Text>("Coins");
-            bar.TicketsText = Make<Text>("Tickets");
-            bar.LvlText = Make<Text>("Lvl");
-            bar.CoinsEffectText = Make<Text>("CoinsFx", false);
-            bar.TicketsEffectText = Make<Text>("TicketsFx", false);
-            bar.LPEffectsText = Make<Text>("LPFx", false);
-            bar.CurrencyReceivedFont = new Font();
-            bar.CurrencyLostFont = new Font();
-            bar.gameObject.SetActive(true);
-            PlayerLoop.RunFrame(0.02f);
+        using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
+        AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
+        // Built after the login, whose PlayerProgression.Init subscribes to the player
+        // updates: a bar subscribed before it would read the totals before they change.
+        backend.Login();
+        TopBarUI bar = Ui.Build<TopBarUI>("TopBar", null, b => { b.CurrencyReceivedFont = new Font(); b.CurrencyLostFont = new Font(); });
+        bar.LevelBar.sizeDelta = new Vector2(200, 20);
+        Ui.On(bar);
+        PlayerLoop.RunFrame(0.02f);
 
-            Assert.Equal(new[] { "500", "10", "LVL. 0" }, new[] { bar.CoinsText.text, bar.TicketsText.text, bar.LvlText.text });
-            Assert.Equal(0, bar.BarFill.sizeDelta.x);
-            Assert.Same(avatars.GetLeagueIcon(0), bar.LeagueIcon.sprite);
-            Assert.Same(avatars.CurrentAvatar, bar.PlayerAvatar.sprite);
+        Assert.Equal(new[] { "500", "10", "LVL. 0" }, new[] { bar.CoinsText.text, bar.TicketsText.text, bar.LvlText.text });
+        Assert.Equal(0, bar.BarFill.sizeDelta.x);
+        Assert.Same(avatars.GetLeagueIcon(0), bar.LeagueIcon.sprite);
+        Assert.Same(avatars.CurrentAvatar, bar.PlayerAvatar.sprite);
 
-            PlayerProgression.UpdateStats(new StatsTransaction(-150, -2, 50, -3));
-            Assert.Equal(new[] { "-150", "-2", "-3" }, new[] { bar.CoinsEffectText.text, bar.TicketsEffectText.text, bar.LPEffectsText.text });
-            Assert.Same(bar.CurrencyLostFont, bar.CoinsEffectText.font);
-            Assert.Equal("350", bar.CoinsText.text);
-            Assert.Equal(100, bar.BarFill.sizeDelta.x, 3);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.DeliveryCache.Count == 0));
+        PlayerProgression.UpdateStats(new StatsTransaction(-150, -2, 50, -3));
+        Assert.Equal(new[] { "-150", "-2", "-3" }, new[] { bar.CoinsEffectText.text, bar.TicketsEffectText.text, bar.LPEffectsText.text });
+        Assert.Same(bar.CurrencyLostFont, bar.CoinsEffectText.font);
+        Assert.Equal("350", bar.CoinsText.text);
+        Assert.Equal(100, bar.BarFill.sizeDelta.x, 3);
+        BackendServer.Until(() => PlayerProgression.DeliveryCache.Count == 0);
 
-            Push(backend, "Coins", 900);
-            Assert.True(BackendServer.RunFramesUntil(() => bar.CoinsText.text == "900"));
-            Assert.Equal("+550", bar.CoinsEffectText.text);
-            Assert.Same(bar.CurrencyReceivedFont, bar.CoinsEffectText.font);
+        backend.Push("Coins", 900);
+        BackendServer.Until(() => bar.CoinsText.text == "900");
+        Assert.Equal("+550", bar.CoinsEffectText.text);
+        Assert.Same(bar.CurrencyReceivedFont, bar.CoinsEffectText.font);
 
-            bar.gameObject.SetActive(false);
-            Push(backend, "Coins", 1000);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.Coins == 1000));
-            Assert.Equal("900", bar.CoinsText.text);
-            bar.gameObject.SetActive(true);
-            Assert.Equal("1000", bar.CoinsText.text);
-            Assert.False(bar.CoinsEffectText.gameObject.activeSelf);
-        }
+        bar.gameObject.SetActive(false);
+        backend.Push("Coins", 1000);
+        BackendServer.Until(() => PlayerProgression.Coins == 1000);
+        Assert.Equal("900", bar.CoinsText.text);
+        Ui.On(bar);
+        Assert.Equal("1000", bar.CoinsText.text);
+        Assert.False(bar.CoinsEffectText.gameObject.activeSelf);
     }
 
     [Fact]
     public void SettingsTogglesSoundFollowsThePlayerAndFacebookOpensDialogsAndSendsDebugStats()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            FB.SetUser(null);
-            Make<SoundManager>("Sound");
-            Make<AvatarManager>("Avatars");
-            UIDialogManager dialogs = Make<UIDialogManager>("Dialogs");
-            dialogs.Dialogs = new BaseDialog[] { Make<CreditsDialog>("Credits", false), Make<NameChangeDialog>("NameChange", false) };
-            backend.Login();
+        using BackendServer backend = new BackendServer();
+        FB.SetUser(null);
+        new GameObject("Sound").AddComponent<SoundManager>();
+        new GameObject("Avatars").AddComponent<AvatarManager>();
+        UIDialogManager dialogs = new GameObject("Dialogs").AddComponent<UIDialogManager>();
+        dialogs.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") };
+        backend.Login();
 
-            SettingsTab tab = Make<SettingsTab>("Settings", false);
-            tab.MusicButton = Make<Image>("Music");
-            tab.SoundButton = Make<Image>("Sound");
-            tab.ChangeNicknameButton = Make<Button>("ChangeNickname");
-            tab.CreditsButton = Make<Button>("Credits");
-            tab.NickNameText = Make<Text>("Nickname");
-            tab.TextVersionNumber = Make<Text>("Version");
-            tab.SoundON = new Sprite();
-            tab.SoundOFF = new Sprite();
-            tab.MusicON = new Sprite();
-            tab.MusicOFF = new Sprite();
-            tab.gameObject.SetActive(true);
-            Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, tab.NickNameText.text);
-            Assert.Equal(MobileApp.VersionString, tab.TextVersionNumber.text);
-            Assert.Same(tab.SoundON, tab.SoundButton.sprite);
+        SettingsTab tab = Ui.On(Ui.Build<SettingsTab>("Settings"));
+        Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, tab.NickNameText.text);
+        Assert.Equal(MobileApp.VersionString, tab.TextVersionNumber.text);
+        Assert.Same(tab.SoundON, tab.SoundButton.sprite);
 
-            tab.ToggleSound();
-            tab.ToggleMusic();
-            Assert.False(SoundManager.SFXEnabled || SoundManager.MusicEnabled);
-            Assert.Same(tab.SoundOFF, tab.SoundButton.sprite);
-            Assert.Same(tab.MusicOFF, tab.MusicButton.sprite);
-            Assert.Equal("FALSE", PlayerPrefs.GetString(Constants.SFX_ENABLED));
-            Assert.Equal("FALSE", PlayerPrefs.GetString(Constants.MUSIC_ENABLED));
+        tab.ToggleSound();
+        tab.ToggleMusic();
+        Assert.False(SoundManager.SFXEnabled || SoundManager.MusicEnabled);
+        Assert.Same(tab.SoundOFF, tab.SoundButton.sprite);
+        Assert.Same(tab.MusicOFF, tab.MusicButton.sprite);
+        Assert.Equal("FALSE", PlayerPrefs.GetString(Constants.SFX_ENABLED));
+        Assert.Equal("FALSE", PlayerPrefs.GetString(Constants.MUSIC_ENABLED));
 
-            tab.CreditsButton.onClick.Invoke();
-            tab.ChangeNicknameButton.onClick.Invoke();
-            Assert.True(dialogs.GetDialog<CreditsDialog>().gameObject.activeSelf);
-            Assert.True(dialogs.GetDialog<NameChangeDialog>().gameObject.activeSelf);
+        tab.CreditsButton.onClick.Invoke();
+        tab.ChangeNicknameButton.onClick.Invoke();
+        Assert.True(dialogs.GetDialog<CreditsDialog>().gameObject.activeSelf);
+        Assert.True(dialogs.GetDialog<NameChangeDialog>().gameObject.activeSelf);
 
-            Push(backend, "Nickname", "Neo");
-            Assert.True(BackendServer.RunFramesUntil(() => tab.NickNameText.text == "Neo"));
+        backend.Push("Nickname", "Neo");
+        BackendServer.Until(() => tab.NickNameText.text == "Neo");
 
-            FB.SetUser(new FacebookAccount() { Id = "fb-1" }, true);
-            tab.gameObject.SetActive(false);
-            tab.gameObject.SetActive(true);
-            Assert.False(tab.ChangeNicknameButton.gameObject.activeSelf);
-            FacebookUtil.Logout();
-            FB.SetUser(null);
-            Assert.True(tab.ChangeNicknameButton.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => tab.NickNameText.text != "Neo"));
+        FB.SetUser(new FacebookAccount() { Id = "fb-1" }, true);
+        tab.gameObject.SetActive(false);
+        Ui.On(tab);
+        Assert.False(tab.ChangeNicknameButton.gameObject.activeSelf);
+        FacebookUtil.Logout();
+        FB.SetUser(null);
+        Assert.True(tab.ChangeNicknameButton.gameObject.activeSelf);
+        BackendServer.Until(() => tab.NickNameText.text != "Neo");
 
-            tab.OnExpButtonClicked();
-            tab.OnLPButtonClicked();
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.Experience == 1000 && PlayerProgression.LeaguePoints == 100));
-            Assert.Equal(2, backend.Server.Store.StatsChanges.Count(c => (string)c["ChangeType"] == "Debug"));
-        }
+        tab.OnExpButtonClicked();
+        tab.OnLPButtonClicked();
+        BackendServer.Until(() => PlayerProgression.Experience == 1000 && PlayerProgression.LeaguePoints == 100);
+        Assert.Equal(2, backend.Server.Store.StatsChanges.Count(c => (string)c["ChangeType"] == "Debug"));
     }
 
     [Fact]
@@ -161,13 +108,11 @@ public class MenuTests
     {
         PlayerLoop.Reset();
         BellariaLanguageManager.ChangeLanguage("en");
-        LanguageSelector selector = Make<LanguageSelector>("Language", false);
-        selector.PreviousButton = Make<Button>("Previous");
-        selector.NextButton = Make<Button>("Next");
-        selector.CurrentFlag = Make<Image>("Flag");
-        selector.FlagSprites = new[] { new Sprite(), new Sprite() };
-        selector.LanguageStrings = new[] { "en", "de" };
-        selector.gameObject.SetActive(true);
+        LanguageSelector selector = Ui.On(Ui.Build<LanguageSelector>("Language", null, l =>
+        {
+            l.FlagSprites = Ui.Sprites(2);
+            l.LanguageStrings = new[] { "en", "de" };
+        }));
         PlayerLoop.RunFrame(0.02f);
         Assert.Same(selector.FlagSprites[0], selector.CurrentFlag.sprite);
 
@@ -185,19 +130,7 @@ public class MenuTests
 
     static SlotContainer Slots()
     {
-        SlotContainer container = Make<SlotContainer>("Slots", false);
-        PublicTrackSlot[] slots = new PublicTrackSlot[3];
-        for (int i = 0; i < 3; i++)
-        {
-            slots[i] = Make<PublicTrackSlot>("Slot" + i, true, container);
-            slots[i].TrackNameText = Make<Text>("Name", true, slots[i]);
-            slots[i].VotesText = Make<Text>("Votes", true, slots[i]);
-            slots[i].EmptySlot = Make<Image>("Empty", false, slots[i]).gameObject;
-        }
-        container.FirstSlot = slots[0];
-        container.SecondSlot = slots[1];
-        container.ThirdSlot = slots[2];
-        return container;
+        return Ui.Build<SlotContainer>("Slots");
     }
 
     static string Publish(int slot)
@@ -205,7 +138,7 @@ public class MenuTests
         MapData map = null;
         RaceCentralClient.MapDataApi.Send(slot, 10, "1,2", "0,1", "0,0", "0,0", 61f, new List<float> { 30f, 31f },
             new VehicleData() { Code = "CAR1" }, "ghost-data", result => map = result.Data);
-        Assert.True(BackendServer.RunFramesUntil(() => map != null));
+        BackendServer.Until(() => map != null);
         return map.Name;
     }
 
@@ -217,47 +150,41 @@ public class MenuTests
     [Fact]
     public void TrackTabsFillTheSlotsFromTheBackendTheMenuTabOnlyFromTheEditorLevel()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            BellariaLanguageManager.ChangeLanguage("en");
-            Make<SoundManager>("Sound");
-            backend.Login();
-            string id = RaceCentralClient.CurrentPlayer.Id;
-            string[] names = { Publish(0), Publish(1), "" };
-            int ready = 0;
-            PublicTrackSlot.MyTrackReadyEventHandler onReady = (slot, track) => ready++;
-            PublicTrackSlot.OnMyTrackReady += onReady;
+        using BackendServer backend = new BackendServer();
+        BellariaLanguageManager.ChangeLanguage("en");
+        new GameObject("Sound").AddComponent<SoundManager>();
+        backend.Login();
+        string id = RaceCentralClient.CurrentPlayer.Id;
+        string[] names = { Publish(0), Publish(1), "" };
+        int ready = 0;
+        PublicTrackSlot.MyTrackReadyEventHandler onReady = (slot, track) => ready++;
+        PublicTrackSlot.OnMyTrackReady += onReady;
 
-            MyTracksTab mine = Make<MyTracksTab>("MyTracks");
-            mine.SlotContainer = Slots();
-            mine.Initialize(id);
-            Assert.True(mine.SlotContainer.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => ready == 3));
-            Assert.Equal(names, Names(mine.SlotContainer));
-            Assert.False(mine.SlotContainer.SecondSlot.EmptySlot.activeSelf);
-            Assert.True(mine.SlotContainer.ThirdSlot.EmptySlot.activeSelf);
+        MyTracksTab mine = Ui.Build<MyTracksTab>("MyTracks", null, t => t.SlotContainer = Slots());
+        mine.Initialize(id);
+        Assert.True(mine.SlotContainer.gameObject.activeSelf);
+        BackendServer.Until(() => ready == 3);
+        Assert.Equal(names, Names(mine.SlotContainer));
+        Assert.False(mine.SlotContainer.SecondSlot.EmptySlot.activeSelf);
+        Assert.True(mine.SlotContainer.ThirdSlot.EmptySlot.activeSelf);
 
-            MenuTracksTab menu = Make<MenuTracksTab>("MenuTracks", false);
-            menu.LockMask = new GameObject("Lock");
-            Text lockText = Make<Text>("LockText");
-            lockText.transform.SetParent(menu.LockMask.transform);
-            lockText.gameObject.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
-            menu.SlotContainer = Slots();
-            menu.gameObject.SetActive(true);
-            Assert.True(menu.LockMask.activeSelf);
-            Assert.Equal("Unlocks at level 1", lockText.text);
-            menu.Initialize(id);
-            Assert.Null(menu.CurrentUserId);
-            Assert.False(menu.SlotContainer.gameObject.activeSelf);
+        MenuTracksTab menu = Ui.Build<MenuTracksTab>("MenuTracks", null, t => t.SlotContainer = Slots());
+        Text lockText = menu.LockMask.AddComponent<Text>();
+        menu.LockMask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
+        Ui.On(menu);
+        Assert.True(menu.LockMask.activeSelf);
+        Assert.Equal("Unlocks at level 1", lockText.text);
+        menu.Initialize(id);
+        Assert.Null(menu.CurrentUserId);
+        Assert.False(menu.SlotContainer.gameObject.activeSelf);
 
-            RaceCentralClient.StatsApi.CheatStats(0, 0, 100, 0);
-            Assert.True(BackendServer.RunFramesUntil(() => !menu.LockMask.activeSelf));
-            menu.Initialize(id);
-            Assert.Equal(id, menu.CurrentUserId);
-            Assert.True(BackendServer.RunFramesUntil(() => ready == 6));
-            Assert.Equal(names, Names(menu.SlotContainer));
-            PublicTrackSlot.OnMyTrackReady -= onReady;
-        }
+        RaceCentralClient.StatsApi.CheatStats(0, 0, 100, 0);
+        BackendServer.Until(() => !menu.LockMask.activeSelf);
+        menu.Initialize(id);
+        Assert.Equal(id, menu.CurrentUserId);
+        BackendServer.Until(() => ready == 6);
+        Assert.Equal(names, Names(menu.SlotContainer));
+        PublicTrackSlot.OnMyTrackReady -= onReady;
     }
 
     [Fact]
@@ -266,15 +193,14 @@ public class MenuTests
         PlayerLoop.Reset();
         FacebookUtil.Initialize();
         PlayerLoop.RunFrame(0.02f);
-        FriendScoresTab tab = Make<FriendScoresTab>("Friends", false);
-        tab.FacebookConnectButton = new GameObject("Connect");
+        FriendScoresTab tab = Ui.Build<FriendScoresTab>("Friends");
 
         FB.SetUser(new FacebookAccount() { Id = "fb-1" }, true);
-        tab.gameObject.SetActive(true);
+        Ui.On(tab);
         Assert.False(tab.FacebookConnectButton.activeSelf);
         FB.SetUser(null);
         tab.gameObject.SetActive(false);
-        tab.gameObject.SetActive(true);
+        Ui.On(tab);
         Assert.True(tab.FacebookConnectButton.activeSelf);
     }
 
@@ -282,12 +208,9 @@ public class MenuTests
     public void PopupKeepsCupTextsOverwritesOthersOnlyWithValuesAndSetsItsHeight()
     {
         PlayerLoop.Reset();
-        Popup popup = Make<Popup>("Popup");
+        Popup popup = Ui.Build<Popup>("Popup");
         RectTransform rect = popup.gameObject.AddComponent<RectTransform>();
         rect.sizeDelta = new Vector2(300, 50);
-        popup.ActiveIcon = Make<Image>("Icon");
-        popup.TextField = Make<Text>("Text");
-        popup.HeaderText = Make<Text>("Header");
         popup.TextField.text = "old text";
         popup.HeaderText.text = "old header";
         Sprite icon = new Sprite();
@@ -317,70 +240,44 @@ public class MenuTests
     [Fact]
     public void TeamRowsFillAndOpenTheTeamDialogWhoseMemberRowOpensThePlayerCard()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            backend.Login();
-            AvatarManager avatars = Make<AvatarManager>("Avatars");
-            Player me = RaceCentralClient.CurrentPlayer;
-            TeamData team = null;
-            RaceCentralClient.TeamApi.Create("Drifters", "We drift", "DE", "TEAM3", TeamVisibility.Public, result => team = result.Data);
-            Assert.True(BackendServer.RunFramesUntil(() => team != null));
+        using BackendServer backend = new BackendServer();
+        backend.Login();
+        AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
+        Player me = RaceCentralClient.CurrentPlayer;
+        TeamData team = null;
+        RaceCentralClient.TeamApi.Create("Drifters", "We drift", "DE", "TEAM3", TeamVisibility.Public, result => team = result.Data);
+        BackendServer.Until(() => team != null);
+        TeamDialog dialog = Ui.Build<TeamDialog>("Team");
+        PlayerCardDialog card = Ui.PlayerCard(dialog);
 
-            TeamMemberItem prefab = Make<TeamMemberItem>("MemberRow");
-            prefab.PositionText = Make<Text>("Position", true, prefab);
-            prefab.NameText = Make<Text>("Name", true, prefab);
-            prefab.LeaguePointsText = Make<Text>("LP", true, prefab);
-            prefab.AvatarImage = Make<Image>("Avatar", true, prefab);
-            prefab.LeagueIcon = Make<Image>("League", true, prefab);
-            Resources.Register("MemberRow", prefab.gameObject);
-            TeamDialog dialog = Make<TeamDialog>("Team", false);
-            dialog.NameText = Make<Text>("Name");
-            dialog.ScoreText = Make<Text>("Score");
-            dialog.MemberList = Make<List>("Members");
-            dialog.MemberPrefab = prefab;
-            PlayerCardDialog card = Make<PlayerCardDialog>("PlayerCard", false);
-            card.NicknameText = Make<Text>("Nick");
-            card.LevelText = card.LeaguePointsText = Make<Text>("Texts");
-            card.LeagueTab = Make<PlayerCardLeagueTab>("LeagueTab");
-            LeagueCardUI league = card.LeagueTab._leagueCardUI = Make<LeagueCardUI>("League");
-            league.LeagueScoreList = Make<List>("List");
-            league.ScoreItemPrefab = Make<LeaderboardItem>("ScoreRow");
-            league.ScoreItemPrefab.PositionText = league.ScoreItemPrefab.NameText = league.ScoreItemPrefab.LeaguePointsText = Make<Text>("Text", true, league.ScoreItemPrefab);
-            Make<UIDialogManager>("Dialogs").Dialogs = new BaseDialog[] { dialog, card };
+        TeamDataItem row = Ui.Build<TeamDataItem>("TeamRow");
+        row.Init(team, 4);
+        Assert.Equal("4", row.TextPosition.text);
+        row.Init(team);
+        Assert.Equal(new[] { "", "Drifters", team.Score.ToString() }, new[] { row.TextPosition.text, row.TextName.text, row.TextScore.text });
+        Assert.Same(avatars.GetTeamAvatar("TEAM3"), row.ImageTeamAvatar.sprite);
 
-            TeamDataItem row = Make<TeamDataItem>("TeamRow");
-            row.TextPosition = Make<Text>("Position");
-            row.TextName = Make<Text>("Name");
-            row.TextScore = Make<Text>("Score");
-            row.ImageTeamAvatar = Make<Image>("Avatar");
-            row.Init(team, 4);
-            Assert.Equal("4", row.TextPosition.text);
-            row.Init(team);
-            Assert.Equal(new[] { "", "Drifters", team.Score.ToString() }, new[] { row.TextPosition.text, row.TextName.text, row.TextScore.text });
-            Assert.Same(avatars.GetTeamAvatar("TEAM3"), row.ImageTeamAvatar.sprite);
+        row.btnOnOpenTeamDialogClick();
+        Assert.True(dialog.gameObject.activeSelf);
+        BackendServer.Until(() => dialog.MemberList.Items.Count == 1);
+        Assert.Equal("Drifters", dialog.NameText.text);
+        TeamMemberItem member = (TeamMemberItem)dialog.MemberList.Items[0];
+        Assert.Equal(new[] { "1", me.Nickname, "0" }, new[] { member.PositionText.text, member.NameText.text, member.LeaguePointsText.text });
+        Assert.Same(avatars.GetPlayerAvatar(me.AvatarCode, null, 80, null), member.AvatarImage.sprite);
+        Assert.Same(avatars.GetLeagueIcon(0), member.LeagueIcon.sprite);
 
-            row.btnOnOpenTeamDialogClick();
-            Assert.True(dialog.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => dialog.MemberList.Items.Count == 1));
-            Assert.Equal("Drifters", dialog.NameText.text);
-            TeamMemberItem member = (TeamMemberItem)dialog.MemberList.Items[0];
-            Assert.Equal(new[] { "1", me.Nickname, "0" }, new[] { member.PositionText.text, member.NameText.text, member.LeaguePointsText.text });
-            Assert.Same(avatars.GetPlayerAvatar(me.AvatarCode, null, 80, null), member.AvatarImage.sprite);
-            Assert.Same(avatars.GetLeagueIcon(0), member.LeagueIcon.sprite);
-
-            member.btnOnOpenPlayerClicked();
-            Assert.True(card.gameObject.activeSelf);
-            Assert.True(BackendServer.RunFramesUntil(() => card.NicknameText.text == me.Nickname));
-        }
+        member.btnOnOpenPlayerClicked();
+        Assert.True(card.gameObject.activeSelf);
+        BackendServer.Until(() => card.NicknameText.text == me.Nickname);
     }
 
     [Fact]
     public void RewardCardShowsItsBackSideAfterTheDelayWithTheLevelUpCardSound()
     {
         PlayerLoop.Reset();
-        Make<SoundManager>("Sound");
-        RewardCardItem card = Make<RewardCardItem>("Card", false);
-        card.CardBackSide = Make<Image>("Back", false, card).gameObject;
+        new GameObject("Sound").AddComponent<SoundManager>();
+        RewardCardItem card = Ui.Build<RewardCardItem>("Card");
+        card.CardBackSide.SetActive(false);
 
         card.FlipCard(0.5f);
         Assert.True(card.gameObject.activeSelf);
@@ -396,10 +293,10 @@ public class MenuTests
     public void AiSideTrackerSetsCloseSandOnTheSandTagAndClearsItOnAnyOther()
     {
         PlayerLoop.Reset();
-        AiSideTracker tracker = Make<AiSideTracker>("Side");
-        Collider2D sand = Make<BoxCollider2D>("Sand");
+        AiSideTracker tracker = new GameObject("Side").AddComponent<AiSideTracker>();
+        Collider2D sand = new GameObject("Sand").AddComponent<BoxCollider2D>();
         sand.tag = Enums.RoadTags[3];
-        Collider2D asphalt = Make<BoxCollider2D>("Asphalt");
+        Collider2D asphalt = new GameObject("Asphalt").AddComponent<BoxCollider2D>();
         asphalt.tag = Enums.RoadTags[0];
 
         tracker.gameObject.SendMessage("OnTriggerStay2D", sand);

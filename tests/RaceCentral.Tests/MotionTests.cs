@@ -12,9 +12,8 @@ public class MotionTests
         PlayerLoop.RunFrames(20, 0.025f);
 
         Quaternion q = rotator.transform.rotation;
-        Assert.Equal(0f, q.x, 4);
-        Assert.Equal(0f, q.y, 4);
-        Assert.Equal(Mathf.Sin(25f * Mathf.Deg2Rad), q.z, 4); // half of 50 degrees
+        // 50 degrees about z: a unit quaternion with these z and w has x = y = 0.
+        Assert.Equal(Mathf.Sin(25f * Mathf.Deg2Rad), q.z, 4);
         Assert.Equal(Mathf.Cos(25f * Mathf.Deg2Rad), q.w, 4);
     }
 

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Bellaria.Azure;
 using Bellaria.Localization;
@@ -11,130 +9,118 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Player progression as the game runs it: stats through PlayerProgression and the SignalR hub of
-/// the backend stand-in, level-ups from the server's player updates, the lost-connection timer and
-/// the saved PlayerData that the login loads.
+/// Stats over SignalR, level-ups, the lost-connection timer and the saved PlayerData.
 /// </summary>
 public class ProgressionTests
 {
     [Fact]
     public void StatsUpdateIsAppliedSentConfirmedAndOverwrittenByTheServer()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            new GameObject("Sound").AddComponent<SoundManager>();
-            backend.Login();
-            JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
-            StatsTransaction before = null;
-            PlayerProgression.StatsUpdateHandler statsHandler = (change, oldAmount) => before = oldAmount;
-            bool updated = false;
-            RaceCentralClient.PlayerUpdateEventHandler playerHandler = player => updated = true;
-            PlayerProgression.OnStatsUpdate += statsHandler;
-            RaceCentralClient.OnPlayerUpdateEvent += playerHandler;
+        using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
+        backend.Login();
+        JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        StatsTransaction before = null;
+        PlayerProgression.StatsUpdateHandler statsHandler = (change, oldAmount) => before = oldAmount;
+        bool updated = false;
+        RaceCentralClient.PlayerUpdateEventHandler playerHandler = player => updated = true;
+        PlayerProgression.OnStatsUpdate += statsHandler;
+        RaceCentralClient.OnPlayerUpdateEvent += playerHandler;
 
-            StatsTransaction transaction = new StatsTransaction(100, -2, 30, 4);
-            PlayerProgression.UpdateStats(transaction, StatsChangeType.UsedCurrency, Item.Retry);
-            Assert.Equal(600, PlayerProgression.Coins);
-            Assert.Equal(8, PlayerProgression.Tickets);
-            Assert.Equal(500, before.Coins);
-            Assert.Equal("CashRegister", SoundManager.instance.LastPlayed);
-            Assert.Contains(transaction, PlayerProgression.DeliveryCache);
-            Assert.Equal("", PlayerPrefs.GetString("PLAYER_DATA"));
+        StatsTransaction transaction = new StatsTransaction(100, -2, 30, 4);
+        PlayerProgression.UpdateStats(transaction, StatsChangeType.UsedCurrency, Item.Retry);
+        Assert.Equal(600, PlayerProgression.Coins);
+        Assert.Equal(8, PlayerProgression.Tickets);
+        Assert.Equal(500, before.Coins);
+        Assert.Equal("CashRegister", SoundManager.instance.LastPlayed);
+        Assert.Contains(transaction, PlayerProgression.DeliveryCache);
+        Assert.Equal("", PlayerPrefs.GetString("PLAYER_DATA"));
 
-            Assert.True(BackendServer.RunFramesUntil(() => !PlayerProgression.DeliveryCache.Contains(transaction)));
-            Assert.True(updated);
-            Assert.Equal(600, (int)stored["Coins"]);
-            Assert.NotEqual("", PlayerPrefs.GetString("PLAYER_DATA"));
+        BackendServer.Until(() => !PlayerProgression.DeliveryCache.Contains(transaction));
+        Assert.True(updated);
+        Assert.Equal(600, (int)stored["Coins"]);
+        Assert.NotEqual("", PlayerPrefs.GetString("PLAYER_DATA"));
 
-            stored["Coins"] = 42;
-            backend.Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.Coins == 42));
+        backend.Push("Coins", 42);
+        BackendServer.Until(() => PlayerProgression.Coins == 42);
 
-            RaceCentralClient.StatsApi.CheatStats(0, 0, 0, 5);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.LeaguePoints == 9));
-            Assert.Equal("Debug", (string)backend.Server.Store.StatsChanges.Last()["ChangeType"]);
+        RaceCentralClient.StatsApi.CheatStats(0, 0, 0, 5);
+        BackendServer.Until(() => PlayerProgression.LeaguePoints == 9);
+        Assert.Equal("Debug", (string)backend.Server.Store.StatsChanges.Last()["ChangeType"]);
 
-            PlayerProgression.OnStatsUpdate -= statsHandler;
-            RaceCentralClient.OnPlayerUpdateEvent -= playerHandler;
-        }
+        PlayerProgression.OnStatsUpdate -= statsHandler;
+        RaceCentralClient.OnPlayerUpdateEvent -= playerHandler;
     }
 
     [Fact]
     public void PlayerUpdateCrossingALevelCapGrantsThatLevelsRewardsOnce()
     {
-        using (BackendServer backend = new BackendServer())
+        using BackendServer backend = new BackendServer();
+        backend.Login();
+        JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        List<List<LevelReward>> levelUps = new List<List<LevelReward>>();
+        StatsTransaction granted = null;
+        PlayerProgression.LevelUpHandler handler = (rewards, transaction) =>
         {
-            backend.Login();
-            JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
-            List<List<LevelReward>> levelUps = new List<List<LevelReward>>();
-            StatsTransaction granted = null;
-            PlayerProgression.LevelUpHandler handler = (rewards, transaction) =>
-            {
-                levelUps.Add(new List<LevelReward>(rewards));
-                granted = transaction;
-            };
-            PlayerProgression.LevelUpEvent += handler;
+            levelUps.Add(new List<LevelReward>(rewards));
+            granted = transaction;
+        };
+        PlayerProgression.LevelUpEvent += handler;
 
-            stored["Experience"] = 100;
-            stored["LeaguePoints"] = 200;
-            backend.Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.Experience == 100));
-            Assert.Single(levelUps);
-            Assert.Equal(new[] { LevelRewardType.Money, LevelRewardType.TrackSizeUpgrade, LevelRewardType.Tickets }, levelUps[0].Select(x => x.LevelRewardType));
-            Assert.Equal(1000, granted.Coins);
-            Assert.Equal(5, granted.Tickets);
-            Assert.Equal(1, PlayerProgression.PlayerCurrentLeague);
+        stored["LeaguePoints"] = 200;
+        backend.Push("Experience", 100);
+        BackendServer.Until(() => PlayerProgression.Experience == 100);
+        Assert.Single(levelUps);
+        Assert.Equal(new[] { LevelRewardType.Money, LevelRewardType.TrackSizeUpgrade, LevelRewardType.Tickets }, levelUps[0].Select(x => x.LevelRewardType));
+        Assert.Equal(1000, granted.Coins);
+        Assert.Equal(5, granted.Tickets);
+        Assert.Equal(1, PlayerProgression.PlayerCurrentLeague);
 
-            stored["Experience"] = 250;
-            backend.Server.Hub.Send((string)stored["Id"], "PlayerUpdated", stored);
-            Assert.True(BackendServer.RunFramesUntil(() => PlayerProgression.Experience == 250));
-            Assert.Equal(2, levelUps.Count);
-            Assert.Equal(400, granted.Coins);
-            LevelReward block = levelUps[1].Single(x => x.LevelRewardType == LevelRewardType.TrackBlock);
-            Assert.InRange(block.TrackBlockSprite, Constants.REWARDBLOCKS[0], Constants.REWARDBLOCKS[Constants.REWARDBLOCKS.Length - 2]);
-            TrackBlockData owned = PlayerProgression.TrackeditorBlocks.Single(x => x.Code == block.TrackBlockSprite && x.Type == block.TrackBlockType);
-            Assert.Equal(block.TrackBlockType == 0 ? 5 : 1, owned.Own);
-            Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { PlayerProgression.StreetClassLevel, PlayerProgression.RallyClassLevel, PlayerProgression.RaceClassLevel, PlayerProgression.TrackEditorLevel });
+        backend.Push("Experience", 250);
+        BackendServer.Until(() => PlayerProgression.Experience == 250);
+        Assert.Equal(2, levelUps.Count);
+        Assert.Equal(400, granted.Coins);
+        LevelReward block = levelUps[1].Single(x => x.LevelRewardType == LevelRewardType.TrackBlock);
+        Assert.InRange(block.TrackBlockSprite, Constants.REWARDBLOCKS[0], Constants.REWARDBLOCKS[Constants.REWARDBLOCKS.Length - 2]);
+        TrackBlockData owned = PlayerProgression.TrackeditorBlocks.Single(x => x.Code == block.TrackBlockSprite && x.Type == block.TrackBlockType);
+        Assert.Equal(block.TrackBlockType == 0 ? 5 : 1, owned.Own);
+        Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { PlayerProgression.StreetClassLevel, PlayerProgression.RallyClassLevel, PlayerProgression.RaceClassLevel, PlayerProgression.TrackEditorLevel });
 
-            PlayerProgression.LevelUpEvent -= handler;
-        }
+        PlayerProgression.LevelUpEvent -= handler;
     }
 
     [Fact]
     public void ConnectionLostForSixSecondsFreezesTheGameAndItsPopupResetsToTheMenu()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
-            BellariaLanguageManager.ChangeLanguage("en");
-            SceneManager.RegisterScene("MenuScene", () => new GameObject("Menu"));
-            new GameObject("Popups").AddComponent<PopupManager>();
-            backend.Login();
+        using BackendServer backend = new BackendServer();
+        BellariaLanguageManager.ChangeLanguage("en");
+        SceneManager.RegisterScene("MenuScene", () => new GameObject("Menu"));
+        new GameObject("Popups").AddComponent<PopupManager>();
+        backend.Login();
 
-            // A reconnect (Closed, then Connected) within the 6 s cancels the timer; a paused game
-            // stays frozen.
-            GameManager.IsPaused = true;
-            Time.timeScale = 0;
-            SignalR.Instance.Connect(MobileApp.CurrentServerAddress);
-            Assert.True(BackendServer.RunFramesUntil(() => SignalR.IsConnected));
-            PlayerLoop.RunFrames(420, 1f / 60f);
-            Assert.False(PopupManager.instance.IsPopUpOpen);
-            Assert.Equal(0, Time.timeScale);
+        // A reconnect (Closed, then Connected) within the 6 s cancels the timer; a paused game
+        // stays frozen.
+        GameManager.IsPaused = true;
+        Time.timeScale = 0;
+        SignalR.Instance.Connect(MobileApp.CurrentServerAddress);
+        BackendServer.Until(() => SignalR.IsConnected);
+        PlayerLoop.RunFrames(420, 1f / 60f);
+        Assert.False(PopupManager.instance.IsPopUpOpen);
+        Assert.Equal(0, Time.timeScale);
 
-            GameManager.IsPaused = false;
-            Time.timeScale = 1;
-            float stopped = Time.unscaledTime;
-            backend.Server.Stop();
-            Assert.True(BackendServer.RunFramesUntil(() => PopupManager.instance.IsPopUpOpen, 20));
-            Assert.True(Time.unscaledTime - stopped >= 6);
-            Assert.Equal(0, Time.timeScale);
-            Assert.StartsWith("The connection to the server was lost", PopupManager.instance.CurrentNotification.Text);
+        GameManager.IsPaused = false;
+        Time.timeScale = 1;
+        float stopped = Time.unscaledTime;
+        backend.Server.Stop();
+        BackendServer.Until(() => PopupManager.instance.IsPopUpOpen, 20);
+        Assert.True(Time.unscaledTime - stopped >= 6);
+        Assert.Equal(0, Time.timeScale);
+        Assert.StartsWith("The connection to the server was lost", PopupManager.instance.CurrentNotification.Text);
 
-            PopupManager.instance.ClosePopup();
-            Assert.True(GameManager.IsReset);
-            Assert.Equal(RaceCentral.Enums.Window.StartMenu, GameManager.CurrentWindow);
-            Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
-        }
+        PopupManager.instance.ClosePopup();
+        Assert.True(GameManager.IsReset);
+        Assert.Equal(RaceCentral.Enums.Window.StartMenu, GameManager.CurrentWindow);
+        Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

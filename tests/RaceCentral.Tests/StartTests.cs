@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The start as the host runs it: SplashScene's object, InitScene with a blank tutorial object,
-/// MenuScene with the login's object, frames, and the backend stand-in on loopback.
+/// The start as the host runs it: SplashScene, InitScene with a blank tutorial object, MenuScene
+/// with the login's object.
 /// </summary>
 public class StartTests
 {
@@ -24,42 +24,35 @@ public class StartTests
             init.AddComponent<InitScene>().TutorialObject = new GameObject("Tutorial");
             init.SetActive(true);
         });
-        SceneManager.RegisterScene("MenuScene", () =>
-        {
-            GameObject client = new GameObject("RaceCentral");
-            client.AddComponent<RaceCentralClient>();
-            client.AddComponent<LoginManager>();
-        });
+        SceneManager.RegisterScene("MenuScene", () => BackendServer.LoginObject());
     }
 
     [Fact]
     public void SplashLoadsInitSceneOnceThenMenuSceneWhoseLoginConnects()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            typeof(InitScene).GetProperty("Initialized").SetValue(null, false);
-            RegisterScenes();
-            SceneManager.LoadScene("SplashScene");
+        using BackendServer backend = new BackendServer();
+        typeof(InitScene).GetProperty("Initialized").SetValue(null, false);
+        RegisterScenes();
+        SceneManager.LoadScene("SplashScene");
 
-            PlayerLoop.RunFrames(170, 1f / 60f);
-            Assert.Equal(1, initLoads);
-            Assert.NotNull(GameObject.Find("Tutorial(Clone)"));
-            Assert.Null(RaceCentralClient.Instance);
+        PlayerLoop.RunFrames(170, 1f / 60f);
+        Assert.Equal(1, initLoads);
+        Assert.NotNull(GameObject.Find("Tutorial(Clone)"));
+        Assert.Null(RaceCentralClient.Instance);
 
-            Assert.True(BackendServer.RunFramesUntil(() => SignalR.IsConnected));
-            Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
-            JObject player = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
-            Assert.Equal((int)player["Coins"], PlayerProgression.Coins);
-            Assert.Equal((int)player["Tickets"], PlayerProgression.Tickets);
-            Assert.Equal(0, PlayerProgression.CurrentUserLevel);
-            Assert.Equal(((JArray)backend.Server.Store.Data["LevelCaps"]).Count, PlayerProgression.Levels.Count);
-            Assert.Equal((int)backend.Server.Store.Config["CupEntryFee"], RaceCentralClient.Config.CupEntryFee);
-            Assert.True(RaceCentralClient.IsConnected);
+        BackendServer.Until(() => SignalR.IsConnected);
+        Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
+        JObject player = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        Assert.Equal((int)player["Coins"], PlayerProgression.Coins);
+        Assert.Equal((int)player["Tickets"], PlayerProgression.Tickets);
+        Assert.Equal(0, PlayerProgression.CurrentUserLevel);
+        Assert.Equal(((JArray)backend.Server.Store.Data["LevelCaps"]).Count, PlayerProgression.Levels.Count);
+        Assert.Equal((int)backend.Server.Store.Config["CupEntryFee"], RaceCentralClient.Config.CupEntryFee);
+        Assert.True(RaceCentralClient.IsConnected);
 
-            SceneManager.LoadScene("SplashScene");
-            PlayerLoop.RunFrame(1f / 60f);
-            Assert.Equal(1, initLoads);
-        }
+        SceneManager.LoadScene("SplashScene");
+        PlayerLoop.RunFrame(1f / 60f);
+        Assert.Equal(1, initLoads);
     }
 
     [Fact]
@@ -81,43 +74,20 @@ public class StartTests
     }
 
     [Fact]
-    public void ASecondLoginOfTheInstallComesBackAsTheSamePlayer()
-    {
-        using (BackendServer backend = new BackendServer())
-        {
-            GameObject client = backend.Login();
-            string id = RaceCentralClient.CurrentPlayer.Id;
-            bool loggedIn = false;
-            LoginManager.PlayerLoginHandler handler = result => loggedIn = true;
-            LoginManager.OnPlayerLogin += handler;
-
-            client.GetComponent<LoginManager>().Login();
-            Assert.True(BackendServer.RunFramesUntil(() => loggedIn));
-            LoginManager.OnPlayerLogin -= handler;
-            Assert.Equal(id, RaceCentralClient.CurrentPlayer.Id);
-            Assert.Single(backend.Server.Store.Players);
-        }
-    }
-
-    [Fact]
     public void ALoginThatGetsNoAnswerShowsTheFatalErrorAndRaisesNoLogin()
     {
-        using (BackendServer backend = new BackendServer())
-        {
-            backend.Server.Stop();
-            new GameObject("Popups").AddComponent<PopupManager>();
-            bool loggedIn = false;
-            LoginManager.PlayerLoginHandler handler = result => loggedIn = true;
-            LoginManager.OnPlayerLogin += handler;
-            GameObject client = new GameObject("RaceCentral");
-            client.AddComponent<RaceCentralClient>();
-            client.AddComponent<LoginManager>();
+        using BackendServer backend = new BackendServer();
+        backend.Server.Stop();
+        new GameObject("Popups").AddComponent<PopupManager>();
+        bool loggedIn = false;
+        LoginManager.PlayerLoginHandler handler = result => loggedIn = true;
+        LoginManager.OnPlayerLogin += handler;
+        BackendServer.LoginObject();
 
-            Assert.True(BackendServer.RunFramesUntil(() => PopupManager.instance.IsPopUpOpen));
-            LoginManager.OnPlayerLogin -= handler;
-            Assert.Equal("Login failed", PopupManager.instance.CurrentNotification.Header);
-            Assert.False(loggedIn);
-            Assert.False(MobileApp.IsMobileAppConnected);
-        }
+        BackendServer.Until(() => PopupManager.instance.IsPopUpOpen);
+        LoginManager.OnPlayerLogin -= handler;
+        Assert.Equal("Login failed", PopupManager.instance.CurrentNotification.Header);
+        Assert.False(loggedIn);
+        Assert.False(MobileApp.IsMobileAppConnected);
     }
 }

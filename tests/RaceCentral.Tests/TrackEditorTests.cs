@@ -29,9 +29,10 @@ public class TrackEditorTests
 
     // The editor: a 1000×1000 screen seen 1:1 by the camera (world = screen - 500), a 3×3 grid of
     // 100-unit cells, a bar (screen y 100, so drags start above 200) with block 2 (the start line)
-    // and block 5 (a 2×2 piece), and the masks of popups, dialogs and the editor.
-    void Build(int own)
+    // and block 5 (a 2×2 piece), and the masks of popups, dialogs and the editor, in a fresh world.
+    void Build(int own = 2)
     {
+        PlayerLoop.Reset();
         Screen.width = Screen.height = 1000;
         var cam = new GameObject("Camera").AddComponent<Camera>();
         cam.tag = "MainCamera";
@@ -143,8 +144,7 @@ public class TrackEditorTests
     [Fact]
     public void DraggingABarBlock_CopyFollowsTheCellAndTheDropPlacesItWithTheBarRotation()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         Turn(5, 1);
         Hover(4);
         Input.mousePosition = new Vector3(500, 150, 0);
@@ -175,8 +175,7 @@ public class TrackEditorTests
     [Fact]
     public void MovingAPlacedBlock_TapPlacesHoldLiftsAndReleaseOverAnotherCellMovesIt()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         tem.selectBlock(5, 0);
         Press(0);
         Release(0, 0);
@@ -204,8 +203,7 @@ public class TrackEditorTests
     [Fact]
     public void TheBlockBar_SetsSpritesByNameAndRefreshesTheActiveBlocksType()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         var images = new[] { tem.trackBlocksTransAsphalt[2].gameObject, tem.trackBlocksTransAsphalt[5].gameObject };
         var blockBarControl = new GameObject("BlockBar").AddComponent<BlockBarControl>();
         blockBarControl.SetTrackBlockSprites(TrackBlockCategory.Gravel, images);
@@ -224,8 +222,7 @@ public class TrackEditorTests
     [Fact]
     public void GridScroll_DragsGlidesFlagsScrollingAndSpringsBackInsideWidenedLimits()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         var cameraParent = new GameObject("GridCameraParent").transform;
         cameraParent.localPosition = new Vector3(3000, -2000, 0);
         var scroll = new GameObject("GridScroll").AddComponent<GridScroll>();
@@ -257,8 +254,7 @@ public class TrackEditorTests
     [Fact]
     public void Pinch_MovesTheCameraBetweenMinAndMaxScale()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         var cameraTrans = new GameObject("GridCamera").transform;
         new GameObject("Zoom").AddComponent<TrackeditorZoomControl>().CameraTrans = cameraTrans;
         TrackEditorUIManager.instance.Mask.SetActive(true);
@@ -280,8 +276,7 @@ public class TrackEditorTests
     [Fact]
     public void BarScroll_FollowsTheFingerAndStopsAtItsWidthPoints()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         var bar = GameObject.Find("Blocks/Mask/TrackBlocks").GetComponent<BarScrollControl>();
         bar.SetWidthPoints(837, 150);
         SetTouches(TouchPhase.Began, 500, 100);
@@ -301,8 +296,7 @@ public class TrackEditorTests
     [Fact]
     public void MouseOverChecker_RecordsTheLastCellEntered()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         Hover(3);
         Hover(7);
         Assert.Same(cells[7], tem.MouseOverObj);
@@ -311,8 +305,7 @@ public class TrackEditorTests
     [Fact]
     public void TheStartLineIsRefusedWhileOneIsOnTheGrid()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         Drag(startBar, 0);
         Assert.True(tem.isStartLine);
 
@@ -327,8 +320,7 @@ public class TrackEditorTests
     [Fact]
     public void ReleasingOnTheLiftedCellPutsTheBlockBackWithItsRotation()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         Turn(5, 3);
         Drag(blockBar, 0);
         Press(0, 20);
@@ -342,8 +334,7 @@ public class TrackEditorTests
     [Fact]
     public void PopupsDialogsAndTheMaskBlockTapsAndLifts()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         tem.selectBlock(5, 0);
         Press(0);
         Release(0, 0);
@@ -368,7 +359,6 @@ public class TrackEditorTests
     [Fact]
     public void NoBlockIsPlacedWhenThePlayerHasNoneLeft()
     {
-        PlayerLoop.Reset();
         Build(0);
         Drag(blockBar, 4);
         Assert.Equal(18, tem.track[4]);
@@ -378,8 +368,7 @@ public class TrackEditorTests
     [Fact]
     public void AnEraserTapGivesTheBlockBackAndABarDragLeavesEraserMode()
     {
-        PlayerLoop.Reset();
-        Build(2);
+        Build();
         Drag(blockBar, 0);
         tem.setEraserMode();
         Press(0);

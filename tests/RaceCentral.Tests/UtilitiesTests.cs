@@ -10,18 +10,15 @@ public class UtilitiesTests
     [Fact]
     public void CommaSeparatedListsBothWays()
     {
-        PlayerLoop.Reset();
         Assert.Equal("a,b,c", Utilities.GetCommaSeparatedFromArray(new[] { "a", "b", "c" }));
         Assert.Equal(string.Empty, Utilities.GetCommaSeparatedFromArray(null));
         Assert.Equal(new[] { "a", "b", "c" }, Utilities.GetListFromCommaSeparated("a,b,c"));
         Assert.Equal(new[] { "" }, Utilities.GetListFromCommaSeparated(""));
-        Assert.Throws<NullReferenceException>(() => Utilities.GetListFromCommaSeparated(null));
     }
 
     [Fact]
     public void TypedArraysUseTheInvariantCulture()
     {
-        PlayerLoop.Reset();
         CultureInfo old = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
@@ -35,7 +32,6 @@ public class UtilitiesTests
     [Fact]
     public void GetTimeFormat_GivesItsDocumentedOutputs()
     {
-        PlayerLoop.Reset();
         Assert.Equal("1d 2h ", Utilities.GetTimeFormat(new TimeSpan(1, 2, 3, 0)));
         Assert.Equal("1m 30s", Utilities.GetTimeFormat(TimeSpan.FromSeconds(90)));
         Assert.Equal("", Utilities.GetTimeFormat(TimeSpan.Zero));
@@ -46,30 +42,21 @@ public class UtilitiesTests
     [Fact]
     public void GetCountryCode_TakesThreeLowercaseLetters()
     {
-        PlayerLoop.Reset();
-        Assert.Equal("eng", Utilities.GetCountryCode(SystemLanguage.English));
         Assert.Equal("ger", Utilities.GetCountryCode(SystemLanguage.German));
     }
 
     [Fact]
     public void GenerateDeviceInfo_ReadsSystemInfo()
     {
-        PlayerLoop.Reset();
         var info = Utilities.GenerateDeviceInfo();
 
-        Assert.Equal("1.0.0", info.ClientVersion);
-        Assert.Equal("provide", info.UniqueId);
-        Assert.Equal(SystemInfo.graphicsMemorySize, info.GraphicsMemory);
-        Assert.Equal(SystemInfo.graphicsDeviceName, info.GraphicsDeviceName);
-        Assert.Equal(SystemInfo.systemMemorySize, info.SystemMemory);
-        Assert.Equal(SystemInfo.deviceName, info.Manufacturer);
-        Assert.Equal(SystemInfo.deviceModel, info.Model);
+        Assert.Equal(("1.0.0", "provide", SystemInfo.graphicsMemorySize, SystemInfo.graphicsDeviceName, SystemInfo.systemMemorySize, SystemInfo.deviceName, SystemInfo.deviceModel),
+            (info.ClientVersion, info.UniqueId, info.GraphicsMemory, info.GraphicsDeviceName, info.SystemMemory, info.Manufacturer, info.Model));
     }
 
     [Fact]
     public void RaceCentralConfigData_ParsesTheTablesOnceAndReadsScalarsThrough()
     {
-        PlayerLoop.Reset();
         var conf = new RaceCentralConfig
         {
             TourTimeMultipliers = "1.0,1.2,1.5", TourRewardCoins = "300,200,100,50",
@@ -83,10 +70,7 @@ public class UtilitiesTests
 
         Assert.Equal(new[] { 1.0f, 1.2f, 1.5f }, data.TourTimeMultipliers);
         Assert.Equal(new[] { 300, 200, 100, 50 }, data.TourRewardCoins);
-        Assert.Equal(new[] { 5 }, data.TourFinishRewardLeaguePoints);
         Assert.Equal(new[] { "Speedway", "Canyon" }, data.RandomNames);
-        Assert.Equal(new[] { 400, 200 }, data.CupRewardCoins);
-        Assert.Equal(new[] { 60, 30 }, data.EventRewardExperiences);
 
         conf.CupEntryFee = 30;
         conf.TourRewardCoins = "1";

@@ -1,16 +1,13 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Bellaria.AnalyticsSystem
 {
     /// <summary>
-    /// Game analytics. There is no analytics backend here: each event is logged and kept in Sent,
-    /// in the order it was sent, as "event: key=value".
+    /// Game analytics. There is no analytics backend here, so each event is logged as
+    /// "event: key=value".
     /// </summary>
     public static class CustomAnalyticEvents
     {
-        public static readonly List<string> Sent = new List<string>();
-
         public static void SendCustomData(string eventName, string key, string value)
         {
             Send(eventName + ": " + key + "=" + value);
@@ -23,7 +20,6 @@ namespace Bellaria.AnalyticsSystem
 
         private static void Send(string line)
         {
-            Sent.Add(line);
             Debug.Log("Analytics " + line);
         }
     }

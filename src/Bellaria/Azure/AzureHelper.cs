@@ -10,9 +10,13 @@ namespace Bellaria.Azure
     /// </summary>
     public static class AzureHelper
     {
+        /// <summary>
+        /// Null gives an empty value (the key is still sent), enums their name, numbers the
+        /// invariant culture.
+        /// </summary>
         public static string QueryBuilder(string key, object value)
         {
-            return Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(Format(value));
+            return Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -21,23 +25,6 @@ namespace Bellaria.Azure
         public static string QueryBuilder(Dictionary<string, object> parameters)
         {
             return string.Join("&", parameters.Select(pair => QueryBuilder(pair.Key, pair.Value)));
-        }
-
-        /// <summary>
-        /// Null gives an empty value (the key is still sent), bools "true"/"false", enums their
-        /// name, numbers the invariant culture.
-        /// </summary>
-        private static string Format(object value)
-        {
-            if (value == null)
-            {
-                return string.Empty;
-            }
-            if (value is bool)
-            {
-                return (bool)value ? "true" : "false";
-            }
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using BestHTTP;
-using Newtonsoft.Json;
 
 namespace Bellaria.Azure
 {
@@ -18,11 +17,6 @@ namespace Bellaria.Azure
         /// </summary>
         public const string USER_HEADER = "X-Player-Id";
 
-        /// <summary>
-        /// The environment variable that overrides the default server address.
-        /// </summary>
-        public const string SERVER_VARIABLE = "RACECENTRAL_SERVER";
-
         private static MobileApp _instance;
         public static MobileApp Instance
         {
@@ -37,10 +31,10 @@ namespace Bellaria.Azure
         }
 
         /// <summary>
-        /// The backend's base address; from RACECENTRAL_SERVER when set, else the loopback
-        /// default. Read at every call, so a change takes effect with the next one.
+        /// The backend's base address, ending in "/"; from RACECENTRAL_SERVER when set, else the
+        /// loopback default. Read at every call, so a change takes effect with the next one.
         /// </summary>
-        public static string CurrentServerAddress { get; set; } = Environment.GetEnvironmentVariable(SERVER_VARIABLE) ?? "http://127.0.0.1:5080/";
+        public static string CurrentServerAddress { get; set; } = Environment.GetEnvironmentVariable("RACECENTRAL_SERVER") ?? "http://127.0.0.1:5080/";
 
         /// <summary>
         /// True while the last call reached the backend, false before any and after a call that
@@ -60,7 +54,7 @@ namespace Bellaria.Azure
 
         public void Get<T>(string apiPath, string query, Action<Result<T>> callback)
         {
-            Send(HTTPMethods.Get, string.IsNullOrEmpty(query) ? apiPath : apiPath + "?" + query, null, callback);
+            Send(HTTPMethods.Get, apiPath + "?" + query, null, callback);
         }
 
         public void Get<T>(string apiPath, Action<Result<T>> callback)
@@ -86,22 +80,13 @@ namespace Bellaria.Azure
 
         private void Send<T>(HTTPMethods method, string pathAndQuery, string json, Action<Result<T>> callback)
         {
-            Uri uri = new Uri(CurrentServerAddress.TrimEnd('/') + "/" + pathAndQuery);
+            Uri uri = new Uri(CurrentServerAddress + pathAndQuery);
             HTTPRequest request = new HTTPRequest(uri, method, (req, resp) =>
             {
                 IsMobileAppConnected = resp != null;
                 if (callback != null)
                 {
-                    Result<T> result;
-                    try
-                    {
-                        result = Utilities.DeserializeObject<T>(resp);
-                    }
-                    catch (JsonException ex)
-                    {
-                        result = new Result<T>(ex);
-                    }
-                    callback(result);
+                    callback(Utilities.DeserializeObject<T>(resp));
                 }
             });
             if (json != null)

@@ -45,11 +45,8 @@ namespace Bellaria.Azure
         public void Connect(string serverAddress)
         {
             Disconnect();
-            connection = new Connection(new Uri(serverAddress.TrimEnd('/') + "/" + HUB_PATH));
-            if (!string.IsNullOrEmpty(MobileApp.Instance.UserId))
-            {
-                connection.AddHeader(MobileApp.USER_HEADER, MobileApp.Instance.UserId);
-            }
+            connection = new Connection(new Uri(serverAddress + HUB_PATH));
+            connection.AddHeader(MobileApp.USER_HEADER, MobileApp.Instance.UserId);
             connection.OnStateChanged += StateChanged;
             connection.On("PlayerUpdated", args => PlayerUpdated(JsonConvert.DeserializeObject<Player>(args[0])));
             connection.On("StatsUpdated", args => StatsUpdated(JsonConvert.DeserializeObject<string>(args[0])));

@@ -4,9 +4,9 @@ using Facebook.Unity;
 namespace Bellaria.Facebook
 {
     /// <summary>
-    /// Wraps the Facebook SDK. After a login, from the button or a session kept by the SDK, it
-    /// raises OnLogin with the id, OnUserInfoReady with the profile and OnFriendsReady once
-    /// FriendIds holds the friends' ids.
+    /// Wraps the Facebook SDK. When Initialize finds a session kept by the SDK, it raises OnLogin
+    /// with the id, OnUserInfoReady with the profile and OnFriendsReady once FriendIds holds the
+    /// friends' ids.
     /// </summary>
     public static class FacebookUtil
     {
@@ -26,8 +26,8 @@ namespace Bellaria.Facebook
         }
 
         /// <summary>
-        /// Facebook ids of the signed-in player's friends, empty while logged out. Scores and ghosts
-        /// of friends are asked for with these.
+        /// Facebook ids of the signed-in player's friends, empty while logged out. Friend scores are
+        /// asked for with these.
         /// </summary>
         public static string[] FriendIds { get; private set; } = new string[0];
 
@@ -43,21 +43,7 @@ namespace Bellaria.Facebook
         }
 
         /// <summary>
-        /// The Facebook button's handler.
-        /// </summary>
-        public static void Login()
-        {
-            FB.LogIn(success =>
-            {
-                if (success)
-                {
-                    LoggedIn();
-                }
-            });
-        }
-
-        /// <summary>
-        /// The logout button's handler.
+        /// The logout button's handler, and the only source of OnLogout.
         /// </summary>
         public static void Logout()
         {

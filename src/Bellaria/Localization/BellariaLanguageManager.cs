@@ -40,7 +40,7 @@ namespace Bellaria.Localization
         {
             LoadIfNeeded();
             string text;
-            if (texts == null || !texts.TryGetValue(key, out text))
+            if (!texts.TryGetValue(key, out text))
             {
                 Debug.LogWarning("No text for " + key + " in " + currentLanguage);
                 return key;
@@ -85,10 +85,6 @@ namespace Bellaria.Localization
                 language = DEFAULT_LANGUAGE;
             }
             ChangeLanguage(language);
-            if (texts == null && language != DEFAULT_LANGUAGE)
-            {
-                ChangeLanguage(DEFAULT_LANGUAGE);
-            }
         }
     }
 }

@@ -15,7 +15,7 @@ namespace RaceCentral.Trackeditor
         {
             string key = blockName + "_" + variant;
             Sprite sprite;
-            if (!sprites.TryGetValue(key, out sprite) || sprite == null)
+            if (!sprites.TryGetValue(key, out sprite))
             {
                 sprite = new Sprite();
                 sprite.name = key;

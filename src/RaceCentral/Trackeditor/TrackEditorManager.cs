@@ -9,8 +9,8 @@ namespace RaceCentral.Trackeditor
     /// </summary>
     public class TrackEditorManager : MonoBehaviour
     {
-        public const int EMPTY_BLOCK = 18;
-        public const int START_LINE = 2;
+        private const int EMPTY_BLOCK = 18;
+        private const int START_LINE = 2;
 
         public static TrackEditorManager instance;
         public static bool EraserMode;

@@ -3,39 +3,42 @@ using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace RaceCentral.UI {
-	/// <summary>
-	/// One of the player's published track slots. It loads the slot's track from the backend,
-	/// shows its name and votes and raises OnMyTrackReady with the track (null for an empty slot).
-	/// </summary>
-	public class PublicTrackSlot : MonoBehaviour {
-		public delegate void MyTrackReadyEventHandler(int slot, MyTrack track);
-		public static event MyTrackReadyEventHandler OnMyTrackReady;
+namespace RaceCentral.UI
+{
+    /// <summary>
+    /// One of the player's published track slots. It loads the slot's track from the backend,
+    /// shows its name and votes and raises OnMyTrackReady with the track (null for an empty slot).
+    /// </summary>
+    public class PublicTrackSlot : MonoBehaviour
+    {
+        public delegate void MyTrackReadyEventHandler(int slot, MyTrack track);
+        public static event MyTrackReadyEventHandler OnMyTrackReady;
 
-		public Text TrackNameText;
-		public Text VotesText;
-		public GameObject EmptySlot;
+        public Text TrackNameText;
+        public Text VotesText;
+        public GameObject EmptySlot;
 
-		public void SetMyTrackData(string userId, int slot) {
-			RaceCentralClient.PlayerApi.GetMyTrack(userId, slot, result => MyTrackCallback(slot, result));
-		}
+        public void SetMyTrackData(string userId, int slot)
+        {
+            RaceCentralClient.PlayerApi.GetMyTrack(userId, slot, result => MyTrackCallback(slot, result));
+        }
 
-		void MyTrackCallback(int slot, Result<MyTrack> result) {
-			if (this == null) {
-				return;
-			}
-			MyTrack track = result.Success ? result.Data : null;
-			if (!result.Success) {
-				Debug.LogError("My track " + slot + ": " + result.Error.Message);
-			}
-			bool hasTrack = track != null && track.MapData != null;
-			TrackNameText.text = hasTrack ? track.MapData.Name : string.Empty;
-			VotesText.text = hasTrack ? track.TotalVotes + "/" + track.MaxVotes : string.Empty;
-			EmptySlot.SetActive(!hasTrack);
+        void MyTrackCallback(int slot, Result<MyTrack> result)
+        {
+            MyTrack track = result.Success ? result.Data : null;
+            if (!result.Success)
+            {
+                Debug.LogError("My track " + slot + ": " + result.Error.Message);
+            }
+            bool hasTrack = track != null;
+            TrackNameText.text = hasTrack ? track.MapData.Name : string.Empty;
+            VotesText.text = hasTrack ? track.TotalVotes + "/" + track.MaxVotes : string.Empty;
+            EmptySlot.SetActive(!hasTrack);
 
-			if (OnMyTrackReady != null) {
-				OnMyTrackReady(slot, track);
-			}
-		}
-	}
+            if (OnMyTrackReady != null)
+            {
+                OnMyTrackReady(slot, track);
+            }
+        }
+    }
 }

@@ -3,6 +3,9 @@ using UnityEngine;
 
 namespace RaceCentral.UI
 {
+    /// <summary>
+    /// The pre-race menu: the leaderboard tabs, the cup and tour progress bars and the event podium.
+    /// </summary>
     public class RaceMenu : BaseMenu
     {
         /// <summary>

@@ -42,7 +42,7 @@ namespace BestHTTP.SignalR
 
         public Connection(Uri serverUri)
         {
-            address = serverUri.ToString().TrimEnd('/') + "/";
+            address = serverUri.ToString();
             State = ConnectionStates.Initial;
         }
 
@@ -74,10 +74,6 @@ namespace BestHTTP.SignalR
         /// </summary>
         public void Open()
         {
-            if (openToken != null)
-            {
-                return;
-            }
             openToken = new CancellationTokenSource();
             CancellationToken token = openToken.Token;
             SetState(ConnectionStates.Connecting, token);
@@ -90,7 +86,7 @@ namespace BestHTTP.SignalR
         /// </summary>
         public void Close()
         {
-            if (openToken == null || !MarkClosed())
+            if (!MarkClosed())
             {
                 return;
             }
@@ -106,15 +102,15 @@ namespace BestHTTP.SignalR
         }
 
         /// <summary>
-        /// Calls a hub method on the server. Returns false, sending nothing, unless connected; a
-        /// failed call makes the connection reconnect.
+        /// Calls a hub method on the server; nothing is sent unless connected. A failed call makes
+        /// the connection reconnect.
         /// </summary>
-        public bool Call(string method, params object[] args)
+        public void Call(string method, params object[] args)
         {
             string id = connectionId;
             if (closed == 1 || id == null)
             {
-                return false;
+                return;
             }
             string body = JsonSerializer.Serialize(new Dictionary<string, object> { { "M", method }, { "A", args } }, jsonOptions);
             Task.Run(async () =>
@@ -132,7 +128,6 @@ namespace BestHTTP.SignalR
                     }
                 }
             });
-            return true;
         }
 
         private async Task Run(CancellationToken token)

@@ -4,8 +4,6 @@ namespace BestHTTP.SignalR
     public enum ConnectionStates
     {
         Initial,
-        Authenticating,
-        Negotiating,
         Connecting,
         Connected,
         Reconnecting,
