@@ -6,6 +6,7 @@ using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// The host's part for the start, as Unity would do it: builds SplashScene's object, registers the
@@ -22,6 +23,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Debug.Log("Backend: " + MobileApp.CurrentServerAddress);
+        // The device's prefs file: the next run logs in as the same player with its saved data.
+        PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "racecentral-example-prefs.json");
         SceneManager.RegisterScene("SplashScene", BuildSplashScene);
         SceneManager.RegisterScene("InitScene", BuildInitScene);
         SceneManager.RegisterScene("MenuScene", BuildMenuScene);
@@ -58,6 +61,10 @@ public static class Program
             }
             Thread.Sleep((int)(FRAME * 1000));
         }
+        if (PopupManager.instance.IsPopUpOpen)
+        {
+            Debug.Log("Popup: " + PopupManager.instance.NotificationPopup.HeaderText.text + ": " + PopupManager.instance.NotificationPopup.TextField.text);
+        }
         Debug.LogError("The start did not finish within " + TIME_LIMIT + " s.");
         return 1;
     }
@@ -82,6 +89,11 @@ public static class Program
     private static void BuildMenuScene()
     {
         new GameObject("SoundManager").AddComponent<SoundManager>();
+        RaceCentral.UI.Popup popup = new GameObject("Popup").AddComponent<RaceCentral.UI.Popup>();
+        popup.gameObject.AddComponent<RectTransform>();
+        popup.HeaderText = new GameObject("Header").AddComponent<Text>();
+        popup.TextField = new GameObject("Text").AddComponent<Text>();
+        new GameObject("Popups").AddComponent<PopupManager>().NotificationPopup = popup;
         GameObject client = new GameObject("RaceCentral");
         client.AddComponent<RaceCentralClient>();
         client.AddComponent<LoginManager>();

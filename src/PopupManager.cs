@@ -27,6 +27,14 @@ public class PopupManager : MonoBehaviour
     /// </summary>
     public GameObject MaskButton;
 
+    /// <summary>
+    /// Shows the popup on top; hidden while none is open.
+    /// </summary>
+    public RaceCentral.UI.Popup NotificationPopup;
+
+    public Sprite ErrorIcon;
+    public Sprite InformationIcon;
+
     private readonly List<Notification> openPopups = new List<Notification>();
 
     public bool IsPopUpOpen
@@ -48,7 +56,7 @@ public class PopupManager : MonoBehaviour
     public static void ShowNotification(string header, string text, PopupType type, Action onClose, Size size = Size.Medium)
     {
         instance.openPopups.Add(new Notification() { Header = header, Text = text, Type = type, Size = size, OnClose = onClose });
-        instance.SetMask();
+        instance.ShowTopPopup();
     }
 
     /// <summary>
@@ -62,7 +70,7 @@ public class PopupManager : MonoBehaviour
             return;
         }
         openPopups.Remove(popup);
-        SetMask();
+        ShowTopPopup();
         if (popup.OnClose != null)
         {
             popup.OnClose();
@@ -75,14 +83,24 @@ public class PopupManager : MonoBehaviour
     public void CloseAllPopups()
     {
         openPopups.Clear();
-        SetMask();
+        ShowTopPopup();
     }
 
-    private void SetMask()
+    /// <summary>
+    /// The mask and the popup follow whether one is open; the popup shows the top one.
+    /// </summary>
+    private void ShowTopPopup()
     {
         if (MaskButton != null)
         {
             MaskButton.SetActive(IsPopUpOpen);
+        }
+        NotificationPopup.gameObject.SetActive(IsPopUpOpen);
+        if (IsPopUpOpen)
+        {
+            Notification popup = CurrentNotification;
+            NotificationPopup.SetInformation(popup.Header, popup.Text, popup.Type == PopupType.Error ? ErrorIcon : InformationIcon);
+            NotificationPopup.SetPopUpSize(popup.Size);
         }
     }
 

@@ -18,7 +18,10 @@ namespace RaceCentral
 
         public enum Size { Small, Medium, Large }
 
-        public enum Popup { CupPreview, CupResult }
+        /// <summary>
+        /// Notification is the plain popup PopupManager fills; the cup popups keep their texts.
+        /// </summary>
+        public enum Popup { Notification, CupPreview, CupResult }
 
         public enum MenuTabTypes { Career }
 

@@ -19,7 +19,7 @@ public class AdsTests
     private static AdsSystem LogIn(BackendServer backend)
     {
         new GameObject("Sound").AddComponent<SoundManager>();
-        new GameObject("Popups").AddComponent<PopupManager>();
+        Ui.Popups();
         AdsSystem ads = new GameObject("Ads").AddComponent<AdsSystem>();
         backend.Login();
         return ads;

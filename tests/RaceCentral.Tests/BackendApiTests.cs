@@ -28,7 +28,7 @@ public class BackendApiTests
         BackendServer backend = new BackendServer();
         backend.Server.Log = line => { lock (log) log.Add(line); };
         backend.Login();
-        new GameObject("Popups").AddComponent<PopupManager>();
+        Ui.Popups();
         return backend;
     }
 

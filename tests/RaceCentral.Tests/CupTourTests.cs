@@ -62,6 +62,14 @@ internal static class Ui
         }
     }
 
+    /// <summary>
+    /// An active PopupManager with its hidden notification popup.
+    /// </summary>
+    public static PopupManager Popups()
+    {
+        return On(Build<PopupManager>("Popups", null, p => p.NotificationPopup = Build<RaceCentral.UI.Popup>("Popup", p.transform, q => q.gameObject.AddComponent<RectTransform>())));
+    }
+
     public static T On<T>(T component) where T : Component
     {
         component.gameObject.SetActive(true);

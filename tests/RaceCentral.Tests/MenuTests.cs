@@ -222,8 +222,7 @@ public class MenuTests
         Assert.Equal(new[] { "old header", "old text" }, new[] { popup.HeaderText.text, popup.TextField.text });
         Assert.Same(icon, popup.ActiveIcon.sprite);
 
-        // Any other type (the enum names only the two cup popups) takes the values given.
-        popup.Type = (Enums.Popup)2;
+        popup.Type = Enums.Popup.Notification;
         popup.SetInformation(null, "new text", null);
         Assert.Equal(new[] { "old header", "new text" }, new[] { popup.HeaderText.text, popup.TextField.text });
         popup.SetInformation("new header", null, null);

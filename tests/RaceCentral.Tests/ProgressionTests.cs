@@ -95,7 +95,7 @@ public class ProgressionTests
         using BackendServer backend = new BackendServer();
         BellariaLanguageManager.ChangeLanguage("en");
         SceneManager.RegisterScene("MenuScene", () => new GameObject("Menu"));
-        new GameObject("Popups").AddComponent<PopupManager>();
+        Ui.Popups();
         backend.Login();
 
         // A reconnect (Closed, then Connected) within the 6 s cancels the timer; a paused game

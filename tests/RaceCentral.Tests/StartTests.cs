@@ -78,7 +78,7 @@ public class StartTests
     {
         using BackendServer backend = new BackendServer();
         backend.Server.Stop();
-        new GameObject("Popups").AddComponent<PopupManager>();
+        PopupManager popups = Ui.Popups();
         bool loggedIn = false;
         LoginManager.PlayerLoginHandler handler = result => loggedIn = true;
         LoginManager.OnPlayerLogin += handler;
@@ -86,7 +86,10 @@ public class StartTests
 
         BackendServer.Until(() => PopupManager.instance.IsPopUpOpen);
         LoginManager.OnPlayerLogin -= handler;
-        Assert.Equal("Login failed", PopupManager.instance.CurrentNotification.Header);
+        Assert.True(popups.NotificationPopup.gameObject.activeSelf);
+        Assert.Equal("Login failed", popups.NotificationPopup.HeaderText.text);
+        Assert.Equal(popups.ErrorIcon, popups.NotificationPopup.ActiveIcon.sprite);
+        Assert.Equal(200, popups.NotificationPopup.GetComponent<RectTransform>().sizeDelta.y);
         Assert.False(loggedIn);
         Assert.False(MobileApp.IsMobileAppConnected);
     }

@@ -37,7 +37,7 @@ public class TrackEditorTests
         var cam = new GameObject("Camera").AddComponent<Camera>();
         cam.tag = "MainCamera";
         cam.orthographicSize = 500;
-        new GameObject("Popups").AddComponent<PopupManager>().MaskButton = Inactive("PopupMask");
+        Ui.Popups().MaskButton = Inactive("PopupMask");
         new GameObject("Dialogs").AddComponent<UIDialogManager>().MaskButton = Inactive("DialogMask");
         var gui = new GameObject("TrackEditorGUI");
         gui.AddComponent<TrackEditorUIManager>().Mask = Inactive("EditorMask");
