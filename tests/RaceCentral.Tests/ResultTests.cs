@@ -48,6 +48,7 @@ public class ResultTests
         dialog.TimeAttackRewardPanel = ta.gameObject;
         dialog.GenericFinishPanel = Ui.Build<GenericFinishPanel>("Finish", dialog.transform).gameObject;
         dialog.ResultPanel = Ui.Build<ResultPanelUI>("Result", dialog.transform).gameObject;
+        dialog.MyTracksResultPanel = Ui.Build<MyTracksResultUI>("MyTracks", dialog.transform).gameObject;
         Ui.On(dialog);
         dialog.Init();
         return dialog;
@@ -87,6 +88,12 @@ public class ResultTests
         Assert.True(ta.RewardPanel.activeSelf);
         dialog.ShowResultPanel(FinishedRaceType.TimeAttackRewards);
         Assert.True(ta.gameObject.activeSelf && !dialog.ResultPanel.activeSelf);
+        UIDialogManager dialogs = Ui.On(Ui.Build<UIDialogManager>("Dialogs"));
+        dialogs.LevelUpDialog.SetActive(false);
+        UIDialogManager.LevelUpQueue.Clear();
+        UIDialogManager.LevelUpQueue.Add(new List<LevelReward>());
+        dialog.ShowResultPanel(FinishedRaceType.LevelUp);
+        Assert.True(dialogs.LevelUpDialog.activeSelf && !ta.gameObject.activeSelf);
 
         dialog.ShowResultPanel(FinishedRaceType.TimeAttackScoreboards);
         Assert.False(ta.gameObject.activeSelf);
@@ -94,6 +101,10 @@ public class ResultTests
         Assert.Equal(new[] { true, false }, new[] { result.BestLapHeader.activeSelf, result.CupHeader.activeSelf });
         Assert.Equal(me, dialog.HighscoreList.Items.Cast<HighscoreItem>().Single().Player.Id);
         Assert.True(dialog.ButtonsPanel.activeSelf && dialog.TourProgressPanel.activeSelf);
+        GameManager.CurrentPlayerBestLap = 30;
+        dialog.ShowResultPanel(FinishedRaceType.MyTracks);
+        Assert.True(dialog.MyTracksResultPanel.activeSelf);
+        Assert.Equal("+ 1.00", dialog.MyTracksResultPanel.GetComponent<MyTracksResultUI>().LastTimeField.text);
 
         GenericFinishPanel finish = dialog.GenericFinishPanel.GetComponent<GenericFinishPanel>();
         dialog.ShowResultPanel(FinishedRaceType.CupFinish);
