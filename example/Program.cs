@@ -11,9 +11,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The host's part for the start, as Unity would do it: builds SplashScene's object, registers the
 /// scenes it loads (InitScene with a blank tutorial object, MenuScene with the objects the login
-/// needs), runs 60 fps frames in real time and prints the log. It talks to the backend at
-/// MobileApp.CurrentServerAddress (RACECENTRAL_SERVER, else the loopback default), so start the
-/// backend stand-in first.
+/// needs), runs 60 fps frames in real time and prints the log until the login has connected the
+/// hub. It talks to the backend at MobileApp.CurrentServerAddress (RACECENTRAL_SERVER, else the
+/// loopback default), so start the backend stand-in first.
 /// </summary>
 public static class Program
 {
@@ -29,12 +29,10 @@ public static class Program
         SceneManager.RegisterScene("InitScene", BuildInitScene);
         SceneManager.RegisterScene("MenuScene", BuildMenuScene);
         SignalR.OnConnectionStateChanged += state => Debug.Log("SignalR: " + state);
-        SignalR.OnStatsUpdated += id => Debug.Log("Stats confirmed: " + id);
         LoginManager.OnPlayerLogin += LogLogin;
 
         SceneManager.LoadScene("SplashScene");
         string scene = null;
-        bool statsSent = false;
         Stopwatch watch = Stopwatch.StartNew();
         while (watch.Elapsed.TotalSeconds < TIME_LIMIT)
         {
@@ -44,17 +42,9 @@ public static class Program
                 scene = SceneManager.GetActiveScene().name;
                 Debug.Log("Scene " + scene + " at " + Time.time.ToString("0.00") + " s");
             }
-            if (!statsSent && SignalR.IsConnected)
+            if (PlayerProgression.Initialized && SignalR.IsConnected)
             {
-                // One stats change through the hub: applied here at once, confirmed by the server.
-                PlayerProgression.UpdateStats(new StatsTransaction(250, 2, 120, 5), StatsChangeType.Default);
-                statsSent = true;
-                Debug.Log("Sent stats +250 coins +2 tickets +120 exp +5 lp; waiting: " + PlayerProgression.DeliveryCache.Count);
-            }
-            if (statsSent && PlayerProgression.DeliveryCache.Count == 0)
-            {
-                Debug.Log("Coins " + PlayerProgression.Coins + ", tickets " + PlayerProgression.Tickets + ", experience " + PlayerProgression.Experience
-                          + ", league points " + PlayerProgression.LeaguePoints + ", level " + PlayerProgression.CurrentUserLevel);
+                // The login has connected the hub: the start is done.
                 SignalR.Instance.Disconnect();
                 PlayerLoop.RunFrame(FRAME);
                 return 0;
