@@ -20,16 +20,13 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
-        // The last address OpenURL was asked to open (nothing is opened).
-        public static string LastOpenedUrl { get; private set; }
-
-        public static void OpenURL(string url) { LastOpenedUrl = url; }
+        // A console host has no browser: the address is printed.
+        public static void OpenURL(string url) { Debug.Log("Open URL: " + url); }
 
         internal static void Clear()
         {
             targetFrameRate = -1;
             systemLanguage = SystemLanguage.English;
-            LastOpenedUrl = null;
         }
     }
 

@@ -1,12 +1,8 @@
-// Stand-in for Unity's inspector attributes; they only mark fields ([SerializeField] also tells
-// Instantiate to copy a private field).
+// Stand-in for Unity's inspector attributes; they only mark fields.
 using System;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.GUI (immediate-mode buttons) and Gizmos. Nothing is drawn: GUI.Button
-// answers from the mouse the host sets; Gizmos record the spheres asked for.
-using System.Collections.Generic;
+// answers from the mouse the host sets; Gizmos keep their colour and draw nothing.
 
 namespace UnityEngine
 {
@@ -19,11 +18,9 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
 
-        // Centre, radius and colour of each DrawSphere call.
-        public static List<(Vector3 center, float radius, Color color)> Spheres { get; } = new List<(Vector3, float, Color)>();
+        // Nothing is drawn.
+        public static void DrawSphere(Vector3 center, float radius) { }
 
-        public static void DrawSphere(Vector3 center, float radius) { Spheres.Add((center, radius, color)); }
-
-        internal static void Clear() { Spheres.Clear(); color = Color.white; }
+        internal static void Clear() { color = Color.white; }
     }
 }

@@ -111,7 +111,7 @@ namespace UnityEngine
             return go;
         }
 
-        // Copies what Unity serializes: public and [SerializeField] fields of game types (every
+        // Copies what Unity serializes: public fields of game types (every
         // field not marked [NonSerialized] for the stand-in's own types). References to objects of
         // the copied hierarchy are pointed at their copies.
         static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
@@ -122,7 +122,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engineType && !f.IsPublic) continue;
                     if (TryCopy(f.GetValue(from), map, depth, out object value)) f.SetValue(to, value);
                 }
             }
