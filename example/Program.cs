@@ -78,7 +78,13 @@ public static class Program
 
     private static void BuildMenuScene()
     {
-        new GameObject("SoundManager").AddComponent<SoundManager>();
+        GameObject soundObject = new GameObject("SoundManager");
+        SoundManager sound = soundObject.AddComponent<SoundManager>();
+        sound.MusicSource = soundObject.AddComponent<AudioSource>();
+        sound.MusicSource.clip = new AudioClip() { name = "Music" };
+        sound.SFXSource = soundObject.AddComponent<AudioSource>();
+        sound.LevelUpCardClip = new AudioClip() { name = "LevelUpCard" };
+        sound.CashRegisterClip = new AudioClip() { name = "CashRegister" };
         RaceCentral.UI.Popup popup = new GameObject("Popup").AddComponent<RaceCentral.UI.Popup>();
         popup.gameObject.AddComponent<RectTransform>();
         popup.HeaderText = new GameObject("Header").AddComponent<Text>();

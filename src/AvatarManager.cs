@@ -1,13 +1,14 @@
-using System.Collections;
 using System.Collections.Generic;
 using Bellaria.Facebook;
+using Facebook.Unity;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 
 /// <summary>
-/// Avatar, team and league sprites by code. Nothing is drawn here, so each is a blank placeholder
-/// sprite named by its code, the same sprite for the same code.
+/// Avatar, team and league sprites by code. Their art is missing, so each is a blank placeholder
+/// sprite named by its code, the same sprite for the same code. Facebook profile pictures come
+/// from the Facebook SDK.
 /// </summary>
 public class AvatarManager : MonoBehaviour
 {
@@ -57,13 +58,13 @@ public class AvatarManager : MonoBehaviour
 
     /// <summary>
     /// Returns the sprite of avatarCode at once. For the "FACEBOOK" code with a Facebook id,
-    /// onPicture gets the profile picture in the next frame.
+    /// onPicture later gets the profile picture, if Facebook has one.
     /// </summary>
     public Sprite GetPlayerAvatar(string avatarCode, string facebookId, int size, GlobalUser.PictureFetchEventHandler onPicture)
     {
         if (avatarCode == FACEBOOK_AVATAR && !string.IsNullOrEmpty(facebookId))
         {
-            StartCoroutine(FetchPicture(facebookId, onPicture));
+            FetchPicture(facebookId, size, onPicture);
         }
         return GetSprite(string.IsNullOrEmpty(avatarCode) ? DEFAULT_AVATAR : avatarCode);
     }
@@ -94,10 +95,17 @@ public class AvatarManager : MonoBehaviour
         }
     }
 
-    private IEnumerator FetchPicture(string facebookId, GlobalUser.PictureFetchEventHandler onPicture)
+    private void FetchPicture(string facebookId, int size, GlobalUser.PictureFetchEventHandler onPicture)
     {
-        yield return null;
-        onPicture(GetSprite(FACEBOOK_AVATAR + ":" + facebookId));
+        string query = "/" + facebookId + "/picture?type=square&width=" + size + "&height=" + size;
+        FB.API(query, HttpMethod.GET, result =>
+        {
+            if (string.IsNullOrEmpty(result.Error))
+            {
+                Texture2D texture = result.Texture;
+                onPicture(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
+            }
+        });
     }
 
     private Sprite GetSprite(string code)

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Music and sound effects, and whether each is on.
+/// Music and sound effects, and whether each is on. The scene gives the sources (the music source
+/// holds the music's clip) and the effects' clips.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -14,12 +15,10 @@ public class SoundManager : MonoBehaviour
     public static bool MusicEnabled;
     public static bool SFXEnabled;
 
-    /// <summary>
-    /// Nothing is played here: LastPlayed names the last sound effect asked for while effects are
-    /// on, and MusicPaused tells whether the music is paused.
-    /// </summary>
-    public string LastPlayed { get; private set; }
-    public bool MusicPaused { get; private set; }
+    public AudioSource MusicSource;
+    public AudioSource SFXSource;
+    public AudioClip LevelUpCardClip;
+    public AudioClip CashRegisterClip;
 
     void Awake()
     {
@@ -28,17 +27,32 @@ public class SoundManager : MonoBehaviour
         MusicEnabled = PlayerPrefs.GetString(Constants.MUSIC_ENABLED) != "FALSE";
     }
 
+    void Start()
+    {
+        if (MusicEnabled)
+        {
+            MusicSource.Play();
+        }
+    }
+
     /// <summary>
     /// Pauses the music (true) or resumes it (false), for example around a video ad.
     /// </summary>
     public void TogglePause(bool pause)
     {
-        MusicPaused = pause;
+        if (pause)
+        {
+            MusicSource.Pause();
+        }
+        else
+        {
+            MusicSource.UnPause();
+        }
     }
 
     public void PlayLevelUpCard()
     {
-        PlaySFX("LevelUpCard");
+        PlaySFX(LevelUpCardClip);
     }
 
     /// <summary>
@@ -46,14 +60,14 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void PlayCashRegister()
     {
-        PlaySFX("CashRegister");
+        PlaySFX(CashRegisterClip);
     }
 
-    private void PlaySFX(string clip)
+    private void PlaySFX(AudioClip clip)
     {
         if (SFXEnabled)
         {
-            LastPlayed = clip;
+            SFXSource.PlayOneShot(clip);
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in with no network. It answers
-// "not logged in" unless a test's own call gives the device a signed-in account (SetUser). Like
-// the SDK, Init calls back in a later frame, through PlayerLoop.QueueOnMainThread.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and profile pictures with no
+// network. It answers "not logged in" and no picture unless a test's own call gives the device an
+// account (SetUser). Like the SDK, Init and API call back in a later frame, through
+// PlayerLoop.QueueOnMainThread.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +17,18 @@ namespace Facebook.Unity
         public string Gender;
         public string Birthday;
         public List<string> FriendIds = new List<string>();
+        public Texture2D Picture;
+    }
+
+    public enum HttpMethod { GET }
+
+    public delegate void FacebookDelegate<T>(T result);
+
+    // The answer of a Graph API call: the picture's texture, or an error.
+    public interface IGraphResult
+    {
+        string Error { get; }
+        Texture2D Texture { get; }
     }
 
     public static class FB
@@ -46,5 +59,29 @@ namespace Facebook.Unity
         }
 
         public static void LogOut() { IsLoggedIn = false; }
+
+        // Answers "/{id}/picture..." with the picture of the device's account when the id is its
+        // own; any other query has no picture.
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+        {
+            Texture2D picture = null;
+            if (account != null && query.StartsWith("/" + account.Id + "/picture"))
+            {
+                picture = account.Picture;
+            }
+            PlayerLoop.QueueOnMainThread(() => callback(new GraphResult(picture)));
+        }
+
+        class GraphResult : IGraphResult
+        {
+            public GraphResult(Texture2D texture)
+            {
+                Texture = texture;
+                Error = texture == null ? "No picture" : null;
+            }
+
+            public string Error { get; private set; }
+            public Texture2D Texture { get; private set; }
+        }
     }
 }

@@ -85,6 +85,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Application.Clear();
             Gizmos.Clear();
+            Analytics.Analytics.Clear();
         }
 
         static List<MonoBehaviour> Scripts()

@@ -1,6 +1,7 @@
 using Bellaria.AdsSystem;
 using Bellaria.Localization;
 using UnityEngine;
+using UnityEngine.Analytics;
 using Xunit;
 
 /// <summary>
@@ -18,7 +19,7 @@ public class AdsTests
 
     private static AdsSystem LogIn(BackendServer backend)
     {
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         Ui.Popups();
         AdsSystem ads = new GameObject("Ads").AddComponent<AdsSystem>();
         backend.Login();
@@ -30,7 +31,7 @@ public class AdsTests
         Supersonic.Agent.SetVideoAvailable(true);
         Assert.True(ads.RewardVideosAvailable());
         ads.ShowRewardedAdByPlacement(placement);
-        Assert.True(SoundManager.instance.MusicPaused);
+        Assert.False(SoundManager.instance.MusicSource.isPlaying);
         Supersonic.Agent.CloseVideo(toTheEnd);
     }
 
@@ -50,11 +51,12 @@ public class AdsTests
             PopupManager.instance.ClosePopup();
         }
         Assert.False(PopupManager.instance.IsPopUpOpen);
-        Assert.False(SoundManager.instance.MusicPaused);
+        Assert.True(SoundManager.instance.MusicSource.isPlaying);
+        Assert.Equal(("AdvertisementEvent", (object)"not_available"), (Analytics.Events[0].Key, Analytics.Events[0].Value["video_play_supersonic"]));
 
         AdsSystem.AdFinishedEvent += Finished;
         Play(ads, AdsSystem.AdPlacement.MenuCoins, true);
-        Assert.False(SoundManager.instance.MusicPaused);
+        Assert.True(SoundManager.instance.MusicSource.isPlaying);
         Assert.Equal(1500, PlayerProgression.Coins);
         Play(ads, AdsSystem.AdPlacement.MenuTickets, true);
         Assert.Equal(11, PlayerProgression.Tickets);

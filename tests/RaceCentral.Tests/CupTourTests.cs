@@ -16,8 +16,8 @@ internal static class Ui
 {
     /// <summary>
     /// T on a new inactive object (its messages run when the test activates it). Unset public
-    /// GameObject and component fields get child objects, filled the same way; Sprite fields get a
-    /// sprite and arrays an empty array.
+    /// GameObject and component fields get child objects, filled the same way; Sprite and AudioClip
+    /// fields get one named by the field, and arrays an empty array.
     /// </summary>
     public static T Build<T>(string name, Transform parent = null, Action<T> preset = null) where T : Component
     {
@@ -44,6 +44,10 @@ internal static class Ui
             {
                 value = new Sprite { name = f.Name };
             }
+            else if (type == typeof(AudioClip))
+            {
+                value = new AudioClip { name = f.Name };
+            }
             else if (type.IsArray)
             {
                 value = Array.CreateInstance(type.GetElementType(), 0);
@@ -60,6 +64,14 @@ internal static class Ui
             }
             f.SetValue(component, value);
         }
+    }
+
+    /// <summary>
+    /// An active SoundManager with its sources and clips.
+    /// </summary>
+    public static SoundManager Sound()
+    {
+        return On(Build<SoundManager>("Sound"));
     }
 
     /// <summary>

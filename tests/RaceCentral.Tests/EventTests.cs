@@ -24,10 +24,11 @@ public class EventTests
     static EventManager Menu()
     {
         GameObject managers = new GameObject("Managers");
-        foreach (Type type in new[] { typeof(GameManager), typeof(SoundManager), typeof(CarSelectHandler), typeof(TuningManager), typeof(EventBackendHandler) })
+        foreach (Type type in new[] { typeof(GameManager), typeof(CarSelectHandler), typeof(TuningManager), typeof(EventBackendHandler) })
         {
             managers.AddComponent(type);
         }
+        Ui.Sound();
         Ui.Popups();
         GameManager.instance.Mailbox = new Mailbox { EventResults = new List<EventResultData>() };
         Ui.On(Ui.Build<TransitionManager>("Transitions"));

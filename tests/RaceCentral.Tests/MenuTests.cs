@@ -20,7 +20,7 @@ public class MenuTests
     public void TopBarShowsThePlayerAfterLoginAndTheEffectsOfStatsAndServerUpdates()
     {
         using BackendServer backend = new BackendServer();
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
         // Built after the login, whose PlayerProgression.Init subscribes to the player
         // updates: a bar subscribed before it would read the totals before they change.
@@ -61,7 +61,7 @@ public class MenuTests
     {
         using BackendServer backend = new BackendServer();
         FB.SetUser(null);
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         new GameObject("Avatars").AddComponent<AvatarManager>();
         UIDialogManager dialogs = new GameObject("Dialogs").AddComponent<UIDialogManager>();
         dialogs.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") };
@@ -152,7 +152,7 @@ public class MenuTests
     {
         using BackendServer backend = new BackendServer();
         BellariaLanguageManager.ChangeLanguage("en");
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         backend.Login();
         string id = RaceCentralClient.CurrentPlayer.Id;
         string[] names = { Publish(0), Publish(1), "" };
@@ -242,6 +242,10 @@ public class MenuTests
         using BackendServer backend = new BackendServer();
         backend.Login();
         AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
+        Texture2D picture = new Texture2D(80, 80);
+        FB.SetUser(new FacebookAccount() { Id = "fb-1", Picture = picture }, true);
+        FacebookUtil.Initialize();
+        BackendServer.Until(() => RaceCentralClient.CurrentPlayer.FacebookId == "fb-1");
         Player me = RaceCentralClient.CurrentPlayer;
         TeamData team = null;
         RaceCentralClient.TeamApi.Create("Drifters", "We drift", "DE", "TEAM3", TeamVisibility.Public, result => team = result.Data);
@@ -262,7 +266,9 @@ public class MenuTests
         Assert.Equal("Drifters", dialog.NameText.text);
         TeamMemberItem member = (TeamMemberItem)dialog.MemberList.Items[0];
         Assert.Equal(new[] { "1", me.Nickname, "0" }, new[] { member.PositionText.text, member.NameText.text, member.LeaguePointsText.text });
-        Assert.Same(avatars.GetPlayerAvatar(me.AvatarCode, null, 80, null), member.AvatarImage.sprite);
+        Assert.Same(avatars.GetPlayerAvatar("FACEBOOK", null, 80, null), member.AvatarImage.sprite);
+        BackendServer.Until(() => member.AvatarImage.sprite.texture == picture);
+        FB.SetUser(null);
         Assert.Same(avatars.GetLeagueIcon(0), member.LeagueIcon.sprite);
 
         member.btnOnOpenPlayerClicked();
@@ -274,7 +280,7 @@ public class MenuTests
     public void RewardCardShowsItsBackSideAfterTheDelayWithTheLevelUpCardSound()
     {
         PlayerLoop.Reset();
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         RewardCardItem card = Ui.Build<RewardCardItem>("Card");
         card.CardBackSide.SetActive(false);
 
@@ -282,10 +288,10 @@ public class MenuTests
         Assert.True(card.gameObject.activeSelf);
         PlayerLoop.RunFrames(20, 0.02f);
         Assert.False(card.CardBackSide.activeSelf);
-        Assert.Null(SoundManager.instance.LastPlayed);
+        Assert.Empty(SoundManager.instance.SFXSource.Played);
         PlayerLoop.RunFrames(6, 0.02f);
         Assert.True(card.CardBackSide.activeSelf);
-        Assert.Equal("LevelUpCard", SoundManager.instance.LastPlayed);
+        Assert.Equal(new[] { SoundManager.instance.LevelUpCardClip }, SoundManager.instance.SFXSource.Played);
     }
 
     [Fact]

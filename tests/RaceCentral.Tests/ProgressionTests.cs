@@ -17,7 +17,7 @@ public class ProgressionTests
     public void StatsUpdateIsAppliedSentConfirmedAndOverwrittenByTheServer()
     {
         using BackendServer backend = new BackendServer();
-        new GameObject("Sound").AddComponent<SoundManager>();
+        Ui.Sound();
         backend.Login();
         JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
         StatsTransaction before = null;
@@ -32,7 +32,7 @@ public class ProgressionTests
         Assert.Equal(600, PlayerProgression.Coins);
         Assert.Equal(8, PlayerProgression.Tickets);
         Assert.Equal(500, before.Coins);
-        Assert.Equal("CashRegister", SoundManager.instance.LastPlayed);
+        Assert.Same(SoundManager.instance.CashRegisterClip, SoundManager.instance.SFXSource.Played.Last());
         Assert.Contains(transaction, PlayerProgression.DeliveryCache);
         Assert.Equal("", PlayerPrefs.GetString("PLAYER_DATA"));
 

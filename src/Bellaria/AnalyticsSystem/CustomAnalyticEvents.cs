@@ -1,26 +1,29 @@
-using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.Analytics;
 
 namespace Bellaria.AnalyticsSystem
 {
     /// <summary>
-    /// Game analytics. There is no analytics backend here, so each event is logged as
-    /// "event: key=value".
+    /// Game analytics, sent through the engine's analytics as custom events.
     /// </summary>
     public static class CustomAnalyticEvents
     {
+        /// <summary>
+        /// One custom event with one value, for example ("AdvertisementEvent", "video_play_supersonic", "available").
+        /// </summary>
         public static void SendCustomData(string eventName, string key, string value)
         {
-            Send(eventName + ": " + key + "=" + value);
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data[key] = value;
+            Analytics.CustomEvent(eventName, data);
         }
 
         public static void SendUserAtributes(string gender, string birthday)
         {
-            Send("UserAttributes: gender=" + gender + ", birthday=" + birthday);
-        }
-
-        private static void Send(string line)
-        {
-            Debug.Log("Analytics " + line);
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data["gender"] = gender;
+            data["birthday"] = birthday;
+            Analytics.CustomEvent("UserAttributes", data);
         }
     }
 }
