@@ -34,7 +34,7 @@ public class MapPreviewManager : MonoBehaviour
 
         if (TrackNameText != null)
         {
-            TrackNameText.text = trackName ?? map.Name;
+            TrackNameText.text = trackName != null ? trackName : map.Name;
         }
     }
 }

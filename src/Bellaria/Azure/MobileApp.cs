@@ -32,9 +32,23 @@ namespace Bellaria.Azure
 
         /// <summary>
         /// The backend's base address, ending in "/"; from RACECENTRAL_SERVER when set, else the
-        /// loopback default. Read at every call, so a change takes effect with the next one.
+        /// loopback default (also when set to null). Read at every call, so a change takes effect
+        /// with the next one.
         /// </summary>
-        public static string CurrentServerAddress { get; set; } = Environment.GetEnvironmentVariable("RACECENTRAL_SERVER") ?? "http://127.0.0.1:5080/";
+        public static string CurrentServerAddress
+        {
+            get
+            {
+                if (currentServerAddress == null)
+                {
+                    return "http://127.0.0.1:5080/";
+                }
+                return currentServerAddress;
+            }
+            set { currentServerAddress = value; }
+        }
+
+        private static string currentServerAddress = Environment.GetEnvironmentVariable("RACECENTRAL_SERVER");
 
         /// <summary>
         /// True while the last call reached the backend, false before any and after a call that

@@ -29,7 +29,12 @@ namespace Bellaria.Facebook
         /// Facebook ids of the signed-in player's friends, empty while logged out. Friend scores are
         /// asked for with these.
         /// </summary>
-        public static string[] FriendIds { get; private set; } = new string[0];
+        public static string[] FriendIds
+        {
+            get { return friendIds; }
+        }
+
+        private static string[] friendIds = new string[0];
 
         public static void Initialize()
         {
@@ -48,7 +53,7 @@ namespace Bellaria.Facebook
         public static void Logout()
         {
             FB.LogOut();
-            FriendIds = new string[0];
+            friendIds = new string[0];
             if (OnLogout != null)
             {
                 OnLogout();
@@ -76,7 +81,7 @@ namespace Bellaria.Facebook
                 OnUserInfoReady(user);
             }
 
-            FriendIds = account.FriendIds.ToArray();
+            friendIds = account.FriendIds.ToArray();
             if (OnFriendsReady != null)
             {
                 OnFriendsReady();
