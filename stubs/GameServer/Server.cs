@@ -58,7 +58,8 @@ namespace GameServer
         public Hub Hub { get; private set; }
 
         /// <summary>
-        /// Gets one line per answered request when set.
+        /// Gets one line per answered request when set: the status, the method, the path with the
+        /// decoded query, and the body.
         /// </summary>
         public Action<string> Log { get; set; }
 
@@ -124,6 +125,7 @@ namespace GameServer
             string key = request.HttpMethod + " " + request.Url.AbsolutePath.Trim('/').ToLowerInvariant();
             int status = 200;
             string body;
+            string text = "";
             try
             {
                 Func<ApiRequest, object> handler;
@@ -131,7 +133,6 @@ namespace GameServer
                 {
                     throw new ApiException(404, "No route for " + key + ".");
                 }
-                string text;
                 using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 {
                     text = await reader.ReadToEndAsync();
@@ -167,7 +168,7 @@ namespace GameServer
 
             if (Log != null)
             {
-                Log(status + " " + key);
+                Log((status + " " + key + Uri.UnescapeDataString(request.Url.Query) + " " + text).TrimEnd());
             }
             try
             {

@@ -291,6 +291,7 @@ public class CupTourTests
     {
         using BackendServer backend = new BackendServer();
         Ui.SetTour();
+        EventManager.ActiveEvent = null;
         UIDialogManager.LevelUpQueue.Clear();
         new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
         new GameObject("Events").AddComponent<EventManager>();
@@ -329,7 +330,6 @@ public class CupTourTests
         Assert.Equal(new[] { false, true }, Gifts(tab));
 
         PlayerLoop.RunFrame(1f / 60f);
-        Assert.Equal(CupManager.instance.GetRemainingCupTime(), tab.DailyTimeLeftText.text);
-        Assert.Equal(EventManager.Instance.GetRemainingEventTime(), tab.EventTimeLeftText.text);
+        Assert.Equal(("2d 23h ", "Unavailable"), (tab.DailyTimeLeftText.text, tab.EventTimeLeftText.text));
     }
 }

@@ -219,8 +219,9 @@ public class EventTests
         Assert.True(garage.PlayButton.interactable);
 
         PlayerProgression.PurchasedCars.Add(new CarData { Code = "RALLY1" });
+        CarSelectHandler.instance.SetCarValues(new Car(), new VehicleData { Code = "RALLY1", GripUpgrades = 14, TopSpeedUpgrades = 14, TurnSpeedUpgrades = 14 });
         events.SetGarage();
-        Assert.Equal(0, GameManager.selectedCar.Cost);
+        Assert.Equal((0, 5), (GameManager.selectedCar.Cost, GameManager.selectedCar.CarPerformanceClass));
     }
 
     [Fact]

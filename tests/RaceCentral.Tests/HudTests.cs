@@ -168,6 +168,10 @@ public class HudTests
 
         Assert.Equal("64", meter.SpeedNumTxt.text);
         Assert.Equal(150f, meter.SpeedoMask.rectTransform.sizeDelta.x, 0);
+        car.transform.position += new Vector3(0.1f, 0, 0);
+        PlayerLoop.RunFrame(Frame);
+        meter.UpdateSpeedoMeter(0.25f);
+        Assert.Equal("21", meter.SpeedNumTxt.text);
     }
 
     [Fact]

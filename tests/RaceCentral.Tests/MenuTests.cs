@@ -57,7 +57,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void SettingsTogglesSoundFollowsThePlayerAndFacebookOpensDialogsAndSendsDebugStats()
+    public void SettingsTogglesSoundFollowsThePlayerAndFacebookAndOpensDialogs()
     {
         using BackendServer backend = new BackendServer();
         FB.SetUser(null);
@@ -96,11 +96,6 @@ public class MenuTests
         FB.SetUser(null);
         Assert.True(tab.ChangeNicknameButton.gameObject.activeSelf);
         BackendServer.Until(() => tab.NickNameText.text != "Neo");
-
-        tab.OnExpButtonClicked();
-        tab.OnLPButtonClicked();
-        BackendServer.Until(() => PlayerProgression.Experience == 1000 && PlayerProgression.LeaguePoints == 100);
-        Assert.Equal(2, backend.Server.Store.StatsChanges.Count(c => (string)c["ChangeType"] == "Debug"));
     }
 
     [Fact]

@@ -242,7 +242,7 @@ public class ResultTests
         Assert.Same(trackTest.MapPreview.AsphaltSprites[2], trackTest.MapPreview.Cells[1].sprite);
 
         new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
-        Ui.SetTour(Ui.Track("a", null, 5), Ui.Track("b", null, 10));
+        Ui.SetTour(Ui.Track("a", null, 5), Ui.Track("b", null, 20));
         GameManager.CurrentGameMode = GameModes.MyTracks;
         GameManager.CurrentTrackId = "a";
         RateBar rate = Ui.Build<RateBar>("Rate");
@@ -250,6 +250,10 @@ public class ResultTests
         Ui.On(rate);
         rate.UpdateRateBar();
         PlayerLoop.RunFrames(240, 1f / 60f);
-        Assert.Equal(100f, rate.MovingBar.rectTransform.sizeDelta.x, 0);
+        Assert.Equal(50f, rate.MovingBar.rectTransform.sizeDelta.x, 0);
+        GameManager.CurrentTrackId = "b";
+        rate.UpdateRateBar();
+        PlayerLoop.RunFrames(240, 1f / 60f);
+        Assert.Equal(200f, rate.MovingBar.rectTransform.sizeDelta.x, 0);
     }
 }

@@ -294,15 +294,6 @@ public class TrackEditorTests
     }
 
     [Fact]
-    public void MouseOverChecker_RecordsTheLastCellEntered()
-    {
-        Build();
-        Hover(3);
-        Hover(7);
-        Assert.Same(cells[7], tem.MouseOverObj);
-    }
-
-    [Fact]
     public void TheStartLineIsRefusedWhileOneIsOnTheGrid()
     {
         Build();

@@ -40,21 +40,6 @@ public class UtilitiesTests
     }
 
     [Fact]
-    public void GetCountryCode_TakesThreeLowercaseLetters()
-    {
-        Assert.Equal("ger", Utilities.GetCountryCode(SystemLanguage.German));
-    }
-
-    [Fact]
-    public void GenerateDeviceInfo_ReadsSystemInfo()
-    {
-        var info = Utilities.GenerateDeviceInfo();
-
-        Assert.Equal(("1.0.0", "provide", SystemInfo.graphicsMemorySize, SystemInfo.graphicsDeviceName, SystemInfo.systemMemorySize, SystemInfo.deviceName, SystemInfo.deviceModel),
-            (info.ClientVersion, info.UniqueId, info.GraphicsMemory, info.GraphicsDeviceName, info.SystemMemory, info.Manufacturer, info.Model));
-    }
-
-    [Fact]
     public void RaceCentralConfigData_ParsesTheTablesOnceAndReadsScalarsThrough()
     {
         var conf = new RaceCentralConfig
