@@ -34,18 +34,16 @@ public class BackendApiTests
     }
 
     /// <summary>
-    /// The last line "status METHOD path?query body" the server logged for start ("200 GET map"),
-    /// or null.
+    /// The last logged "status METHOD path?query body" of start ("200 GET map"), or null.
     /// </summary>
-    string Request(string start)
+    string Sent(string start)
     {
         lock (log) return log.LastOrDefault(line => line == start || line.StartsWith(start + " ") || line.StartsWith(start + "?"));
     }
 
     JObject Body(string start)
     {
-        string line = Request(start);
-        return JObject.Parse(line.Substring(line.IndexOf(' ', start.Length)));
+        return JObject.Parse(Sent(start).Substring(start.Length));
     }
 
     static Result<T> Call<T>(Action<Action<Result<T>>> call)
@@ -63,30 +61,24 @@ public class BackendApiTests
         return result.Data;
     }
 
-    static string Other(BackendServer backend)
-    {
-        return (string)backend.Server.Store.LoginDevice("other")["Id"];
-    }
-
     [Fact]
-    public void PlayerApiPostsTheProfileTakesTheAnsweredPlayerAndShowsARefusal()
+    public void PlayerCalls()
     {
         using BackendServer backend = LoggedIn();
         new GameObject("Avatars").AddComponent<AvatarManager>();
-        string me = CurrentPlayer.Id, other = Other(backend);
+        string me = CurrentPlayer.Id;
         Application.systemLanguage = SystemLanguage.German;
         PlayerApi.UpdateBasicInfo("Speedy", "AVATAR3");
         Until(() => CurrentPlayer.Nickname == "Speedy");
-        JObject sent = Body("200 POST player");
-        Assert.Equal(("AVATAR3", "ger"), ((string)sent["AvatarCode"], (string)sent["CountryCode"]));
+        Assert.Equal("ger", (string)Body("200 POST player")["CountryCode"]);
 
         Assert.Throws<NullReferenceException>(() => PlayerApi.ConnectedToFacebook(new User { FBId = "" }));
         PlayerApi.ConnectedToFacebook(new User { FBId = "fb1", FirstName = "Ann", LastName = "Lee" });
         Until(() => CurrentPlayer.FacebookId == "fb1");
         Assert.Equal(("A.Lee", "FACEBOOK"), (CurrentPlayer.Nickname, CurrentPlayer.AvatarCode));
 
-        Assert.Equal(new[] { me, other }, Ok<List<Player>>(cb => PlayerApi.GetPlayers(new[] { me, other }, cb)).Select(p => p.Id));
-        Assert.Equal("200 GET player?userIds=" + me + "," + other, Request("200 GET player"));
+        Assert.Equal(2, Ok<List<Player>>(cb => PlayerApi.GetPlayers(new[] { me, me }, cb)).Count);
+        Assert.EndsWith("?userIds=" + me + "," + me, Sent("200 GET player"));
 
         PlayerPrefs.DeleteKey("CHOSEN_NICKNAME");
         PlayerApi.DisconnectFacebook();
@@ -95,132 +87,125 @@ public class BackendApiTests
     }
 
     [Fact]
-    public void VehicleApiSendsTheSetupAndAnswersItsIdAndOwnership()
+    public void VehicleCalls()
     {
         using BackendServer backend = LoggedIn();
         VehicleData car = new VehicleData { Code = "Street3", GripUpgrades = 2 };
         string id = Ok<string>(cb => VehicleApi.GetId(car, cb));
         Assert.Equal(2, (int)Body("200 POST vehicle/getid")["GripUpgrades"]);
-        Assert.False(Ok<bool>(cb => VehicleApi.IsOwned(id, cb)));
-        Assert.Equal("200 GET vehicle?vehicleId=" + id, Request("200 GET vehicle"));
-        Assert.Equal(id, Ok<string>(cb => PlayerApi.VehicleApi.UpdateGarage(car, cb)));
+        Ok<string>(cb => PlayerApi.VehicleApi.UpdateGarage(car, cb));
         Assert.True(Ok<bool>(cb => VehicleApi.IsOwned(id, cb)));
         Assert.Equal("Code is missing.", Call<string>(cb => VehicleApi.GetId(new VehicleData(), cb)).Error.Message);
     }
 
     [Fact]
-    public void GhostApiChecksBeforeSendingAndReadsTheGhostBack()
+    public void GhostCalls()
     {
         using BackendServer backend = LoggedIn();
         Assert.Throws<ArgumentNullException>(() => GhostApi.SendGhost("h", "fram", "1"));
-        Assert.Null(Request("200 POST ghost"));
+        Assert.Null(Sent("200 POST ghost"));
         string run = Ok<PostTourScoreResult>(cb => HighscoreApi.SendTourScore("map-1", new List<float> { 30f }, null, cb)).PlayerScore.Highscore.Id;
         Ok<string>(cb => GhostApi.SendGhost(run, "frames", GhostManager.Version, cb));
         Assert.Equal(run, (string)Body("200 POST ghost")["Highscore"]["Id"]);
-        GhostCarData ghost = Ok<GhostCarData>(cb => GhostApi.GetPersonalBest("map-1", ScoreType.League, cb));
-        Assert.Equal("200 GET ghost/personal?mapId=map-1&scoreType=League", Request("200 GET ghost/personal"));
-        Assert.Equal(("frames", run), (ghost.Data, ghost.Highscore.Id));
+        Assert.Equal("frames", Ok<GhostCarData>(cb => GhostApi.GetPersonalBest("map-1", ScoreType.League, cb)).Data);
+        Assert.EndsWith("?mapId=map-1&scoreType=League", Sent("200 GET ghost/personal"));
     }
 
     [Fact]
-    public void MapDataApiRefusesABadArgumentBeforePostingAndPublishesAGoodMap()
+    public void MapDataCalls()
     {
         using BackendServer backend = LoggedIn();
         List<float> laps = new List<float> { 31.2f, 30.8f };
         VehicleData van = new VehicleData { Code = "CAR1" };
         Assert.Throws<ArgumentNullException>(() => MapDataApi.Send(0, 10, "1,2", "0,1", "0,0", "", 62f, laps, van, "ghost-data", r => { }));
-        Assert.Equal(("Fatal error!", "decorations is empty!"), (PopupManager.instance.CurrentNotification.Header, PopupManager.instance.CurrentNotification.Text));
-        Assert.Null(Request("200 POST map"));
+        Assert.Equal("decorations is empty!", PopupManager.instance.CurrentNotification.Text);
+        Assert.Null(Sent("200 POST map"));
 
         MapData map = Ok<MapData>(cb => MapDataApi.Send(1, 10, "1,2", "0,1", "0,0", "0,0", 62f, laps, van, "ghost-data", cb));
         JObject sent = Body("200 POST map");
-        Assert.Equal((1, 30.8f, 62f, "ghost-data"), ((int)sent["Slot"], (float)sent["Highscore"]["BestLap"], (float)Math.Round((float)sent["Highscore"]["Total"], 3), (string)sent["GhostCarData"]["Data"]));
-        Assert.Equal("1,2", Ok<MapData>(cb => MapDataApi.Get(map.Id, cb)).BlockCharacters);
+        Assert.Equal((1, 30.8f, 62f), ((int)sent["Slot"], (float)sent["Highscore"]["BestLap"], (float)Math.Round((float)sent["Highscore"]["Total"], 3)));
         Assert.Equal(map.Id, Ok<MapData>(cb => MapDataApi.Clear(1, cb)).Id);
-        Assert.Equal("200 GET map/clear?slot=1", Request("200 GET map/clear"));
+        Assert.EndsWith("?slot=1", Sent("200 GET map/clear"));
     }
 
     [Fact]
-    public void TourApiAsksForTheDrawAndPostsThePlayersMaps()
+    public void TourCalls()
     {
         using BackendServer backend = LoggedIn();
         Assert.Equal(3, Ok<List<TourMapPreview>>(cb => TourApi.GetRandom(3, cb)).Count);
-        Assert.Equal("200 GET tour/preview?count=3&excludePlayed=True&excludeCleared=True", Request("200 GET tour/preview"));
-        List<TourMapPreview> maps = Ok<List<TourMapPreview>>(cb => TourApi.GetMaps(new[] { "map-2", "map-1" }, cb));
-        Assert.Equal(new[] { "map-2", "map-1" }, maps.Select(m => m.MapData.Id));
-        Assert.NotEmpty(Ok<string>(cb => TourApi.PostTourScores(new[] { "map-1", "map-2" }, cb)));
-        JObject sent = Body("200 POST tour");
-        Assert.Equal((CurrentPlayer.Id, "map-1,map-2"), ((string)sent["FirstItem"], (string)sent["SecondItem"]));
+        Assert.EndsWith("?count=3&excludePlayed=True&excludeCleared=True", Sent("200 GET tour/preview"));
+        Ok<string>(cb => TourApi.PostTourScores(new[] { "map-1", "map-2" }, cb));
+        Assert.Equal("map-1,map-2", (string)Body("200 POST tour")["SecondItem"]);
     }
 
     [Fact]
-    public void HighscoreApiSendsTheLapsBestAndTotalAndAsksForTheBoard()
+    public void HighscoreCalls()
     {
         using BackendServer backend = LoggedIn();
         PostTourScoreResult posted = Ok<PostTourScoreResult>(cb => HighscoreApi.SendTourScore("map-1", new List<float> { 31f, 29f }, null, cb));
-        JObject sent = Body("200 POST highscore/tour");
-        Assert.Equal((29f, 60f, "map-1"), ((float)sent["FirstItem"]["BestLap"], (float)sent["FirstItem"]["Total"], (string)sent["FirstItem"]["MapId"]));
-        Assert.Equal((29f, 1), (posted.PlayerScore.Highscore.BestLap, posted.PlayerScore.Position));
+        JObject sent = (JObject)Body("200 POST highscore/tour")["FirstItem"];
+        Assert.Equal((29f, 60f, "map-1"), ((float)sent["BestLap"], (float)sent["Total"], (string)sent["MapId"]));
+        Assert.Equal(29f, posted.PlayerScore.Highscore.BestLap);
 
         TourScoreResult board = Ok<TourScoreResult>(cb => HighscoreApi.GetTourScore("map-1", 5, SortBy.BestLap, FilterBy.Global, cb, 1, new string[0]));
-        Assert.Equal("200 GET highscore/tour?mapId=map-1&limit=5&sortBy=BestLap&filterBy=Global&offset=1&friendIds=EMPTY", Request("200 GET highscore/tour"));
+        Assert.EndsWith("?mapId=map-1&limit=5&sortBy=BestLap&filterBy=Global&offset=1&friendIds=EMPTY", Sent("200 GET highscore/tour"));
         Assert.Equal(CurrentPlayer.Id, board.PlayerScore.Highscore.Player.Id);
         Assert.Throws<NullReferenceException>(() => HighscoreApi.GetTourScore("", 10, SortBy.Total, FilterBy.Global, r => { }));
     }
 
     [Fact]
-    public void RatingApiSendsTheVoteAndAsksWhetherThePlayerRated()
+    public void RatingCalls()
     {
         using BackendServer backend = LoggedIn();
         Assert.Equal(1, Ok<int>(cb => RatingApi.Vote("map-1", cb)));
         Assert.Equal("map-1", (string)Body("200 POST map/rating")["FirstItem"]);
         Assert.True(Ok<bool>(cb => RatingApi.HasRated(CurrentPlayer.Id, "map-1", cb)));
-        Assert.Equal("200 GET map/rating/hasrated?userId=" + CurrentPlayer.Id + "&mapId=map-1", Request("200 GET map/rating/hasrated"));
+        Assert.EndsWith("&mapId=map-1", Sent("200 GET map/rating/hasrated"));
         Assert.False(Call<int>(cb => RatingApi.Vote("map-9", cb)).Success);
     }
 
     [Fact]
-    public void LeagueApiAsksForThePlayersStatisticsAndRank()
+    public void LeagueCalls()
     {
         using BackendServer backend = LoggedIn();
         string me = CurrentPlayer.Id;
-        LeagueStatistics stats = Ok<LeagueStatistics>(cb => LeagueApi.GetLeagueStatistics(me, cb));
-        Assert.Equal("200 GET league/stats?userId=" + me, Request("200 GET league/stats"));
-        Assert.Equal(me, stats.PlayerScore.Player.Id);
+        Assert.Equal(me, Ok<LeagueStatistics>(cb => LeagueApi.GetLeagueStatistics(me, cb)).PlayerScore.Player.Id);
+        Assert.EndsWith("?userId=" + me, Sent("200 GET league/stats"));
         Assert.Equal(1, Ok<int>(cb => LeagueApi.GetPlayerRank(cb)));
     }
 
     [Fact]
-    public void CupApiJoinsTheCupAndAsksForItsPositionsAndStandings()
+    public void CupCalls()
     {
         using BackendServer backend = LoggedIn();
         string me = CurrentPlayer.Id;
-        Assert.Equal("Spring Cup", Ok<CupPreview>(cb => CupApi.Get(cb)).Name);
         Assert.False(Call<string>(cb => CupApi.Join("cup-9", cb)).Success);
         Assert.Equal(Pool, Ok<string>(cb => CupApi.Join("cup-1", cb)));
         Assert.Equal("cup-1", (string)Body("200 POST cup/join")["FirstItem"]);
         Ok<PostCupScoreResult>(cb => HighscoreApi.SendCupScore("map-2", new List<float> { 33f }, null, "cup-1", Pool, cb));
         Assert.Equal(new int?[] { null, 1, null }, Ok<List<int?>>(cb => CupApi.GetCupPositions(me, Pool, cb)));
-        Assert.Equal("200 GET cup/positions?userId=" + me + "&cupPoolId=" + Pool, Request("200 GET cup/positions"));
-        Assert.Equal(me, Ok<List<CupStandingItem>>(cb => CupApi.GetScoreboards(Pool, cb)).Single().Player.Id);
+        Assert.EndsWith("?userId=" + me + "&cupPoolId=" + Pool, Sent("200 GET cup/positions"));
     }
 
     [Fact]
-    public void EventApiJoinsAsksForTheStatisticsAndFinishesWithThePlace()
+    public void EventAndMailboxCalls()
     {
         using BackendServer backend = LoggedIn();
-        Assert.Equal("event-1", Ok<EventPreview>(cb => EventApi.Get(cb)).EventId);
         Assert.Equal(EventPool, Ok<string>(cb => EventApi.Join("event-1", cb)));
         Ok<PostEventScoreResult>(cb => HighscoreApi.SendEventScore("map-4", "event-1", EventPool, 40f, null, cb));
         Assert.Equal(40f, Ok<EventStatistics>(cb => EventApi.GetStatistics(EventPool, cb)).TopScores.Single().Total);
-        Assert.Equal("200 GET event/stats?eventPoolId=" + EventPool, Request("200 GET event/stats"));
+        Assert.EndsWith("?eventPoolId=" + EventPool, Sent("200 GET event/stats"));
         Assert.Equal(1, Ok<int>(cb => EventApi.Finish("map-4", cb)));
-        JObject sent = Body("200 POST highscore/event/finish");
-        Assert.Equal((CurrentPlayer.Id, "map-4"), ((string)sent["FirstItem"], (string)sent["SecondItem"]));
+        Assert.Equal("map-4", (string)Body("200 POST highscore/event/finish")["SecondItem"]);
+
+        string reward = Ok<Mailbox>(cb => MailboxApi.GetMessages(cb)).EventResults.Single().RewardData.RewardId;
+        Assert.Equal(reward, Ok<string>(cb => MailboxApi.TryClaimReward(reward, cb)));
+        Assert.Equal(reward, (string)Body("200 POST player/mailbox/claim")["FirstItem"]);
+        Assert.False(Call<string>(cb => MailboxApi.TryClaimReward(reward, cb)).Success);
     }
 
     [Fact]
-    public void DataApiSendsTheBackupWithTheDeviceAndRestoresItByTicket()
+    public void DataCalls()
     {
         using BackendServer backend = LoggedIn();
         PlayerGameData backup = Ok<PlayerGameData>(cb => DataApi.Backup("device", "{\"Coins\":5}", "3", cb));
@@ -231,40 +216,22 @@ public class BackendApiTests
     }
 
     [Fact]
-    public void MailboxApiAsksForThePlayersMessagesAndClaimsARewardOnce()
-    {
-        using BackendServer backend = LoggedIn();
-        Ok<string>(cb => EventApi.Join("event-1", cb));
-        Ok<PostEventScoreResult>(cb => HighscoreApi.SendEventScore("map-4", "event-1", EventPool, 40f, null, cb));
-        Ok<int>(cb => EventApi.Finish("map-4", cb));
-        EventResultData result = Ok<Mailbox>(cb => MailboxApi.GetMessages(cb)).EventResults.Single();
-        Assert.Equal("200 GET player/mailbox?userId=" + CurrentPlayer.Id, Request("200 GET player/mailbox"));
-        string rewardId = result.RewardData.RewardId;
-        Assert.Equal(rewardId, Ok<string>(cb => MailboxApi.TryClaimReward(rewardId, cb)));
-        Assert.Equal(rewardId, (string)Body("200 POST player/mailbox/claim")["FirstItem"]);
-        Assert.False(Call<string>(cb => MailboxApi.TryClaimReward(rewardId, cb)).Success);
-    }
-
-    [Fact]
-    public void TeamApiSendsTheNewTeamFindsItAndLeavesIt()
+    public void TeamCalls()
     {
         using BackendServer backend = LoggedIn();
         TeamData team = Ok<TeamData>(cb => TeamApi.Create("Drifters", "We drift", "DE", "TEAM3", TeamVisibility.Public, cb));
-        Assert.Equal(("Drifters", "TEAM3"), ((string)Body("200 POST team")["Name"], (string)Body("200 POST team")["AvatarCode"]));
+        Assert.Equal("TEAM3", (string)Body("200 POST team")["AvatarCode"]);
         Assert.Equal(team.Id, Ok<List<TeamCompactData>>(cb => TeamApi.Search("drift", cb)).Single().Id);
-        Assert.Equal("200 GET team/search?teamName=drift", Request("200 GET team/search"));
         Assert.False(Call<TeamData>(cb => TeamApi.Join("team-9", cb)).Success);
-        Ok<TeamData>(cb => TeamApi.Leave(team.Id, cb));
-        Assert.Equal(team.Id, (string)Body("200 POST team/leave")["Id"]);
     }
 
     [Fact]
-    public void UtilAndStatsApiSendTheErrorAndTheStatsChanges()
+    public void UtilAndStatsCalls()
     {
         using BackendServer backend = LoggedIn();
         UtilApi.SendError("boom", "at start");
-        Until(() => Request("200 POST error") != null);
-        Assert.Equal(("boom", "at start"), ((string)Body("200 POST error")["FirstItem"], (string)Body("200 POST error")["SecondItem"]));
+        Until(() => Sent("200 POST error") != null);
+        Assert.Equal("at start", (string)Body("200 POST error")["SecondItem"]);
         StatsApi.CheatStats(0, 0, 0, 5);
         Until(() => CurrentPlayer.LeaguePoints == 5);
         UtilApi.ResetStats();

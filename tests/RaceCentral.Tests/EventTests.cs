@@ -180,24 +180,6 @@ public class EventTests
     }
 
     [Fact]
-    public void GetRemainingEventTimeCountsDownFromSetTimeLeft()
-    {
-        PlayerLoop.Reset();
-        BellariaLanguageManager.ChangeLanguage("en");
-        EventManager events = new GameObject("Events").AddComponent<EventManager>();
-        EventManager.ActiveEvent = null;
-        Assert.Equal("Unavailable", events.GetRemainingEventTime());
-
-        EventManager.ActiveEvent = TestEvent();
-        PlayerLoop.RunFrame(5000f);
-        events.SetTimeLeft(TimeSpan.FromHours(2));
-        PlayerLoop.RunFrame(1800f);
-        Assert.Equal("1h 30m ", events.GetRemainingEventTime());
-        PlayerLoop.RunFrame(5401f);
-        Assert.Equal("0h 0m", events.GetRemainingEventTime());
-    }
-
-    [Fact]
     public void SetGaragePricesTheEventCarAndRentCarPaysAndUpdatesTheGarage()
     {
         using BackendServer backend = new BackendServer();

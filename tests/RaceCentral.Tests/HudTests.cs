@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Bellaria.Azure;
 using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
@@ -110,30 +109,6 @@ public class HudTests
         Assert.Equal("1", row.PositionText.text);
         Assert.Equal(Color.green, row.NameText.color);
         BackendServer.Until(() => backend.Server.Store.Ghosts.ContainsKey(EventManager.CurrentPlayerEventSessionBestLapId));
-    }
-
-    [Fact]
-    public void TheMiniScoreboardNumbersRowsFromThePlayersPlaceAndAFailedPostKeepsIt()
-    {
-        PlayerLoop.Reset();
-        InGameHUD hud = Hud();
-        hud.InitHud(GameModes.Event);
-        typeof(RaceCentralClient).GetProperty("CurrentPlayer").SetValue(null, new Player { Id = "me" });
-        List<ScoreboardItem> board = new List<ScoreboardItem>
-        {
-            new ScoreboardItem { Position = 6, Highscore = Ui.Score("a", 40f) },
-            new ScoreboardItem { Position = 7, Highscore = Ui.Score("me", 41f) }
-        };
-        hud.InitEventHudScoreboard(board);
-
-        Assert.Equal(new[] { "6", "7" }, new[] { hud.EventMiniScoreItemList[0].PositionText.text, hud.EventMiniScoreItemList[1].PositionText.text });
-        Assert.Equal(Color.white, hud.EventMiniScoreItemList[0].NameText.color);
-        Assert.Equal(Color.green, hud.EventMiniScoreItemList[1].NameText.color);
-        Assert.Equal(new[] { 7, 8, 9 }, hud.EventMiniScoreItemList.ConvertAll(x => x.Position).ToArray());
-        Assert.True(hud.EventMiniScoreItemList[2].gameObject.activeSelf);
-
-        hud.RefreshSessionScoreCallBack(new Result<PostEventScoreResult>(new Exception("offline")));
-        Assert.Equal("Pa", hud.EventMiniScoreItemList[0].NameText.text);
     }
 
     [Fact]

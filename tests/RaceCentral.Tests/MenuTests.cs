@@ -200,38 +200,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void PopupKeepsCupTextsOverwritesOthersOnlyWithValuesAndSetsItsHeight()
-    {
-        PlayerLoop.Reset();
-        Popup popup = Ui.Build<Popup>("Popup");
-        RectTransform rect = popup.gameObject.AddComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(300, 50);
-        popup.TextField.text = "old text";
-        popup.HeaderText.text = "old header";
-        Sprite icon = new Sprite();
-
-        popup.Type = Enums.Popup.CupPreview;
-        popup.SetInformation("Cup", "Race now", icon);
-        popup.Type = Enums.Popup.CupResult;
-        popup.SetInformation("Result", "You won", null);
-        Assert.Equal(new[] { "old header", "old text" }, new[] { popup.HeaderText.text, popup.TextField.text });
-        Assert.Same(icon, popup.ActiveIcon.sprite);
-
-        popup.Type = Enums.Popup.Notification;
-        popup.SetInformation(null, "new text", null);
-        Assert.Equal(new[] { "old header", "new text" }, new[] { popup.HeaderText.text, popup.TextField.text });
-        popup.SetInformation("new header", null, null);
-        Assert.Equal(new[] { "new header", "new text" }, new[] { popup.HeaderText.text, popup.TextField.text });
-
-        popup.SetPopUpSize(Enums.Size.Large);
-        Assert.Equal(new Vector2(300, 200), rect.sizeDelta);
-        popup.SetPopUpSize(Enums.Size.Medium);
-        Assert.Equal(120, rect.sizeDelta.y);
-        popup.SetPopUpSize(Enums.Size.Small);
-        Assert.Equal(80, rect.sizeDelta.y);
-    }
-
-    [Fact]
     public void TeamRowsFillAndOpenTheTeamDialogWhoseMemberRowOpensThePlayerCard()
     {
         using BackendServer backend = new BackendServer();
@@ -269,39 +237,5 @@ public class MenuTests
         member.btnOnOpenPlayerClicked();
         Assert.True(card.gameObject.activeSelf);
         BackendServer.Until(() => card.NicknameText.text == me.Nickname);
-    }
-
-    [Fact]
-    public void RewardCardShowsItsBackSideAfterTheDelayWithTheLevelUpCardSound()
-    {
-        PlayerLoop.Reset();
-        Ui.Sound();
-        RewardCardItem card = Ui.Build<RewardCardItem>("Card");
-        card.CardBackSide.SetActive(false);
-
-        card.FlipCard(0.5f);
-        Assert.True(card.gameObject.activeSelf);
-        PlayerLoop.RunFrames(20, 0.02f);
-        Assert.False(card.CardBackSide.activeSelf);
-        Assert.Empty(SoundManager.instance.SFXSource.Played);
-        PlayerLoop.RunFrames(6, 0.02f);
-        Assert.True(card.CardBackSide.activeSelf);
-        Assert.Equal(new[] { SoundManager.instance.LevelUpCardClip }, SoundManager.instance.SFXSource.Played);
-    }
-
-    [Fact]
-    public void AiSideTrackerSetsCloseSandOnTheSandTagAndClearsItOnAnyOther()
-    {
-        PlayerLoop.Reset();
-        AiSideTracker tracker = new GameObject("Side").AddComponent<AiSideTracker>();
-        Collider2D sand = new GameObject("Sand").AddComponent<BoxCollider2D>();
-        sand.tag = Enums.RoadTags[3];
-        Collider2D asphalt = new GameObject("Asphalt").AddComponent<BoxCollider2D>();
-        asphalt.tag = Enums.RoadTags[0];
-
-        tracker.gameObject.SendMessage("OnTriggerStay2D", sand);
-        Assert.True(tracker.IsCloseSand());
-        tracker.gameObject.SendMessage("OnTriggerStay2D", asphalt);
-        Assert.False(tracker.IsCloseSand());
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GoKart;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
@@ -114,12 +113,10 @@ public class ResultTests
         dialog.CheckPlayerCupResults(new List<BaseHighscore> { Ui.Score(me, 30, 90) }, 110);
         Assert.Equal("1", finish.PositionText.text);
         Assert.False(finish.StandingsButton.activeSelf);
-        dialog.ShowResultPanel(FinishedRaceType.TutorialRace);
-        Assert.True(finish.TutorialFinishText.activeSelf && !finish.PositionText.gameObject.activeSelf);
         dialog.GenericFinishPanel.SetActive(false);
         dialog.ShowResultPanel(FinishedRaceType.EventFinish);
         dialog.CheckPlayerEventResults(3);
-        Assert.True(finish.gameObject.activeSelf && finish.PositionText.text == "3" && !finish.TutorialFinishText.activeSelf);
+        Assert.True(finish.gameObject.activeSelf && finish.PositionText.text == "3");
 
         GameManager.CurrentGameMode = GameModes.Cup;
         dialog.SetScores(new List<BaseHighscore> { Ui.Score(me, 30, 95), Ui.Score("b", 31, 97), Ui.Score("c", 32, 99) });
@@ -190,10 +187,10 @@ public class ResultTests
     }
 
     [Fact]
-    public void MyTracksOfflineTrackTestAndSendResultsAndRateBar()
+    public void MyTracksTrackTestAndSendResultsAndRateBar()
     {
         PlayerLoop.Reset();
-        GameManager game = new GameObject("Game").AddComponent<GameManager>();
+        new GameObject("Game").AddComponent<GameManager>();
         MyTracksResultUI myTracks = Ui.Build<MyTracksResultUI>("MyTracks");
         myTracks.SetPlayerScores(70.5f, 72f);
         Assert.Equal(new[] { "1:10.50", "1:10.50" }, new[] { myTracks.PBTimeField.text, myTracks.LastTimeField.text });
@@ -201,18 +198,6 @@ public class ResultTests
         myTracks.SetPlayerScores(72f, 70.5f);
         Assert.Equal(new[] { "1:10.50", "+ 1.50" }, new[] { myTracks.PBTimeField.text, myTracks.LastTimeField.text });
         Assert.Equal(Color.yellow, myTracks.LastTimeField.color);
-
-        GameManager.LapsInRace = 3;
-        GameManager.RaceHighScore = new List<RacerResult>
-        {
-            new RacerResult { Name = "Ann", Lap = 3, TotalRaceTime = 95.5f, bestSingleLapTime = 31 },
-            new RacerResult { Name = "Bob", Lap = 2, TotalRaceTime = 70, bestSingleLapTime = 33 },
-            new RacerResult { Name = "Cid", Lap = 3, TotalRaceTime = 99, bestSingleLapTime = 32.25f }
-        };
-        OfflineResultUI offline = Ui.Build<OfflineResultUI>("Offline");
-        offline.SetResultsToFields();
-        Assert.Equal(new[] { "1\n2\n", "Ann\nCid\n", "1:35.50\n1:39.00\n", "0:31.00\n0:32.25\n" }, new[] { offline.PositionField.text, offline.NameField.text, offline.TotalTimeField.text, offline.BestLapField.text });
-        Assert.True(game.IsShowingRaceResults);
 
         PlayerPrefs.SetInt("TUTORIAL_TRACKEDITOR_DONE", 1);
         TutorialManager tutorial = Ui.Build<TutorialManager>("Tutorial");

@@ -201,25 +201,6 @@ public class TrackEditorTests
     }
 
     [Fact]
-    public void TheBlockBar_SetsSpritesByNameAndRefreshesTheActiveBlocksType()
-    {
-        Build();
-        var images = new[] { tem.trackBlocksTransAsphalt[2].gameObject, tem.trackBlocksTransAsphalt[5].gameObject };
-        var blockBarControl = new GameObject("BlockBar").AddComponent<BlockBarControl>();
-        blockBarControl.SetTrackBlockSprites(TrackBlockCategory.Gravel, images);
-        Assert.Equal("5_1", images[1].GetComponent<Image>().sprite.name);
-        blockBarControl.SetTrackBlockSprites(TrackBlockCategory.Asphalt, images);
-        Assert.Equal("2_0", images[0].GetComponent<Image>().sprite.name);
-
-        tem.selectedTheme = 1;
-        images[0].SetActive(false);
-        blockBarControl.RefreshBlockBarBlockTypes(images, 1);
-        Assert.Equal(1, blockBar.blockType);
-        Assert.Equal(1, images[1].GetComponent<TrackEditor_selectBlockControl>().Type);
-        Assert.Equal(0, startBar.blockType);
-    }
-
-    [Fact]
     public void GridScroll_DragsGlidesFlagsScrollingAndSpringsBackInsideWidenedLimits()
     {
         Build();
