@@ -50,6 +50,76 @@ public class EventBackendHandler : MonoBehaviour
     }
 
     /// <summary>
+    /// True while the event asked for again has not arrived; after a failed ask it stays set, so
+    /// the event is not asked for again every frame.
+    /// </summary>
+    private bool isAskingEvent;
+
+    /// <summary>
+    /// Once the active event's TimeLeft has passed since EventManager's last refresh, asks the
+    /// backend for the event again.
+    /// </summary>
+    void Update()
+    {
+        if (EventManager.ActiveEvent != null && !isAskingEvent
+            && TimeSpan.FromSeconds(Time.realtimeSinceStartup - EventManager.Instance.EventRefreshTime) > EventManager.ActiveEvent.TimeLeft)
+        {
+            isAskingEvent = true;
+            RaceCentralClient.EventApi.Get(RefreshEventCallback);
+        }
+    }
+
+    /// <summary>
+    /// The same event with time left only takes the new TimeLeft. Otherwise the event has ended:
+    /// a running event race ends, an event menu goes back to the career tab, and the new event
+    /// (null when there is none) becomes the active one.
+    /// </summary>
+    void RefreshEventCallback(Result<EventPreview> result)
+    {
+        if (result.Success)
+        {
+            isAskingEvent = false;
+            EventPreview newEvent = result.Data;
+            if (newEvent != null && newEvent.EventId == EventManager.ActiveEvent.EventId && newEvent.TimeLeft > TimeSpan.Zero)
+            {
+                EventManager.Instance.SetTimeLeft(newEvent.TimeLeft);
+            }
+            else
+            {
+                EventManager.Instance.InGameEnd(newEvent);
+                EventManager.Instance.EventEndMainMenu(newEvent);
+                EventManager.Instance.SetEvent(newEvent);
+            }
+        }
+        else
+        {
+            ErrorManager.ShowFatalError(result.Error.Message);
+        }
+    }
+
+    /// <summary>
+    /// The race menu's podium: the best runs of the active event's pool become
+    /// EventManager.EventScores.
+    /// </summary>
+    public void GetEventStatistics()
+    {
+        RaceCentralClient.EventApi.GetStatistics(EventManager.ActiveEvent.EventPoolId, GetEventStatisticsCallback);
+    }
+
+    void GetEventStatisticsCallback(Result<EventStatistics> result)
+    {
+        if (result.Success)
+        {
+            EventManager.EventScores = result.Data.TopScores;
+            UIManager.instance.GetMenu<RaceMenu>().EventInfoUI.UpdateEventInfo(EventManager.EventScores);
+        }
+        else
+        {
+            ErrorManager.ShowFatalError(result.Error.Message);
+        }
+    }
+
+    /// <summary>
     /// Joins the event on the backend, then hands the pool id to EventManager.ParticipateInEvent.
     /// </summary>
     public void JoinEvent(string eventId)

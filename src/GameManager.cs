@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bellaria;
 using GoKart;
 using RaceCentral.Azure.Models;
 using UnityEngine;
@@ -65,6 +66,32 @@ public class GameManager : MonoBehaviour
     }
 
     public static GameModes CurrentGameMode;
+
+    /// <summary>
+    /// Races the map in the current game mode: the map becomes the race's track with its target
+    /// time, and the game scene loads behind the exit transition, as EventManager.StartEvent does.
+    /// </summary>
+    public static void StartRace(MapData map)
+    {
+        CurrentTrackId = map.Id;
+        selectedTrackTargetTime = map.TargetTime;
+        string[] blockChars = Utilities.GetListFromCommaSeparated(map.BlockCharacters);
+        string[] rotationChars = Utilities.GetListFromCommaSeparated(map.RotationCharacters);
+        string[] typeChars = Utilities.GetListFromCommaSeparated(map.TypeCharacters);
+        for (int i = 0; i < TRACK_CELLS; i++)
+        {
+            Track[i] = int.Parse(blockChars[i]);
+            Track_rotates[i] = int.Parse(rotationChars[i]);
+            Track_Block_Type[i] = int.Parse(typeChars[i]);
+        }
+
+        PreviousWindow = CurrentWindow;
+        CurrentWindow = Window.InGame;
+        NextScene = Scene.GameScene;
+        TransitionManager.instance.CloseScene();
+        PopupManager.instance.CloseAllPopups();
+    }
+
     /// <summary>
     /// The map id of the track chosen for the race.
     /// </summary>

@@ -32,6 +32,17 @@ public class InGameUIManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The pause button (open) and the pause menu's resume button: freezes or resumes the game
+    /// and shows or hides the mode's pause panel.
+    /// </summary>
+    public void PauseButton(bool open)
+    {
+        GameManager.IsPaused = open;
+        Time.timeScale = open ? 0 : 1;
+        HUD.TogglePause(open);
+    }
+
+    /// <summary>
     /// The pause menu's button: closes the pause panel, then leaves like BackToMainMenu.
     /// </summary>
     public void BackToMenuButton()

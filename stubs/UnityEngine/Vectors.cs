@@ -108,6 +108,24 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
+        // The angles Euler would take, in degrees from 0 to 360.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double ex = Math.Asin(Mathf.Clamp(2f * (w * x - y * z), -1f, 1f));
+                double ey = Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
+                double ez = Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+            }
+        }
+
+        static float Degrees(double radians)
+        {
+            float degrees = (float)(radians * 180.0 / Math.PI);
+            return degrees < 0f ? degrees + 360f : degrees;
+        }
+
         public static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;

@@ -58,12 +58,12 @@ public class BackendApiTests
     /// <summary>
     /// A second player the server knows (another device's login) and calls made as that player.
     /// </summary>
-    static string Other(BackendServer backend, string device = "other")
+    internal static string Other(BackendServer backend, string device = "other")
     {
         return (string)backend.Server.Store.LoginDevice(device)["Id"];
     }
 
-    static void As(string playerId, Action calls)
+    internal static void As(string playerId, Action calls)
     {
         string me = MobileApp.Instance.UserId;
         MobileApp.Instance.UserId = playerId;
@@ -81,12 +81,12 @@ public class BackendApiTests
         return Ok<PostTourScoreResult>(cb => HighscoreApi.SendTourScore(mapId, laps.ToList(), null, cb));
     }
 
-    static PostCupScoreResult Cup(string mapId, float lap)
+    internal static PostCupScoreResult Cup(string mapId, float lap)
     {
         return Ok<PostCupScoreResult>(cb => HighscoreApi.SendCupScore(mapId, new List<float> { lap }, null, "cup-1", Pool, cb));
     }
 
-    static PostEventScoreResult Event(float lap)
+    internal static PostEventScoreResult Event(float lap)
     {
         return Ok<PostEventScoreResult>(cb => HighscoreApi.SendEventScore("map-4", "event-1", EventPool, lap, null, cb));
     }

@@ -135,7 +135,7 @@ internal static class Ui
             c.gameObject.AddComponent<RectTransform>();
         }
         UIDialogManager dialogs = Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = new BaseDialog[] { board });
-        foreach (Type type in new[] { typeof(CupBackendHandler), typeof(UIManagerBackendHandler), typeof(EventBackendHandler), typeof(AvatarManager) })
+        foreach (Type type in new[] { typeof(CupBackendHandler), typeof(UIManagerBackendHandler), typeof(EventBackendHandler), typeof(AvatarManager), typeof(OnlineTrackHandler) })
         {
             new GameObject(type.Name).AddComponent(type);
         }

@@ -21,10 +21,10 @@ public class EventTests
     /// The menu scene's part: managers, closed windows and dialogs, the online track select, an
     /// empty mailbox.
     /// </summary>
-    static EventManager Menu()
+    internal static EventManager Menu()
     {
         GameObject managers = new GameObject("Managers");
-        foreach (Type type in new[] { typeof(GameManager), typeof(SoundManager), typeof(CarSelectHandler), typeof(TuningManager), typeof(EventBackendHandler) })
+        foreach (Type type in new[] { typeof(GameManager), typeof(SoundManager), typeof(CarSelectHandler), typeof(TuningManager), typeof(EventBackendHandler), typeof(AvatarManager) })
         {
             managers.AddComponent(type);
         }
@@ -59,7 +59,7 @@ public class EventTests
     /// <summary>
     /// The login fetches the backend's active event and the mailbox.
     /// </summary>
-    static EventManager LoggedInMenu(BackendServer backend)
+    internal static EventManager LoggedInMenu(BackendServer backend)
     {
         EventManager.ActiveEvent = null;
         EventManager events = Menu();

@@ -18,7 +18,7 @@ public class HudTests
     /// <summary>
     /// The HUD with its mode panels off, the badge resting at x 320 and three hidden board rows.
     /// </summary>
-    static InGameHUD Hud()
+    internal static InGameHUD Hud()
     {
         InGameHUD hud = Ui.Build<InGameHUD>("HUD", null, h => h.EventMiniScoreItemList = new List<HighscoreItem>(Ui.Many<HighscoreItem>(3, null)));
         foreach (GameObject panel in new[] { hud.TimeAttackHud, hud.CupHud, hud.EventHud, hud.LapBoard })
@@ -99,6 +99,7 @@ public class HudTests
         BackendServer.Until(() => joined);
         GhostManager.Instance.StartRecording();
         GhostManager.Instance.RecordFrame(0f, Vector3.zero, 0f);
+        EventManager.Instance.ResetCachedPlayerScores();
 
         hud.RefreshEventSessionScores(42.5f);
         BackendServer.Until(() => !string.IsNullOrEmpty(EventManager.CurrentPlayerEventSessionBestLapId));

@@ -133,10 +133,10 @@ public class MenuTests
         return Ui.Build<SlotContainer>("Slots");
     }
 
-    static string Publish(int slot)
+    internal static string Publish(int slot)
     {
         MapData map = null;
-        RaceCentralClient.MapDataApi.Send(slot, 10, "1,2", "0,1", "0,0", "0,0", 61f, new List<float> { 30f, 31f },
+        RaceCentralClient.MapDataApi.Send(slot, 10, SinglePlayerMaps.TRACKS[0], SinglePlayerMaps.TRACKSROTATION[0], SinglePlayerMaps.TRACKSBLOCKTYPE[0], "0,0", 61f, new List<float> { 30f, 31f },
             new VehicleData() { Code = "CAR1" }, "ghost-data", result => map = result.Data);
         BackendServer.Until(() => map != null);
         return map.Name;

@@ -31,7 +31,7 @@ public class ResultTests
 
     static readonly Color Mine = new Color(0.66f, 0.26f, 0.26f);
 
-    static HighscoreDialog Dialog()
+    internal static HighscoreDialog Dialog()
     {
         GameManager.CurrentGameMode = GameModes.Tour;
         new GameObject("Game").AddComponent<GameManager>();

@@ -18,6 +18,11 @@ namespace RaceCentral.UI
         public Text VotesText;
         public GameObject EmptySlot;
 
+        /// <summary>
+        /// The map of the slot's track, null for an empty slot.
+        /// </summary>
+        private MapData trackMap;
+
         public void SetMyTrackData(string userId, int slot)
         {
             RaceCentralClient.PlayerApi.GetMyTrack(userId, slot, result => MyTrackCallback(slot, result));
@@ -31,6 +36,7 @@ namespace RaceCentral.UI
                 Debug.LogError("My track " + slot + ": " + result.Error.Message);
             }
             bool hasTrack = track != null;
+            trackMap = hasTrack ? track.MapData : null;
             TrackNameText.text = hasTrack ? track.MapData.Name : string.Empty;
             VotesText.text = hasTrack ? track.TotalVotes + "/" + track.MaxVotes : string.Empty;
             EmptySlot.SetActive(!hasTrack);
@@ -39,6 +45,15 @@ namespace RaceCentral.UI
             {
                 OnMyTrackReady(slot, track);
             }
+        }
+
+        /// <summary>
+        /// The slot's play button: races the slot's track in MyTracks mode.
+        /// </summary>
+        public void PlayButton()
+        {
+            GameManager.CurrentGameMode = Enums.GameModes.MyTracks;
+            GameManager.StartRace(trackMap);
         }
     }
 }
