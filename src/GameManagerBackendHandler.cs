@@ -1,13 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bellaria.Azure;
+using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using static RaceCentral.Enums;
 
 /// <summary>
-/// The race's score exchange with the backend: the track's board before the race, and at the
-/// finish the mode's score post that opens the mode's result panel.
+/// The race's score exchange with the backend: the track's board before the race, at the finish
+/// the mode's score post that opens the mode's result panel, and publishing a tested track.
 /// </summary>
 public class GameManagerBackendHandler
 {
@@ -82,6 +83,34 @@ public class GameManagerBackendHandler
                 EventPreview activeEvent = EventManager.ActiveEvent;
                 RaceCentralClient.HighscoreApi.SendEventScore(activeEvent.MapPreview.MapData.Id, activeEvent.EventId, activeEvent.EventPoolId, GameManager.RaceBestLap, activeEvent.VehicleData, EventScoreCallback);
                 break;
+            case GameModes.TrackSend:
+                // A track under test is not on the backend yet; its result offers to publish it.
+                Dialog.ShowResultPanel(FinishedRaceType.TrackSend);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The track test result's publish button: the tested track goes into its slot with the
+    /// race's laps, the car and the ghost of the race; once published, the game goes back to the
+    /// menu.
+    /// </summary>
+    public static void PublishTrack()
+    {
+        TrackSendValues track = GameManager.SendTrackValues;
+        GhostManager.Instance.GetGhostDataAsStringAsync(ghost => RaceCentralClient.MapDataApi.Send(track.Slot, track.TrackValue, track.Blocks, track.Rotations,
+            track.Types, track.Decorations, GameManager.lapTimes.Sum(), GameManager.lapTimes, Vehicle(), ghost, PublishTrackCallback));
+    }
+
+    private static void PublishTrackCallback(Result<MapData> result)
+    {
+        if (result.Success)
+        {
+            InGameUIManager.instance.BackToMainMenu();
+        }
+        else
+        {
+            ErrorManager.ShowFatalError(result.Error.Message);
         }
     }
 

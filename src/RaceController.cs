@@ -26,6 +26,7 @@ public class RaceController : MonoBehaviour
     /// </summary>
     public EventStartPanel EventStartPanel;
     public CupStartPanel CupStartPanel;
+    public TrackSendStartPanel TrackSendStartPanel;
 
     private GameObject startPanel;
     private bool racing;
@@ -63,6 +64,10 @@ public class RaceController : MonoBehaviour
         else if (GameManager.CurrentGameMode == GameModes.Cup)
         {
             startPanel = CupStartPanel.gameObject;
+        }
+        else if (GameManager.CurrentGameMode == GameModes.TrackSend)
+        {
+            startPanel = TrackSendStartPanel.gameObject;
         }
 
         if (startPanel != null)

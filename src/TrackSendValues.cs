@@ -13,6 +13,11 @@ public class TrackSendValues
     public int TrackValue;
 
     /// <summary>
+    /// The player's track slot the track is published to.
+    /// </summary>
+    public int Slot;
+
+    /// <summary>
     /// The reward cards the track's value earns.
     /// </summary>
     public List<CardData> TrackValueCards = new List<CardData>();

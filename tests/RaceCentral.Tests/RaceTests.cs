@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Bellaria.Localization;
 using RaceCentral.Azure.Models;
+using RaceCentral.Trackeditor;
 using RaceCentral.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -43,6 +44,7 @@ public class RaceTests
         HighscoreDialog dialog = ResultTests.Dialog();
         GameManager.CurrentGameMode = mode;
         dialog.gameObject.SetActive(false);
+        dialog.TrackTestResultPanel = Ui.Build<TrackEditorResultUI>("TrackTest", dialog.transform, t => t.TrackTypes = Ui.Sprites(2)).gameObject;
         InGameUIManager.instance.HUD = HudTests.Hud();
         Ui.On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = new BaseDialog[] { dialog }));
         Ui.Popups();
@@ -56,6 +58,7 @@ public class RaceTests
         {
             r.EventStartPanel = Ui.Build<EventStartPanel>("EventStart");
             r.CupStartPanel = Ui.Build<CupStartPanel>("CupStart");
+            r.TrackSendStartPanel = Ui.Build<TrackSendStartPanel>("TrackSendStart");
         })).gameObject.AddComponent<BoxCollider2D>();
     }
 
@@ -241,5 +244,57 @@ public class RaceTests
         Assert.False(hud.EventPausePanel.activeSelf || GameManager.IsPaused);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(Scene.MenuScene, GameManager.NextScene);
+    }
+
+    [Fact]
+    public void ATrackBuiltInTheEditorIsTestedForThreeLapsAndPublishedIntoItsSlotButNotIntoSlotMinusOne()
+    {
+        using BackendServer backend = new BackendServer();
+        backend.Login();
+        Ui.Popups();
+        Ui.On(Ui.Build<TransitionManager>("Transitions"));
+        SceneManager.RegisterScene("GameScene", GameScene);
+        TrackEditorManager editor = new GameObject("TrackEditorGUI").AddComponent<TrackEditorManager>();
+        editor.TrackGrid = new GameObject("TrackGrid");
+        editor.TrackGrid.AddComponent<Block3dModelsControl>().Models = new GameObject[19];
+        for (int i = 0; i < 16; i++)
+        {
+            GameObject cell = new GameObject(i.ToString());
+            cell.transform.SetParent(editor.TrackGrid.transform);
+            cell.AddComponent<TrackEditor_selectBlockControl>();
+            new GameObject("Block").transform.SetParent(cell.transform);
+        }
+        editor.trackBlocksTransAsphalt = Ui.Many<TrackEditor_selectBlockControl>(19, null).Select(x => x.transform).ToArray();
+        PlayerLoop.RunFrame(0.02f);
+        foreach ((int cell, int block) in new[] { (0, 3), (1, 2), (4, 1) })
+        {
+            editor.selectBlock(block, 0);
+            editor.GridSlotButton(cell);
+        }
+
+        editor.TestTrackButton();
+        RaceController race = Race();
+        Assert.True(race.TrackSendStartPanel.gameObject.activeSelf);
+        race.StartRace();
+        Drive(33, 31.5f, 32);
+        TrackEditorResultUI result = Results.TrackTestResultPanel.GetComponent<TrackEditorResultUI>();
+        Assert.Equal("0:31.50", result.BestLapField.text);
+        Assert.True(result.PublishButton.activeSelf);
+        GameManagerBackendHandler.PublishTrack();
+        BackendServer.Until(() => GameManager.NextScene == Scene.MenuScene);
+
+        MyTrack mine = null;
+        RaceCentralClient.PlayerApi.GetMyTrack(RaceCentralClient.CurrentPlayer.Id, 0, r => mine = r.Data);
+        BackendServer.Until(() => mine != null);
+        Assert.Equal("3,2,18,18,1,18,18,18,18,18,18,18,18,18,18,18", mine.MapData.BlockCharacters);
+        Assert.Equal(3, mine.MapData.TrackValue);
+        Assert.Equal(31.5f, mine.MapData.TargetTime, 2);
+
+        int maps = backend.Server.Store.Maps.Count;
+        GameManager.SendTrackValues.Slot = -1;
+        Assert.Throws<ArgumentNullException>(() => GameManagerBackendHandler.PublishTrack());
+        Assert.Equal("Save slot not given!", PopupManager.instance.CurrentNotification.Text);
+        BackendServer.RunFramesUntil(() => false, 0.3);
+        Assert.Equal(maps, backend.Server.Store.Maps.Count);
     }
 }

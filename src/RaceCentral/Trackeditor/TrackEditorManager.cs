@@ -151,6 +151,34 @@ namespace RaceCentral.Trackeditor
             }
         }
 
+        /// <summary>
+        /// The test button: the grid becomes the track under test (GameManager.SendTrackValues),
+        /// whose TrackSend race starts. A decoration cell (type 2) gives its block as the cell's
+        /// decoration, any other cell the empty 18; the track's value is its number of cells that
+        /// are not empty. It earns no cards and goes to the first slot.
+        /// </summary>
+        public void TestTrackButton()
+        {
+            int[] decorations = new int[track.Length];
+            int trackValue = 0;
+            for (int i = 0; i < track.Length; i++)
+            {
+                decorations[i] = track_block_type[i] == 2 ? track[i] : EMPTY_BLOCK;
+                if (!IsEmpty(track[i], track_block_type[i]))
+                    trackValue++;
+            }
+            GameManager.SendTrackValues = new TrackSendValues()
+            {
+                Blocks = string.Join(",", track),
+                Rotations = string.Join(",", track_rotate),
+                Types = string.Join(",", track_block_type),
+                Decorations = string.Join(",", decorations),
+                TrackValue = trackValue
+            };
+            GameManager.CurrentGameMode = Enums.GameModes.TrackSend;
+            GameManager.StartRace(GameManager.SendTrackValues.GetMapData());
+        }
+
         // Block 18 is an empty cell on the track layers; as a decoration (type 2) it is a real block.
         private static bool IsEmpty(int block, int type)
         {
