@@ -61,6 +61,32 @@ public class BackendApiTests
         return result.Data;
     }
 
+    /// <summary>
+    /// A second player the server knows (another device's login) and calls made as that player.
+    /// </summary>
+    internal static string Other(BackendServer backend, string device = "other")
+    {
+        return (string)backend.Server.Store.LoginDevice(device)["Id"];
+    }
+
+    internal static void As(string playerId, Action calls)
+    {
+        string me = MobileApp.Instance.UserId;
+        MobileApp.Instance.UserId = playerId;
+        try { calls(); }
+        finally { MobileApp.Instance.UserId = me; }
+    }
+
+    internal static PostCupScoreResult Cup(string mapId, float lap)
+    {
+        return Ok<PostCupScoreResult>(cb => HighscoreApi.SendCupScore(mapId, new List<float> { lap }, null, "cup-1", Pool, cb));
+    }
+
+    internal static PostEventScoreResult Event(float lap)
+    {
+        return Ok<PostEventScoreResult>(cb => HighscoreApi.SendEventScore("map-4", "event-1", EventPool, lap, null, cb));
+    }
+
     [Fact]
     public void PlayerCalls()
     {
