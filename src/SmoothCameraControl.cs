@@ -29,12 +29,7 @@ public class SmoothCameraControl : MonoBehaviour {
 	{
 		if (target)
 		{
-			Vector3 posNoZ = transform.position;
-			// Copying the target's z makes the direction purely x/y, so the camera never moves
-			// along z toward the target.
-			posNoZ.z = target.transform.position.z;
-
-			Vector3 targetDirection = (target.transform.position - posNoZ);
+			Vector3 targetDirection = (target.transform.position + offset - transform.position);
 
 			// Speed scales with distance, so each step covers a fixed share of the gap: with a gap
 			// of 10 and a 0.02 step, it moves 10*5*0.02 = 1 unit.
@@ -42,8 +37,8 @@ public class SmoothCameraControl : MonoBehaviour {
 
 			targetPos = transform.position + (targetDirection.normalized * interpVelocity * Time.fixedDeltaTime); 
 
-			// The offset is added after the step, so the camera settles at offset from the target.
-			transform.position = Vector3.Lerp( transform.position, targetPos + offset, 0.95f);
+			// The step aims at target + offset, so the camera settles at offset from the target.
+			transform.position = Vector3.Lerp( transform.position, targetPos, 0.95f);
 
 		}
 

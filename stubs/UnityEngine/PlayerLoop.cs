@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static bool inFrame;
+        static double fixedTimeLeft;
 
         class Invocation
         {
@@ -50,7 +51,9 @@ namespace UnityEngine
                 List<MonoBehaviour> scripts = Scripts();
                 foreach (MonoBehaviour m in scripts)
                     if (!m.started && m.isActiveAndEnabled) { m.started = true; Send(m, "Start"); }
-                Each(scripts, "FixedUpdate");
+                // FixedUpdate runs on fixed steps of game time, as many as the frame's time covers.
+                for (fixedTimeLeft += Time.deltaTime; fixedTimeLeft >= Time.fixedDeltaTime - 1e-6; fixedTimeLeft -= Time.fixedDeltaTime)
+                    Each(scripts, "FixedUpdate");
                 Each(scripts, "Update");
                 RunInvokes();
                 foreach (MonoBehaviour m in scripts)
@@ -76,6 +79,7 @@ namespace UnityEngine
             while (mainThread.TryDequeue(out _)) { }
             destroyQueue.Clear();
             invokes.Clear();
+            fixedTimeLeft = 0;
             DG.Tweening.DOTween.Clear();
             PlayerPrefs.Clear();
             Input.Clear();

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
-        // Unity's default fixed step (FixedUpdate runs once a frame here).
+        // Unity's default fixed step; the player loop runs FixedUpdate once per step of game time.
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float timeScale { get; set; } = 1f;
         static float levelLoadTime;

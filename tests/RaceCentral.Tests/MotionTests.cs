@@ -29,19 +29,20 @@ public class MotionTests
     }
 
     [Fact]
-    public void SmoothCamera_ClosesOnTheTargetInXYAndSettles()
+    public void SmoothCamera_StepsOnTheFixedClockAndSettlesAtItsOffsetFromTheTarget()
     {
         PlayerLoop.Reset();
-        var cam = Camera(Vector3.zero, out var target);
+        var cam = Camera(new Vector3(1f, 2f, -4f), out var target);
 
-        PlayerLoop.RunFrame(0.02f);
-        // Speed 5 x gap, so the step is a tenth of the gap; the lerp takes 95 % of it.
-        Assert.Equal(0.95f, cam.transform.position.x, 3);
-        Assert.Equal(0.475f, cam.transform.position.y, 3);
-        Assert.Equal(-10f, cam.transform.position.z, 3);
+        // A 0.1 s frame is five fixed steps, each closing 9.5 % of the gap to target + offset.
+        PlayerLoop.RunFrame(0.1f);
+        float left = (float)System.Math.Pow(0.905, 5);
+        Assert.Equal(11f * (1 - left), cam.transform.position.x, 3);
+        Assert.Equal(7f * (1 - left), cam.transform.position.y, 3);
+        Assert.Equal(-4f - 6f * left, cam.transform.position.z, 3);
 
-        PlayerLoop.RunFrames(300, 0.02f);
-        Assert.True((cam.transform.position - new Vector3(10f, 5f, -10f)).magnitude < 1e-3f);
+        PlayerLoop.RunFrames(300, 1f / 60f);
+        Assert.True((cam.transform.position - new Vector3(11f, 7f, -4f)).magnitude < 1e-3f);
     }
 
     [Fact]
