@@ -122,10 +122,9 @@ public class ResultTests
         Assert.True(finish.gameObject.activeSelf && finish.PositionText.text == "3" && !finish.TutorialFinishText.activeSelf);
 
         GameManager.CurrentGameMode = GameModes.Cup;
-        dialog.SetScores(new List<BaseHighscore> { Ui.Score(me, 30, 95), Ui.Score("b", 31, 97), Ui.Score("c", 32, 99) });
-        dialog.SetCupStandings(new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList());
-        // Once the scores are found, the cup boards keep the lists built.
-        GameManagerBackendHandler.FindHighScores = true;
+        GameManager.HighScores = new List<BaseHighscore> { Ui.Score(me, 30, 95), Ui.Score("b", 31, 97), Ui.Score("c", 32, 99) };
+        GameManager.CupStandingScores = new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList();
+        GameManagerBackendHandler.FindHighScores = false;
         dialog.ShowResultPanel(FinishedRaceType.CupScoreboards);
         Assert.False(finish.gameObject.activeSelf);
         HighscoreItem[] rows = dialog.HighscoreList.Items.Cast<HighscoreItem>().ToArray();

@@ -134,7 +134,7 @@ namespace RaceCentral.UI
                 aux.Points = item.Score;
 
                 var racePoints = 0;
-                // Race points come from whatever HighscoreList holds at this moment. A player
+                // Race points come from this race's list, which SetScores fills first. A player
                 // absent from it keeps the prefab's RacePoints.
                 for (var j = 0; j < HighscoreList.Items.Count; j++)
                 {
@@ -548,8 +548,8 @@ namespace RaceCentral.UI
                     // The lists are built only on the first pass. Setting the flag keeps a repeat
                     // call from rebuilding them.
                     if (!GameManagerBackendHandler.FindHighScores) {
-                        SetCupStandings(GameManager.CupStandingScores);
                         SetScores(GameManager.HighScores);
+                        SetCupStandings(GameManager.CupStandingScores);
                         GameManagerBackendHandler.FindHighScores = true;
                     }
                     ResultPanel.GetComponent<ResultPanelUI>().Init(true);
