@@ -97,25 +97,27 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Self first, then the children depth first; inactive objects are skipped.
-        public T GetComponentInChildren<T>()
+        // Self first, then the children depth first; inactive objects are skipped unless
+        // includeInactive.
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
+            var found = new List<T>();
+            Collect(this, found, includeInactive);
+            return found.Count > 0 ? found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(this, found);
+            Collect(this, found, false);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found)
+        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
         {
-            if (!go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy) return;
             foreach (Component c in go.components) if (c is T t && !c.destroyed) found.Add(t);
-            foreach (Transform child in go.transform.children) Collect(child.gameObject, found);
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, found, includeInactive);
         }
 
         // Calls the method on every MonoBehaviour of the object (the host uses it for the mouse

@@ -114,8 +114,8 @@ namespace RaceCentral.UI
         public void SetButtons()
         {
             //find translation component and update level limit
-            CupLockMask.GetComponentInChildren<TranslatableItem>().SetParameter(RaceCentralClient.Config.CupUnlockLevel);
-            EventLockMask.GetComponentInChildren<TranslatableItem>().SetParameter(RaceCentralClient.Config.EventUnlockLevel);
+            CupLockMask.GetComponentInChildren<TranslatableItem>(true).SetParameter(RaceCentralClient.Config.CupUnlockLevel);
+            EventLockMask.GetComponentInChildren<TranslatableItem>(true).SetParameter(RaceCentralClient.Config.EventUnlockLevel);
 
             if (OnlineTrackHandler.instance.isFoundOnlineTracks())
             {

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using RaceCentral.Azure.Models;
+using RaceCentral.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs whose parts the program itself has to start, set or hand on: editor, level-up, menu,
+/// tours.
+/// </summary>
+public class JoinTests
+{
+    static Mailbox Mail(int eventResults)
+    {
+        List<EventResultData> results = new List<EventResultData>();
+        for (int i = 0; i < eventResults; i++) results.Add(new EventResultData());
+        return new Mailbox { CupResults = new List<CupResultData>(), EventResults = results };
+    }
+
+    [Fact]
+    public void Career_TheTabShowsAgainWithBothFeaturesUnlocked()
+    {
+        using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
+        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
+        new GameObject("Events").AddComponent<EventManager>();
+        Ui.On(Ui.Build<UIDialogManager>("Dialogs"));
+        GameManager game = new GameObject("Game").AddComponent<GameManager>();
+        game.Mailbox = Mail(0);
+        Ui.LoginWithCup(backend);
+        backend.Push("Experience", 1000);
+        BackendServer.Until(() => PlayerProgression.CurrentUserLevel == 5);
+
+        CareerTab tab = Ui.Build<CareerTab>("Career");
+        foreach (GameObject button in new[] { tab.CupButton, tab.EventButton, tab.TourButton })
+        {
+            button.AddComponent<Button>();
+            new GameObject("RewardIndicatorEffect").transform.SetParent(button.transform);
+        }
+        foreach (GameObject mask in new[] { tab.CupLockMask, tab.EventLockMask })
+        {
+            mask.AddComponent<Text>();
+            mask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
+        }
+        Ui.On(tab);
+        Assert.False(tab.CupLockMask.activeSelf || tab.EventLockMask.activeSelf);
+        tab.gameObject.SetActive(false);
+        game.Mailbox = Mail(1);
+        Ui.On(tab);
+        Assert.True(tab.EventButton.transform.FindChild("RewardIndicatorEffect").gameObject.activeSelf);
+    }
+}
