@@ -1,6 +1,6 @@
 // Part of the RaceCentral backend stand-in: what the server knows, in memory. The fixed data
-// (config, level caps, league caps, the cup, the event) comes from ServerData.json beside the
-// assembly; everything else is what the requests created.
+// (config, level caps, league caps, the cup, the event and the player who made their maps) comes
+// from ServerData.json beside the assembly; everything else is what the requests created.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,9 +18,12 @@ namespace GameServer
         {
             string folder = Path.GetDirectoryName(typeof(Store).Assembly.Location);
             Data = JObject.Parse(File.ReadAllText(Path.Combine(folder, DATA_FILE)));
+            JObject creator = (JObject)Data["MapCreator"];
+            Players[(string)creator["Id"]] = creator;
             foreach (JObject map in ((JArray)Data["Cup"]["Maps"]).Append(Data["Event"]["Map"]))
             {
                 Maps[(string)map["Id"]] = map;
+                Creators[(string)map["Id"]] = (string)creator["Id"];
             }
         }
 
@@ -38,7 +41,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Players (in the Player model's shape) by id.
+        /// Players (in the Player model's shape) by id: the data file's map creator, then the logged in.
         /// </summary>
         public Dictionary<string, JObject> Players { get; } = new Dictionary<string, JObject>();
 
@@ -69,7 +72,8 @@ namespace GameServer
         public Dictionary<string, JObject> Maps { get; } = new Dictionary<string, JObject>();
 
         /// <summary>
-        /// Published maps' creator and publishing time by map id (a map no slot holds is cleared).
+        /// Maps' creator (the data file's maps have the data file's) and published maps' publishing
+        /// time by map id (a map no slot holds is cleared).
         /// </summary>
         public Dictionary<string, string> Creators { get; } = new Dictionary<string, string>();
         public Dictionary<string, DateTime> Published { get; } = new Dictionary<string, DateTime>();
@@ -151,7 +155,7 @@ namespace GameServer
                 return Players[id];
             }
             id = Guid.NewGuid().ToString();
-            JObject player = new JObject { ["Id"] = id, ["Nickname"] = "Racer" + (Players.Count + 1) };
+            JObject player = new JObject { ["Id"] = id, ["Nickname"] = "Racer" + (Devices.Count + 1) };
             ResetStats(player);
             Players[id] = player;
             Devices[deviceId] = id;

@@ -50,4 +50,21 @@ public class JoinTests
         Ui.On(tab);
         Assert.True(tab.EventButton.transform.FindChild("RewardIndicatorEffect").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void Tours_AFreshBackendsTourMarkersShowTheirMapsCreator()
+    {
+        using BackendServer backend = new BackendServer();
+        Ui.SetTour();
+        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
+        backend.Login();
+        BackendServer.Until(() => OnlineTrackHandler.NumOfTracks > 0);
+        GameManager.CurrentGameMode = RaceCentral.Enums.GameModes.Tour;
+        TourInfo info = Ui.Menus().TourInfoUI;
+        info.RaceMarkerPrefab = Ui.Row<ProgressPanelRaceMarker>("Marker");
+        info.TierTrophieSprites = Ui.Sprites(4);
+        Ui.On(info);
+        info.ProgressionPanel.GetComponentsInChildren<Button>()[1].onClick.Invoke();
+        Assert.Equal("Trackmaker", info.TrackCreatorNameText.text);
+    }
 }
