@@ -138,11 +138,9 @@ public static class PlayerProgression
 
     public static void Init(LoginPlayerResult result)
     {
-        // Only the first call applies, so the player update event is subscribed once per session.
+        // Only the first call applies.
         if(!Initialized)
         {
-            RaceCentralClient.OnPlayerUpdateEvent += OnPlayerUpdatedEventHandler;
-
             Coins = result.Player.Coins;
             Tickets = result.Player.Tickets;
             Experience = result.Player.Experience;
@@ -165,9 +163,11 @@ public static class PlayerProgression
         }
     }
     /// <summary>
-    /// The backend values overwrite the local totals rather than adding to them.
+    /// The backend values overwrite the local totals rather than adding to them. RaceCentralClient
+    /// calls it with each pushed or posted player before it raises OnPlayerUpdateEvent, so the
+    /// event's subscribers read the new totals.
     /// </summary>
-    static void OnPlayerUpdatedEventHandler(Player value)
+    public static void OnPlayerUpdatedEventHandler(Player value)
     {
         Experience = value.Experience;
         LeaguePoints = value.LeaguePoints;

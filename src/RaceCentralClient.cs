@@ -194,6 +194,7 @@ public class RaceCentralClient : MonoBehaviour
         // CurrentPlayer is replaced before the event fires so subscribers that read it see the new
         // profile.
         CurrentPlayer = result;
+        PlayerProgression.OnPlayerUpdatedEventHandler(result);
         // Raising an event with no subscribers would throw NullReferenceException, hence the
         // check.
         if (OnPlayerUpdateEvent != null)
@@ -581,6 +582,7 @@ public class RaceCentralClient : MonoBehaviour
             if (result.Success)
             {
                 RaceCentralClient.CurrentPlayer = result.Data;
+                PlayerProgression.OnPlayerUpdatedEventHandler(result.Data);
                 if (RaceCentralClient.OnPlayerUpdateEvent != null)
                 {
                     RaceCentralClient.OnPlayerUpdateEvent(result.Data);

@@ -22,13 +22,11 @@ public class MenuTests
         using BackendServer backend = new BackendServer();
         new GameObject("Sound").AddComponent<SoundManager>();
         AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
-        // Built after the login, whose PlayerProgression.Init subscribes to the player
-        // updates: a bar subscribed before it would read the totals before they change.
-        backend.Login();
         TopBarUI bar = Ui.Build<TopBarUI>("TopBar", null, b => { b.CurrencyReceivedFont = new Font(); b.CurrencyLostFont = new Font(); });
         bar.LevelBar.sizeDelta = new Vector2(200, 20);
         Ui.On(bar);
         PlayerLoop.RunFrame(0.02f);
+        backend.Login();
 
         Assert.Equal(new[] { "500", "10", "LVL. 0" }, new[] { bar.CoinsText.text, bar.TicketsText.text, bar.LvlText.text });
         Assert.Equal(0, bar.BarFill.sizeDelta.x);
