@@ -152,6 +152,8 @@ public static class PlayerProgression
 
             LeagueRanks = result.LeagueRankCaps;
             ProgressionUnlocks.InitUnlocks();
+            // A returning player's class and track-editor levels follow from the unlocks.
+            CheckClassLevels();
 
             Initialized = true;
 
@@ -369,9 +371,12 @@ public static class PlayerProgression
         // level-up.
         previousLevel = CurrentUserLevel;
 
-        // Add money and tickets manually so they're not send to backend twice
+        // The money and tickets are applied once, here: UpdateStats adds them and sends them to the
+        // backend. The handlers get the same transaction to show.
+        StatsTransaction transaction = new StatsTransaction(moneyReward,ticketsReward,0,0);
+        UpdateStats(transaction);
         if (LevelUpEvent != null)
-            LevelUpEvent(rewardsToDisplay, new StatsTransaction(moneyReward,ticketsReward,0,0));
+            LevelUpEvent(rewardsToDisplay, transaction);
         // Handlers get this same list instance, so any reference they keep is empty after the
         // event returns.
         rewardsToDisplay.Clear();

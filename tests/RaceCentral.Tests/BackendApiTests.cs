@@ -393,6 +393,7 @@ public class BackendApiTests
     public void MailboxRewardsAreClaimedOnceAndCreditThePlayer()
     {
         using BackendServer backend = LoggedIn();
+        new GameObject("Sound").AddComponent<SoundManager>();
         Mailbox mailbox = Ok<Mailbox>(cb => MailboxApi.GetMessages(cb));
         Assert.Empty(mailbox.EventResults.Concat<object>(mailbox.CupResults).Concat(mailbox.MyTracksRewards).Concat(mailbox.ServerMessages));
         Ok<string>(cb => EventApi.Join("event-1", cb));
@@ -410,7 +411,7 @@ public class BackendApiTests
         As(Other(backend), () => Ok<int>(cb => RatingApi.Vote(map.Id, cb)));
         Assert.Equal((map.Id, 10), Ok<Mailbox>(cb => MailboxApi.GetMessages(cb)).MyTracksRewards.Select(r => (r.RewardId, r.Coins)).Single());
         Assert.Equal(10, Ok<RewardData>(cb => MailboxApi.ClaimMyTrackReward(map.Id, cb)).Coins);
-        Until(() => CurrentPlayer.Coins == 510);
+        Until(() => CurrentPlayer.Coins == 500 + 400 + 10); // level 2's coins with the vote's
         Assert.Empty(Ok<Mailbox>(cb => MailboxApi.GetMessages(cb)).MyTracksRewards);
     }
 

@@ -278,6 +278,7 @@ public class CupTourTests
     public void CareerTabFollowsLevelTracksMailboxAndQueuedLevelUps()
     {
         using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
         Ui.SetTour();
         UIDialogManager.LevelUpQueue.Clear();
         new GameObject("Tracks").AddComponent<OnlineTrackHandler>();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
@@ -66,5 +67,22 @@ public class JoinTests
         Ui.On(info);
         info.ProgressionPanel.GetComponentsInChildren<Button>()[1].onClick.Invoke();
         Assert.Equal("Trackmaker", info.TrackCreatorNameText.text);
+    }
+
+    [Fact]
+    public void LevelUp_AddsItsCoinsAndTicketsOnceAndShowsItsRewardCards()
+    {
+        using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
+        UIDialogManager.LevelUpQueue.Clear();
+        UIDialogManager dialogs = Ui.Build<UIDialogManager>("Dialogs");
+        dialogs.LevelUpDialog.SetActive(false);
+        Ui.On(dialogs);
+        backend.Login();
+        JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        backend.Push("Experience", 100);
+        BackendServer.Until(() => (int)stored["Coins"] > 500 && PlayerProgression.DeliveryCache.Count == 0);
+        PlayerLoop.RunFrames(30, 1f / 60f);
+        Assert.Equal(new[] { 1500, 15, 1500, 15 }, new[] { PlayerProgression.Coins, PlayerProgression.Tickets, (int)stored["Coins"], (int)stored["Tickets"] });
     }
 }

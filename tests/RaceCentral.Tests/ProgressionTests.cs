@@ -56,6 +56,7 @@ public class ProgressionTests
     public void PlayerUpdateCrossingALevelCapGrantsThatLevelsRewardsOnce()
     {
         using BackendServer backend = new BackendServer();
+        new GameObject("Sound").AddComponent<SoundManager>();
         backend.Login();
         JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
         List<List<LevelReward>> levelUps = new List<List<LevelReward>>();
