@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bellaria.Localization;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
@@ -17,9 +18,15 @@ public class UIDialogManager : MonoBehaviour
     public BaseDialog[] Dialogs;
 
     /// <summary>
-    /// Blocks the input behind an open dialog.
+    /// Blocks the input behind an open dialog: Update shows it while the level-up dialog or one of
+    /// Dialogs is open, whoever opened it, and hides it once the last one has closed.
     /// </summary>
     public GameObject MaskButton;
+
+    /// <summary>
+    /// Seconds between the level-up dialog's card flips.
+    /// </summary>
+    private const float CARD_FLIP_INTERVAL = 0.5f;
 
     /// <summary>
     /// Hides every dialog and the mask.
@@ -127,6 +134,16 @@ public class UIDialogManager : MonoBehaviour
         PlayerProgression.LevelUpEvent -= QueueLevelUp;
     }
 
+    void Update()
+    {
+        bool open = LevelUpDialog.activeSelf;
+        for (int i = 0; i < Dialogs.Length; i++)
+        {
+            open = open || Dialogs[i].gameObject.activeSelf;
+        }
+        MaskButton.SetActive(open);
+    }
+
     /// <summary>
     /// Level-ups not shown yet, oldest first. Each is a copy, because PlayerProgression clears the
     /// list it hands to LevelUpEvent after the event.
@@ -139,6 +156,12 @@ public class UIDialogManager : MonoBehaviour
     /// The rewards of the level-up on show.
     /// </summary>
     public List<LevelReward> ShownLevelUpRewards;
+
+    /// <summary>
+    /// The level-up dialog's card, and its list that holds one card per reward on show.
+    /// </summary>
+    public RewardCardItem RewardCardPrefab;
+    public List RewardCardList;
 
     private void QueueLevelUp(List<LevelReward> rewards, StatsTransaction transaction)
     {
@@ -159,6 +182,25 @@ public class UIDialogManager : MonoBehaviour
             ShownLevelUpRewards = LevelUpQueue[0];
             LevelUpQueue.RemoveAt(0);
             LevelUpDialog.SetActive(true);
+            ShowRewardCards();
+        }
+    }
+
+    /// <summary>
+    /// One card per shown reward with its description and value (a money or ticket amount), each
+    /// flipped CARD_FLIP_INTERVAL after the one before.
+    /// </summary>
+    private void ShowRewardCards()
+    {
+        RewardCardList.ClearAndDestroyListItems();
+        for (int i = 0; i < ShownLevelUpRewards.Count; i++)
+        {
+            LevelReward reward = ShownLevelUpRewards[i];
+            RewardCardItem card = Instantiate(RewardCardPrefab);
+            card.RewardDescriptionText.text = BellariaLanguageManager.GetText("LevelReward." + reward.LevelRewardType);
+            card.ValueField.text = reward.RewardValue > 0 ? "+" + reward.RewardValue : string.Empty;
+            RewardCardList.AddItem(card);
+            card.FlipCard(CARD_FLIP_INTERVAL * (i + 1));
         }
     }
 

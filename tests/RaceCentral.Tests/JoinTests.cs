@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Bellaria.Localization;
 using Newtonsoft.Json.Linq;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
@@ -84,5 +86,14 @@ public class JoinTests
         BackendServer.Until(() => (int)stored["Coins"] > 500 && PlayerProgression.DeliveryCache.Count == 0);
         PlayerLoop.RunFrames(30, 1f / 60f);
         Assert.Equal(new[] { 1500, 15, 1500, 15 }, new[] { PlayerProgression.Coins, PlayerProgression.Tickets, (int)stored["Coins"], (int)stored["Tickets"] });
+
+        BellariaLanguageManager.ChangeLanguage("en");
+        dialogs.RewardCardPrefab.CardBackSide.SetActive(false);
+        dialogs.CheckLevelUpQueue();
+        RewardCardItem[] cards = dialogs.RewardCardList.Items.Cast<RewardCardItem>().ToArray();
+        Assert.Equal(new[] { "Coins", "A bigger track grid", "Tickets" }, cards.Select(c => c.RewardDescriptionText.text));
+        Assert.Equal(new[] { "+1000", "", "+5" }, cards.Select(c => c.ValueField.text));
+        PlayerLoop.RunFrames(30, 0.02f);
+        Assert.Equal(new[] { true, false, false }, cards.Select(c => c.CardBackSide.activeSelf));
     }
 }

@@ -61,8 +61,7 @@ public class MenuTests
         FB.SetUser(null);
         new GameObject("Sound").AddComponent<SoundManager>();
         new GameObject("Avatars").AddComponent<AvatarManager>();
-        UIDialogManager dialogs = new GameObject("Dialogs").AddComponent<UIDialogManager>();
-        dialogs.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") };
+        UIDialogManager dialogs = Ui.On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") }));
         backend.Login();
 
         SettingsTab tab = Ui.On(Ui.Build<SettingsTab>("Settings"));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using RaceCentral.Trackeditor;
+using RaceCentral.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -38,7 +39,7 @@ public class TrackEditorTests
         cam.tag = "MainCamera";
         cam.orthographicSize = 500;
         Ui.Popups().MaskButton = Inactive("PopupMask");
-        new GameObject("Dialogs").AddComponent<UIDialogManager>().MaskButton = Inactive("DialogMask");
+        Ui.On(Ui.Build<UIDialogManager>("Dialogs", null, d => { d.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits") }; d.LevelUpDialog = Inactive("LevelUp"); }));
         var gui = new GameObject("TrackEditorGUI");
         gui.AddComponent<TrackEditorUIManager>().Mask = Inactive("EditorMask");
         tem = gui.AddComponent<TrackEditorManager>();
@@ -340,11 +341,12 @@ public class TrackEditorTests
         Release(0, 0);
         var blockers = new System.Action<bool>[] {
             on => { if (on) PopupManager.ShowNotification("", "", PopupType.Information, null); else PopupManager.instance.CloseAllPopups(); },
-            on => UIDialogManager.instance.MaskButton.SetActive(on),
+            on => UIDialogManager.instance.ToggleCreditsDialog(),
             on => TrackEditorUIManager.instance.Mask.SetActive(on) };
         foreach (var blocker in blockers)
         {
             blocker(true);
+            PlayerLoop.RunFrame(0.02f);
             Press(4);
             Release(4, 4);
             Press(0, 20);
