@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// What a new player starts with: the first street car and a track editor inventory that lists
-/// every block code in asphalt and gravel. Asphalt blocks start with a few pieces each; gravel
-/// ones start at none and are won through level-ups.
+/// every block code in asphalt, gravel and decoration. Asphalt and decoration blocks start with a
+/// few pieces each; gravel ones start at none and are won through level-ups.
 /// </summary>
 public class BaseData
 {
@@ -21,11 +21,11 @@ public class BaseData
     {
         LastUsedCar = DEFAULT_CAR;
         TrackeditorBlocks = new List<TrackBlockData>();
-        for (int type = 0; type < 2; type++)
+        for (int type = 0; type < 3; type++)
         {
             for (int code = 0; code < BLOCK_CODES; code++)
             {
-                TrackeditorBlocks.Add(new TrackBlockData() { Code = code, Type = type, Own = type == 0 ? STARTER_PIECES : 0 });
+                TrackeditorBlocks.Add(new TrackBlockData() { Code = code, Type = type, Own = type == 1 ? 0 : STARTER_PIECES });
             }
         }
     }

@@ -132,7 +132,7 @@ public class ProgressionTests
         DataUtils.LoadPlayerData();
         Assert.Equal("STREET1", PlayerProgression.LastUsedCar);
         Assert.Equal(new[] { "STREET1" }, PlayerProgression.PurchasedCars.Select(x => x.Code));
-        Assert.Equal(36, PlayerProgression.TrackeditorBlocks.Count);
+        Assert.Equal(54, PlayerProgression.TrackeditorBlocks.Count);
 
         PlayerProgression.PurchasedCars.Add(new CarData() { Code = "RALLY1" });
         PlayerProgression.LastUsedCar = "RALLY1";
