@@ -51,7 +51,8 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Hides every window and shows the main menu on the given tab; the start menu becomes the
-    /// current window.
+    /// current window. A tracks tab is initialized with the signed-in player's id each time it is
+    /// shown.
     /// </summary>
     public void ToggleMainMenu(MenuTabTypes tab)
     {
@@ -63,6 +64,11 @@ public class UIManager : MonoBehaviour
         for (int i = 0; i < MainMenuTabs.Length; i++)
         {
             MainMenuTabs[i].SetActive(i == (int)tab);
+        }
+        MenuTracksTab tracks = MainMenuTabs[(int)tab].GetComponent<MenuTracksTab>();
+        if (tracks != null)
+        {
+            tracks.Initialize(GameManager.UserId);
         }
         GameManager.PreviousWindow = GameManager.CurrentWindow;
         GameManager.CurrentWindow = Window.StartMenu;

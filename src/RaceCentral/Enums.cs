@@ -23,7 +23,7 @@ namespace RaceCentral
         /// </summary>
         public enum Popup { Notification, CupPreview, CupResult }
 
-        public enum MenuTabTypes { Career }
+        public enum MenuTabTypes { Career, Tracks }
 
         public enum TimeAttackResults { GlobalRecord, PersonalRecord, NoImprovement, NoScoresError }
 

@@ -145,7 +145,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void TrackTabsFillTheSlotsFromTheBackendTheMenuTabOnlyFromTheEditorLevel()
+    public void TrackTabsFillTheSlotsWhenShownTheMenuTabOnlyFromTheEditorLevel()
     {
         using BackendServer backend = new BackendServer();
         BellariaLanguageManager.ChangeLanguage("en");
@@ -157,8 +157,8 @@ public class MenuTests
         PublicTrackSlot.MyTrackReadyEventHandler onReady = (slot, track) => ready++;
         PublicTrackSlot.OnMyTrackReady += onReady;
 
-        MyTracksTab mine = Ui.Build<MyTracksTab>("MyTracks", null, t => t.SlotContainer = Slots());
-        mine.Initialize(id);
+        MyTracksTab mine = Ui.PlayerCard().TracksTab = Ui.Build<MyTracksTab>("MyTracks", null, t => t.SlotContainer = Slots());
+        UIDialogManager.instance.TogglePlayerCard(id);
         Assert.True(mine.SlotContainer.gameObject.activeSelf);
         BackendServer.Until(() => ready == 3);
         Assert.Equal(names, Names(mine.SlotContainer));
@@ -168,16 +168,16 @@ public class MenuTests
         MenuTracksTab menu = Ui.Build<MenuTracksTab>("MenuTracks", null, t => t.SlotContainer = Slots());
         Text lockText = menu.LockMask.AddComponent<Text>();
         menu.LockMask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
-        Ui.On(menu);
+        UIManager ui = Ui.Build<UIManager>("UI", null, u => u.MainMenuTabs = new[] { new GameObject("Career"), menu.gameObject });
+        ui.ToggleMainMenu(Enums.MenuTabTypes.Tracks);
         Assert.True(menu.LockMask.activeSelf);
         Assert.Equal("Unlocks at level 1", lockText.text);
-        menu.Initialize(id);
         Assert.Null(menu.CurrentUserId);
         Assert.False(menu.SlotContainer.gameObject.activeSelf);
 
         RaceCentralClient.StatsApi.CheatStats(0, 0, 100, 0);
         BackendServer.Until(() => !menu.LockMask.activeSelf);
-        menu.Initialize(id);
+        ui.ToggleMainMenu(Enums.MenuTabTypes.Tracks);
         Assert.Equal(id, menu.CurrentUserId);
         BackendServer.Until(() => ready == 6);
         Assert.Equal(names, Names(menu.SlotContainer));

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 namespace RaceCentral.UI
 {
     /// <summary>
-    /// A player's card: the profile from PlayerApi.GetGamerCard and, on the league tab, the
-    /// player's league from LeagueApi.GetLeagueStatistics.
+    /// A player's card: the profile from PlayerApi.GetGamerCard, on the league tab the player's
+    /// league from LeagueApi.GetLeagueStatistics, and on the tracks tab the player's track slots.
     /// </summary>
     public class PlayerCardDialog : BaseDialog
     {
@@ -15,11 +15,13 @@ namespace RaceCentral.UI
         public Text LevelText;
         public Text LeaguePointsText;
         public PlayerCardLeagueTab LeagueTab;
+        public MyTracksTab TracksTab;
 
         public void Initialize(string userId)
         {
             RaceCentralClient.PlayerApi.GetGamerCard(userId, GamerCardCallback);
             RaceCentralClient.LeagueApi.GetLeagueStatistics(userId, LeagueTab._leagueCardUI.SetLeagueScores);
+            TracksTab.Initialize(userId);
         }
 
         void GamerCardCallback(Result<PublicPlayer> result)
