@@ -17,7 +17,7 @@ public static class ProgressionUnlocks
     private static int[] StreetClassUnlockLevels = new int[] { 1, 2, 3, 4, 8 };
     private static int[] RallyClassUnlockLevels = new int[] { 1, 6, 7, 9, 10 };
     private static int[] RaceClassUnlockLevels = new int[] { 1, 11, 12, 13, 14 };
-    private static int[] TrackEditorLevels = new int[] { 1, 2, 3, 4, 5 };
+    public static int[] TrackEditorLevels = new int[] { 1, 2, 3, 4, 5 };
     /// <summary>
     /// Evaluated once on first access to this class, so PlayerProgression.Levels must already be
     /// set, and the result stays fixed for the session.

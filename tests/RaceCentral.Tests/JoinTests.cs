@@ -3,6 +3,7 @@ using System.Linq;
 using Bellaria.Localization;
 using Newtonsoft.Json.Linq;
 using RaceCentral.Azure.Models;
+using RaceCentral.Trackeditor;
 using RaceCentral.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,6 +20,30 @@ public class JoinTests
         List<EventResultData> results = new List<EventResultData>();
         for (int i = 0; i < eventResults; i++) results.Add(new EventResultData());
         return new Mailbox { CupResults = new List<CupResultData>(), EventResults = results };
+    }
+
+    [Fact]
+    public void Editor_AReturningLevel8PlayerKeepsItsLevelsAndItsGridTakesTrackAndDecorationBlocks()
+    {
+        using BackendServer backend = new BackendServer();
+        backend.Server.Store.LoginDevice("returning")["Experience"] = 2500;
+        PlayerPrefs.SetString("DEVICE_ID", "returning");
+        backend.Login();
+        Assert.Equal(new[] { 5, 3, 1, 4 }, new[] { PlayerProgression.StreetClassLevel, PlayerProgression.RallyClassLevel, PlayerProgression.RaceClassLevel, PlayerProgression.TrackEditorLevel });
+
+        TrackEditorTests editor = new TrackEditorTests();
+        editor.Editor();
+        TrackEditorManager tem = editor.tem;
+        tem.trackBlocksTransDecoration = tem.trackBlocksTransAsphalt;
+        // Level 4 of 5 opens the first 5/6 of the 9 cells, 0 to 6.
+        foreach ((int cell, int type) in new[] { (0, 0), (6, 2), (7, 2) })
+        {
+            tem.selectBlock(5, type);
+            editor.Press(cell);
+            editor.Release(cell, cell);
+        }
+        Assert.Equal(new[] { 5, 5, 18, 0, 2 }, new[] { tem.track[0], tem.track[6], tem.track[7], tem.track_block_type[0], tem.track_block_type[6] });
+        Assert.Equal(3, tem.BlockUsingHandler.GetRemainingBlocks(5, 2));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using RaceCentral.Azure.Models;
 using RaceCentral.Trackeditor;
 using RaceCentral.UI;
 using UnityEngine;
@@ -10,7 +11,7 @@ using static RaceCentral.Enums;
 public class TrackEditorTests
 {
     static readonly PointerEventData Pointer = new PointerEventData(null);
-    TrackEditorManager tem;
+    internal TrackEditorManager tem;
     GameObject[] cells = new GameObject[9];
     DragHandeler startBar, blockBar;
 
@@ -28,10 +29,23 @@ public class TrackEditorTests
         return go;
     }
 
-    // The editor: a 1000×1000 screen seen 1:1 by the camera (world = screen - 500), a 3×3 grid of
-    // 100-unit cells, a bar (screen y 100, so drags start above 200) with block 2 (the start line)
-    // and block 5 (a 2×2 piece), and the masks of popups, dialogs and the editor, in a fresh world.
+    // The editor at the highest track-editor level, with `own` of blocks 2 and 5. ProgressionUnlocks
+    // needs a login's level caps when first touched.
     void Build(int own = 2)
+    {
+        if (!PlayerProgression.Initialized)
+            PlayerProgression.Init(new LoginPlayerResult { Player = new Player(), LevelCaps = new GameServer.Store().Data["LevelCaps"].ToObject<List<LevelCap>>() });
+        PlayerProgression.TrackEditorLevel = 5;
+        PlayerProgression.TrackeditorBlocks = new List<TrackBlockData> {
+            new TrackBlockData { Code = 2, Type = 0, Own = own }, new TrackBlockData { Code = 5, Type = 0, Own = own } };
+        Editor();
+    }
+
+    // The editor for the player's level and blocks: a 1000×1000 screen seen 1:1 by the camera
+    // (world = screen - 500), a 3×3 grid of 100-unit cells, a bar (screen y 100, so drags start
+    // above 200) with block 2 (the start line) and block 5 (a 2×2 piece), and the masks of popups,
+    // dialogs and the editor, in a fresh world.
+    internal void Editor()
     {
         PlayerLoop.Reset();
         Screen.width = Screen.height = 1000;
@@ -49,6 +63,7 @@ public class TrackEditorTests
         tem.TrackGrid = new GameObject("TrackGrid");
         var models = tem.TrackGrid.AddComponent<Block3dModelsControl>();
         models.Models = new GameObject[19];
+        models.DecorationModels = new GameObject[19];
         Resources.Register("models/5", models.Models[5] = new GameObject("CurveModel"));
         tem.GridSystem = tem.TrackGrid.AddComponent<SimpleGridSystem>();
         tem.GridSystem.CellSize = new Vector2(100, 100);
@@ -58,7 +73,6 @@ public class TrackEditorTests
             cells[i] = Child(tem.TrackGrid, i.ToString());
             var slot = cells[i].AddComponent<DragSlot>();
             slot.Renderer = cells[i].AddComponent<MeshRenderer>();
-            slot.Active = true;
             cells[i].AddComponent<TrackEditor_selectBlockControl>();
             cells[i].AddComponent<MouseOverChecker>();
             Child(cells[i], "Block").AddComponent<ModelHandler>();
@@ -78,8 +92,6 @@ public class TrackEditorTests
         Child(prefab, "Block").AddComponent<ModelHandler>();
         Resources.Register("editor/Prefabs/TrackBlockPrefab", prefab);
 
-        PlayerProgression.TrackeditorBlocks = new List<TrackBlockData> {
-            new TrackBlockData { Code = 2, Type = 0, Own = own }, new TrackBlockData { Code = 5, Type = 0, Own = own } };
         Input.mousePosition = new Vector3(500, 500, 0);
         PlayerLoop.RunFrame(0.02f);
     }
@@ -105,7 +117,7 @@ public class TrackEditorTests
 
     void Hover(int cell) { cells[cell].SendMessage("OnMouseEnter"); }
 
-    void Press(int cell, int frames = 1)
+    internal void Press(int cell, int frames = 1)
     {
         Hover(cell);
         Input.SetMouseButton(0, true);
@@ -114,7 +126,7 @@ public class TrackEditorTests
     }
 
     // The engine sends OnMouseUp to the pressed cell, and OnMouseUpAsButton when released over it.
-    void Release(int pressed, int over)
+    internal void Release(int pressed, int over)
     {
         Hover(over);
         Input.SetMouseButton(0, false);

@@ -53,8 +53,14 @@ namespace RaceCentral.Trackeditor
 
         void Start()
         {
-            // A new track: every cell empty, in the selected theme.
+            // A new track: every cell empty, in the selected theme. The grid opens in cell order
+            // with the track-editor level: level L of the highest level M in
+            // ProgressionUnlocks.TrackEditorLevels opens the first (L + 1) / (M + 1) of the cells,
+            // so level 0 already has a part of the grid and level M has all of it. Locked cells
+            // show LockMaterial.
             int cells = TrackGrid.transform.childCount;
+            int[] levels = ProgressionUnlocks.TrackEditorLevels;
+            int open = cells * (PlayerProgression.TrackEditorLevel + 1) / (levels[levels.Length - 1] + 1);
             track = new int[cells];
             track_block_type = new int[cells];
             track_rotate = new int[cells];
@@ -62,6 +68,7 @@ namespace RaceCentral.Trackeditor
             {
                 track[i] = EMPTY_BLOCK;
                 track_block_type[i] = selectedTheme;
+                TrackGrid.transform.GetChild(i).GetComponent<DragSlot>().Active = i < open;
             }
         }
 
