@@ -77,13 +77,17 @@ internal static class Ui
     }
 
     /// <summary>
-    /// The player card (its league tab's list with a row prefab) and the other dialogs in an active
-    /// UIDialogManager.
+    /// The player card (its league tab's list with a row prefab, its tracks tab's slots) and the
+    /// other dialogs in an active UIDialogManager.
     /// </summary>
     public static PlayerCardDialog PlayerCard(params BaseDialog[] others)
     {
         LeagueCardUI league = Build<LeagueCardUI>("League", null, l => l.ScoreItemPrefab = Build<LeaderboardItem>("Row"));
-        PlayerCardDialog card = Build<PlayerCardDialog>("PlayerCard", null, c => c.LeagueTab = Build<PlayerCardLeagueTab>("LeagueTab", null, t => t._leagueCardUI = league));
+        PlayerCardDialog card = Build<PlayerCardDialog>("PlayerCard", null, c =>
+        {
+            c.LeagueTab = Build<PlayerCardLeagueTab>("LeagueTab", null, t => t._leagueCardUI = league);
+            c.TracksTab = Build<MyTracksTab>("TracksTab", null, t => t.SlotContainer = Build<SlotContainer>("Slots"));
+        });
         On(Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = others.Append(card).ToArray()));
         return card;
     }

@@ -157,7 +157,7 @@ public class MenuTests
         PublicTrackSlot.MyTrackReadyEventHandler onReady = (slot, track) => ready++;
         PublicTrackSlot.OnMyTrackReady += onReady;
 
-        MyTracksTab mine = Ui.PlayerCard().TracksTab = Ui.Build<MyTracksTab>("MyTracks", null, t => t.SlotContainer = Slots());
+        MyTracksTab mine = Ui.PlayerCard().TracksTab;
         UIDialogManager.instance.TogglePlayerCard(id);
         Assert.True(mine.SlotContainer.gameObject.activeSelf);
         BackendServer.Until(() => ready == 3);
