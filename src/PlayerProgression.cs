@@ -138,11 +138,9 @@ public static class PlayerProgression
 
     public static void Init(LoginPlayerResult result)
     {
-        // Only the first call applies, so the player update event is subscribed once per session.
+        // Only the first call applies.
         if(!Initialized)
         {
-            RaceCentralClient.OnPlayerUpdateEvent += OnPlayerUpdatedEventHandler;
-
             Coins = result.Player.Coins;
             Tickets = result.Player.Tickets;
             Experience = result.Player.Experience;
@@ -154,6 +152,8 @@ public static class PlayerProgression
 
             LeagueRanks = result.LeagueRankCaps;
             ProgressionUnlocks.InitUnlocks();
+            // A returning player's class and track-editor levels follow from the unlocks.
+            CheckClassLevels();
 
             Initialized = true;
 
@@ -165,9 +165,11 @@ public static class PlayerProgression
         }
     }
     /// <summary>
-    /// The backend values overwrite the local totals rather than adding to them.
+    /// The backend values overwrite the local totals rather than adding to them. RaceCentralClient
+    /// calls it with each pushed or posted player before it raises OnPlayerUpdateEvent, so the
+    /// event's subscribers read the new totals.
     /// </summary>
-    static void OnPlayerUpdatedEventHandler(Player value)
+    public static void OnPlayerUpdatedEventHandler(Player value)
     {
         Experience = value.Experience;
         LeaguePoints = value.LeaguePoints;
@@ -369,9 +371,12 @@ public static class PlayerProgression
         // level-up.
         previousLevel = CurrentUserLevel;
 
-        // Add money and tickets manually so they're not send to backend twice
+        // The money and tickets are applied once, here: UpdateStats adds them and sends them to the
+        // backend. The handlers get the same transaction to show.
+        StatsTransaction transaction = new StatsTransaction(moneyReward,ticketsReward,0,0);
+        UpdateStats(transaction);
         if (LevelUpEvent != null)
-            LevelUpEvent(rewardsToDisplay, new StatsTransaction(moneyReward,ticketsReward,0,0));
+            LevelUpEvent(rewardsToDisplay, transaction);
         // Handlers get this same list instance, so any reference they keep is empty after the
         // event returns.
         rewardsToDisplay.Clear();

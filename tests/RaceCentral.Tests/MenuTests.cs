@@ -22,13 +22,11 @@ public class MenuTests
         using BackendServer backend = new BackendServer();
         Ui.Sound();
         AvatarManager avatars = new GameObject("Avatars").AddComponent<AvatarManager>();
-        // Built after the login, whose PlayerProgression.Init subscribes to the player
-        // updates: a bar subscribed before it would read the totals before they change.
-        backend.Login();
         TopBarUI bar = Ui.Build<TopBarUI>("TopBar", null, b => { b.CurrencyReceivedFont = new Font(); b.CurrencyLostFont = new Font(); });
         bar.LevelBar.sizeDelta = new Vector2(200, 20);
         Ui.On(bar);
         PlayerLoop.RunFrame(0.02f);
+        backend.Login();
 
         Assert.Equal(new[] { "500", "10", "LVL. 0" }, new[] { bar.CoinsText.text, bar.TicketsText.text, bar.LvlText.text });
         Assert.Equal(0, bar.BarFill.sizeDelta.x);
@@ -63,8 +61,7 @@ public class MenuTests
         FB.SetUser(null);
         Ui.Sound();
         new GameObject("Avatars").AddComponent<AvatarManager>();
-        UIDialogManager dialogs = new GameObject("Dialogs").AddComponent<UIDialogManager>();
-        dialogs.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") };
+        UIDialogManager dialogs = Ui.On(Ui.Build<UIDialogManager>("Dialogs", null, d => d.Dialogs = new BaseDialog[] { Ui.Build<CreditsDialog>("Credits"), Ui.Build<NameChangeDialog>("NameChange") }));
         backend.Login();
 
         SettingsTab tab = Ui.On(Ui.Build<SettingsTab>("Settings"));
@@ -143,7 +140,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void TrackTabsFillTheSlotsFromTheBackendTheMenuTabOnlyFromTheEditorLevel()
+    public void TrackTabsFillTheSlotsWhenShownTheMenuTabOnlyFromTheEditorLevel()
     {
         using BackendServer backend = new BackendServer();
         BellariaLanguageManager.ChangeLanguage("en");
@@ -155,8 +152,8 @@ public class MenuTests
         PublicTrackSlot.MyTrackReadyEventHandler onReady = (slot, track) => ready++;
         PublicTrackSlot.OnMyTrackReady += onReady;
 
-        MyTracksTab mine = Ui.Build<MyTracksTab>("MyTracks", null, t => t.SlotContainer = Slots());
-        mine.Initialize(id);
+        MyTracksTab mine = Ui.PlayerCard().TracksTab;
+        UIDialogManager.instance.TogglePlayerCard(id);
         Assert.True(mine.SlotContainer.gameObject.activeSelf);
         BackendServer.Until(() => ready == 3);
         Assert.Equal(names, Names(mine.SlotContainer));
@@ -166,16 +163,16 @@ public class MenuTests
         MenuTracksTab menu = Ui.Build<MenuTracksTab>("MenuTracks", null, t => t.SlotContainer = Slots());
         Text lockText = menu.LockMask.AddComponent<Text>();
         menu.LockMask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
-        Ui.On(menu);
+        UIManager ui = Ui.Build<UIManager>("UI", null, u => u.MainMenuTabs = new[] { new GameObject("Career"), menu.gameObject });
+        ui.ToggleMainMenu(Enums.MenuTabTypes.Tracks);
         Assert.True(menu.LockMask.activeSelf);
         Assert.Equal("Unlocks at level 1", lockText.text);
-        menu.Initialize(id);
         Assert.Null(menu.CurrentUserId);
         Assert.False(menu.SlotContainer.gameObject.activeSelf);
 
         RaceCentralClient.StatsApi.CheatStats(0, 0, 100, 0);
         BackendServer.Until(() => !menu.LockMask.activeSelf);
-        menu.Initialize(id);
+        ui.ToggleMainMenu(Enums.MenuTabTypes.Tracks);
         Assert.Equal(id, menu.CurrentUserId);
         BackendServer.Until(() => ready == 6);
         Assert.Equal(names, Names(menu.SlotContainer));

@@ -56,6 +56,7 @@ public class ProgressionTests
     public void PlayerUpdateCrossingALevelCapGrantsThatLevelsRewardsOnce()
     {
         using BackendServer backend = new BackendServer();
+        Ui.Sound();
         backend.Login();
         JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
         List<List<LevelReward>> levelUps = new List<List<LevelReward>>();
@@ -131,7 +132,7 @@ public class ProgressionTests
         DataUtils.LoadPlayerData();
         Assert.Equal("STREET1", PlayerProgression.LastUsedCar);
         Assert.Equal(new[] { "STREET1" }, PlayerProgression.PurchasedCars.Select(x => x.Code));
-        Assert.Equal(36, PlayerProgression.TrackeditorBlocks.Count);
+        Assert.Equal(54, PlayerProgression.TrackeditorBlocks.Count);
 
         PlayerProgression.PurchasedCars.Add(new CarData() { Code = "RALLY1" });
         PlayerProgression.LastUsedCar = "RALLY1";

@@ -263,6 +263,7 @@ public class RaceTests
             GameObject cell = new GameObject(i.ToString());
             cell.transform.SetParent(editor.TrackGrid.transform);
             cell.AddComponent<TrackEditor_selectBlockControl>();
+            cell.AddComponent<DragSlot>().Renderer = cell.AddComponent<MeshRenderer>();
             new GameObject("Block").transform.SetParent(cell.transform);
         }
         editor.trackBlocksTransAsphalt = Ui.Many<TrackEditor_selectBlockControl>(19, null).Select(x => x.transform).ToArray();
