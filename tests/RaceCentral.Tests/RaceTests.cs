@@ -69,10 +69,14 @@ public class RaceTests
     /// </summary>
     static RaceController Race()
     {
+        List<BaseHighscore> board = GameManager.HighScores;
+        bool asksBoard = GameManager.CurrentGameMode == GameModes.Tour || GameManager.CurrentGameMode == GameModes.Cup || GameManager.CurrentGameMode == GameModes.MyTracks;
         BackendServer.Until(() => Object.FindObjectOfType<RaceController>() != null);
-        PlayerLoop.RunFrame(0f);
-        Thread.Sleep(300);
-        PlayerLoop.RunFrame(0f);
+        for (int i = 0; i < 2500 && (i == 0 || asksBoard && GameManager.HighScores == board); i++)
+        {
+            PlayerLoop.RunFrame(0f);
+            Thread.Sleep(4);
+        }
         return Object.FindObjectOfType<RaceController>();
     }
 
