@@ -336,5 +336,12 @@ public class CupTourTests
 
         PlayerLoop.RunFrame(1f / 60f);
         Assert.Equal(("2d 23h ", "Unavailable"), (tab.DailyTimeLeftText.text, tab.EventTimeLeftText.text));
+
+        // Shown again once both features are unlocked, with both lock masks hidden.
+        backend.Push("Experience", 1000);
+        BackendServer.Until(() => PlayerProgression.CurrentUserLevel == 5);
+        tab.gameObject.SetActive(false);
+        Ui.On(tab);
+        Assert.False(tab.CupLockMask.activeSelf || tab.EventLockMask.activeSelf);
     }
 }

@@ -15,13 +15,6 @@ using Xunit;
 /// </summary>
 public class JoinTests
 {
-    static Mailbox Mail(int eventResults)
-    {
-        List<EventResultData> results = new List<EventResultData>();
-        for (int i = 0; i < eventResults; i++) results.Add(new EventResultData());
-        return new Mailbox { CupResults = new List<CupResultData>(), EventResults = results };
-    }
-
     [Fact]
     public void Editor_AReturningLevel8PlayerKeepsItsLevelsAndItsGridTakesTrackAndDecorationBlocks()
     {
@@ -44,39 +37,6 @@ public class JoinTests
         }
         Assert.Equal(new[] { 5, 5, 18, 0, 2 }, new[] { tem.track[0], tem.track[6], tem.track[7], tem.track_block_type[0], tem.track_block_type[6] });
         Assert.Equal(3, tem.BlockUsingHandler.GetRemainingBlocks(5, 2));
-    }
-
-    [Fact]
-    public void Career_TheTabShowsAgainWithBothFeaturesUnlocked()
-    {
-        using BackendServer backend = new BackendServer();
-        Ui.Sound();
-        new GameObject("Tracks").AddComponent<OnlineTrackHandler>();
-        new GameObject("Events").AddComponent<EventManager>();
-        Ui.On(Ui.Build<UIDialogManager>("Dialogs"));
-        GameManager game = new GameObject("Game").AddComponent<GameManager>();
-        game.Mailbox = Mail(0);
-        Ui.LoginWithCup(backend);
-        backend.Push("Experience", 1000);
-        BackendServer.Until(() => PlayerProgression.CurrentUserLevel == 5);
-
-        CareerTab tab = Ui.Build<CareerTab>("Career");
-        foreach (GameObject button in new[] { tab.CupButton, tab.EventButton, tab.TourButton })
-        {
-            button.AddComponent<Button>();
-            new GameObject("RewardIndicatorEffect").transform.SetParent(button.transform);
-        }
-        foreach (GameObject mask in new[] { tab.CupLockMask, tab.EventLockMask })
-        {
-            mask.AddComponent<Text>();
-            mask.AddComponent<TranslatableItem>().Key = "UI.UnlockLevel";
-        }
-        Ui.On(tab);
-        Assert.False(tab.CupLockMask.activeSelf || tab.EventLockMask.activeSelf);
-        tab.gameObject.SetActive(false);
-        game.Mailbox = Mail(1);
-        Ui.On(tab);
-        Assert.True(tab.EventButton.transform.FindChild("RewardIndicatorEffect").gameObject.activeSelf);
     }
 
     [Fact]
