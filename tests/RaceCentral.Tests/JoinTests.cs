@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Bellaria.Localization;
 using Newtonsoft.Json.Linq;
