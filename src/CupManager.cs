@@ -17,9 +17,16 @@ public class CupManager : MonoBehaviour
     public static CupPreview SelectedCup;
 
     /// <summary>
-    /// The player's place per cup map, in map order; null where the player has none.
+    /// The player's place per cup map, in map order; null where the player has none. Kept across
+    /// scenes like SelectedCup, so the race has what the menu's login fetched.
     /// </summary>
-    public int?[] Positions = new int?[0];
+    public int?[] Positions
+    {
+        get { return positions; }
+        set { positions = value; }
+    }
+
+    private static int?[] positions = new int?[0];
 
     private float cupRefreshTime;
 

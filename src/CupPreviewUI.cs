@@ -11,6 +11,7 @@ public class CupPreviewUI : MonoBehaviour
 {
     public CupPreviewItem[] PreviewItems;
     public Text FeeText, TrackAmountText, TimeLeftText;
+    public Button YesButton;
 
     private void OnEnable()
     {
@@ -32,6 +33,7 @@ public class CupPreviewUI : MonoBehaviour
 
         // The fee is shown with a leading minus because it is a cost deducted from the player.
         FeeText.text = ("-" + RaceCentralClient.Config.CupEntryFee);
+        YesButton.interactable = PlayerProgression.Tickets >= RaceCentralClient.Config.CupEntryFee;
         TrackAmountText.text = cup.MapPreviews.Count.ToString();
         TimeLeftText.text = CupManager.instance.GetRemainingCupTime();
     }

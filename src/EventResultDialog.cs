@@ -1,3 +1,4 @@
+using Bellaria.Azure;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine.UI;
@@ -24,12 +25,23 @@ public class EventResultDialog : BaseDialog
     }
 
     /// <summary>
-    /// The close button: the shown result leaves the mailbox, so the next one (or the event
-    /// itself) comes on the next open.
+    /// The close button: the shown result's reward is claimed; once it is, the result leaves the
+    /// mailbox, so the next one (or the event itself) comes on the next open.
     /// </summary>
     public void Close()
     {
-        GameManager.instance.Mailbox.EventResults.Remove(shownResult);
+        EventResultData result = shownResult;
+        RaceCentralClient.MailboxApi.TryClaimReward(result.RewardData.RewardId, claim =>
+        {
+            if (claim.Success)
+            {
+                GameManager.instance.Mailbox.EventResults.Remove(result);
+            }
+            else
+            {
+                ErrorManager.ShowFatalError(claim.Error.Message);
+            }
+        });
         gameObject.SetActive(false);
     }
 }

@@ -47,6 +47,7 @@ public class RaceController : MonoBehaviour
         GameManager.lapTimes.Clear();
         GameManager.RaceBestLap = 0;
         GameManager.CurrentPlayerBestLap = 0;
+        GameManager.HighScores.Clear();
         GameManager.isRaceFinish = false;
         GameManagerBackendHandler.FindHighScores = false;
         GameManager.LapsInRace = GameManager.CurrentGameMode == GameModes.Event ? 0 : RACE_LAPS;

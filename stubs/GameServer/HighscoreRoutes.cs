@@ -19,10 +19,10 @@ namespace GameServer
         public static void Register(Server server)
         {
             Store store = server.Store;
-            server.Map("POST", "highscore/mytracks", request => Post(store, request, LEAGUE));
-            server.Map("POST", "highscore/tour", request => Post(store, request, LEAGUE, "RewardTier"));
-            server.Map("POST", "highscore/cup", request => Post(store, request, CUP, "ScoreboardItems"));
-            server.Map("POST", "highscore/event", request => Post(store, request, EVENT));
+            server.Map("POST", "highscore/mytracks", request => Post(server, request, LEAGUE));
+            server.Map("POST", "highscore/tour", request => Post(server, request, LEAGUE, "RewardTier"));
+            server.Map("POST", "highscore/cup", request => Post(server, request, CUP, "ScoreboardItems"));
+            server.Map("POST", "highscore/event", request => Post(server, request, EVENT));
             server.Map("GET", "highscore/tour", request => Get(store, request, LEAGUE));
             server.Map("GET", "highscore/cup", request => Get(store, request, CUP));
             server.Map("GET", "highscore/event", request => Get(store, request, EVENT));
@@ -73,11 +73,15 @@ namespace GameServer
         /// <summary>
         /// CustomQuery of the run and a ResponseScoreFilter: the run is kept and the answer is the
         /// board around it and what improved, with the tour run's RewardTier or the cup standings;
-        /// an event run answers its highscore id, place and board (PostEventScoreResult).
+        /// an event run answers its highscore id, place and board (PostEventScoreResult). A tour
+        /// run whose tier is better than the player's before (none is worst) credits that tier's
+        /// TourRewardCoins, TourRewardExperiences and TourRewardLeaguePoints.
         /// </summary>
-        private static object Post(Store store, ApiRequest request, int type, string extra = null)
+        private static object Post(Server server, ApiRequest request, int type, string extra = null)
         {
+            Store store = server.Store;
             JObject player = request.RequirePlayer();
+            int? tierBefore = TourRoutes.PlayerTier(store, (string)request.Body["FirstItem"]["MapId"], (string)player["Id"]);
             bool lapImproved, totalImproved;
             JObject run = Keep(store, player, (JObject)request.Body["FirstItem"], type, out lapImproved, out totalImproved);
             JObject board = Board(store, player, Runs(store, type, (string)run["MapId"], (string)(run["CupPoolId"] ?? run["EventPoolId"])),
@@ -90,7 +94,17 @@ namespace GameServer
             board["TotalImproved"] = totalImproved;
             if (extra == "RewardTier")
             {
-                board[extra] = TourRoutes.Tier(store, (string)run["MapId"], (float)run["BestLap"]);
+                int? tier = TourRoutes.Tier(store, (string)run["MapId"], (float)run["BestLap"]);
+                board[extra] = tier;
+                if (tier < (tierBefore ?? int.MaxValue))
+                {
+                    server.Hub.Credit(player, new JObject
+                    {
+                        ["Coins"] = (int)store.Numbers("TourRewardCoins")[tier.Value],
+                        ["Experience"] = (int)store.Numbers("TourRewardExperiences")[tier.Value],
+                        ["LeaguePoints"] = (int)store.Numbers("TourRewardLeaguePoints")[tier.Value]
+                    });
+                }
             }
             if (extra == "ScoreboardItems")
             {

@@ -169,6 +169,7 @@ internal static class Ui
     {
         CupManager.SelectedCup = null;
         CupManager cups = new GameObject("Cups").AddComponent<CupManager>();
+        cups.Positions = new int?[0];
         backend.Login();
         BackendServer.Until(() => CupManager.SelectedCup != null && cups.Positions.Length == 3);
         return cups;
@@ -213,6 +214,12 @@ public class CupTourTests
         Assert.Equal(new[] { "1000", "600", "300" }, preview.PreviewItems.Select(x => x.CoinText.text));
         Assert.Equal(new[] { "300", "20", "-2", "3" }, new[] { preview.PreviewItems[0].XpText.text, preview.PreviewItems[1].LpText.text, preview.FeeText.text, preview.TrackAmountText.text });
         Assert.Matches(@"^\d+d \d+h $", preview.TimeLeftText.text);
+        Assert.True(preview.YesButton.interactable);
+        backend.Push("Tickets", 1);
+        BackendServer.Until(() => PlayerProgression.Tickets == 1);
+        preview.gameObject.SetActive(false);
+        preview.gameObject.SetActive(true);
+        Assert.False(preview.YesButton.interactable);
 
         GameManager.CurrentTrackId = "map-2";
         CupStartPanel start = Ui.On(Ui.Build<CupStartPanel>("Start"));

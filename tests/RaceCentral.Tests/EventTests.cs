@@ -107,12 +107,15 @@ public class EventTests
     }
 
     [Fact]
-    public void OpenEventShowsAPendingResultFirstFallsBackToTheTestCarAndWithoutAnEventGoesToTheCareerTab()
+    public void OpenEventShowsAPendingResultFirstWhoseCloseClaimsItsRewardFallsBackToTheTestCarAndWithoutAnEventGoesToTheCareerTab()
     {
-        PlayerLoop.Reset();
-        EventManager events = Menu();
-        EventManager.ActiveEvent = TestEvent();
-        GameManager.instance.Mailbox.EventResults.Add(new EventResultData { Name = "Weekend", Position = 2, Time = 61.5f });
+        using BackendServer backend = new BackendServer();
+        EventManager events = LoggedInMenu(backend);
+        // The player's finished session leaves its result in the mailbox that the event's refresh fetches.
+        BackendApiTests.Event(61.5f);
+        RaceCentralClient.EventApi.Finish("map-4", place => events.SetEvent(EventManager.ActiveEvent));
+        BackendServer.Until(() => GameManager.instance.Mailbox.EventResults.Count == 1);
+        int leaguePoints = PlayerProgression.LeaguePoints;
 
         events.OpenEvent();
         EventResultDialog result = UIDialogManager.instance.GetDialog<EventResultDialog>();
@@ -120,6 +123,9 @@ public class EventTests
         Assert.Equal("1:01.50", result.TimeText.text);
 
         result.Close();
+        BackendServer.Until(() => GameManager.instance.Mailbox.EventResults.Count == 0 && PlayerProgression.LeaguePoints == leaguePoints + 25);
+        Assert.Empty(backend.Server.Store.Mailboxes[RaceCentralClient.CurrentPlayer.Id]["EventResults"]);
+        EventManager.ActiveEvent = TestEvent();
         events.OpenEvent();
         Assert.True(UIManager.instance.GetMenu<RaceMenu>().gameObject.activeSelf);
         Assert.Equal("Street3", GameManager.selectedCar.Code);
@@ -129,6 +135,14 @@ public class EventTests
         events.OpenEvent();
         Assert.True(UIManager.instance.MainMenu.activeSelf && UIManager.instance.MainMenuTabs[0].activeSelf);
         Assert.False(UIManager.instance.GetMenu<RaceMenu>().gameObject.activeSelf);
+
+        // A claim the backend refuses shows its error and keeps the result.
+        GameManager.instance.Mailbox.EventResults.Add(new EventResultData { RewardData = new RewardData { RewardId = "unknown" } });
+        events.OpenEvent();
+        result.Close();
+        BackendServer.Until(() => PopupManager.instance.IsPopUpOpen);
+        Assert.Equal(PopupType.Error, PopupManager.instance.CurrentNotification.Type);
+        Assert.Single(GameManager.instance.Mailbox.EventResults);
     }
 
     [Fact]

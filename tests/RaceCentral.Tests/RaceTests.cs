@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Bellaria.Localization;
+using Newtonsoft.Json.Linq;
 using RaceCentral.Azure.Models;
 using RaceCentral.Trackeditor;
 using RaceCentral.UI;
@@ -64,14 +65,14 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Runs frames until the race scene is there, then its first frame and the answer of the
-    /// board it asks for.
+    /// Runs frames until the race scene's race has started, then its first frame and the answer of
+    /// the board it asks for.
     /// </summary>
     static RaceController Race()
     {
         List<BaseHighscore> board = GameManager.HighScores;
         bool asksBoard = GameManager.CurrentGameMode == GameModes.Tour || GameManager.CurrentGameMode == GameModes.Cup || GameManager.CurrentGameMode == GameModes.MyTracks;
-        BackendServer.Until(() => Object.FindObjectOfType<RaceController>() != null);
+        BackendServer.Until(() => Object.FindObjectOfType<RaceController>() != null && !GameManager.isRaceFinish);
         for (int i = 0; i < 2500 && (i == 0 || asksBoard && GameManager.HighScores == board); i++)
         {
             PlayerLoop.RunFrame(0f);
@@ -110,6 +111,7 @@ public class RaceTests
         Ui.SetTour(Ui.Track("map-2", RewardTier.First), Ui.Track("map-1", null));
         OnlineTrackHandler.OnlineTracks[1].MapData = backend.Server.Store.Maps["map-1"].ToObject<MapData>();
 
+        int[] before = { PlayerProgression.Coins, PlayerProgression.Experience, PlayerProgression.LeaguePoints };
         menu.OpenTour();
         Assert.True(menu.TourInfoUI.gameObject.activeSelf && !menu.CupInfoUI.gameObject.activeSelf);
         Assert.Equal("map-1", GameManager.CurrentTrackId);
@@ -127,6 +129,22 @@ public class RaceTests
         Assert.Equal(RewardTier.Second, OnlineTrackHandler.OnlineTracks[1].PlayerTier);
         Results.CheckProgression();
         Assert.Equal("0:33.50", ((HighscoreItem)Results.HighscoreList.Items.Single()).TimeText.text);
+
+        // The better tier's rewards arrive once, pushed by the backend; a slower run keeps the tier.
+        int[] rewards = { RaceCentralClient.Config.TourRewardCoins[1], RaceCentralClient.Config.TourRewardExperiences[1], RaceCentralClient.Config.TourRewardLeaguePoints[1] };
+        int[] expected = before.Zip(rewards, (a, b) => a + b).ToArray();
+        BackendServer.Until(() => PlayerProgression.LeaguePoints == expected[2]);
+        menu = Menus();
+        menu.OpenTour();
+        menu.RaceMarkerButton(1);
+        menu.Play();
+        Race();
+        Drive(36, 35, 35);
+        BackendServer.Until(() => Results.TimeAttackRewardPanel.activeSelf);
+        BackendServer.RunFramesUntil(() => false, 0.3);
+        Assert.Equal(expected, new[] { PlayerProgression.Coins, PlayerProgression.Experience, PlayerProgression.LeaguePoints });
+        JObject stored = backend.Server.Store.Players[RaceCentralClient.CurrentPlayer.Id];
+        Assert.Equal(expected, new[] { (int)stored["Coins"], (int)stored["Experience"], (int)stored["LeaguePoints"] });
     }
 
     [Fact]
@@ -159,6 +177,19 @@ public class RaceTests
         Results.ContinueToScoreBoards(FinishedRaceType.CupScoreboards);
         Assert.Equal(new[] { "10", "9" }, Results.StandingsList.Items.Cast<CupscoreItem>().Select(x => x.PointsText.text));
         Assert.Equal("1:45:50", ((HighscoreItem)Results.HighscoreList.Items[1]).TimeText.text);
+
+        // The next menu's login fetches the places; a slower run on the map keeps place 2.
+        menu = Menus();
+        Ui.LoginWithCup(backend);
+        menu.OpenCup();
+        menu.RaceMarkerButton(0);
+        menu.Play();
+        Race().StartRace();
+        Drive(36, 36, 36);
+        finish = Results.GenericFinishPanel.GetComponent<GenericFinishPanel>();
+        BackendServer.Until(() => finish.gameObject.activeSelf);
+        Assert.Equal("2", finish.PositionText.text);
+        Assert.False(finish.NewBestNotifier.activeSelf);
     }
 
     [Fact]
@@ -278,11 +309,14 @@ public class RaceTests
             editor.GridSlotButton(cell);
         }
 
+        GameManager.HighScores = new List<BaseHighscore> { Ui.Score("other-track", 40f) };
         editor.TestTrackButton();
         RaceController race = Race();
         Assert.True(race.TrackSendStartPanel.gameObject.activeSelf);
         race.StartRace();
         Drive(33, 31.5f, 32);
+        InGameHUD hud = InGameUIManager.instance.HUD;
+        Assert.Same(hud.PersonalBestSprite, hud.LapFeedbackImage.sprite);
         TrackEditorResultUI result = Results.TrackTestResultPanel.GetComponent<TrackEditorResultUI>();
         Assert.Equal("0:31.50", result.BestLapField.text);
         Assert.True(result.PublishButton.activeSelf);
