@@ -82,7 +82,7 @@ public class RaceCentralClient : MonoBehaviour
 
     /// <summary>
     /// Hooks the static Facebook and SignalR events. Awake runs once per component, so each
-    /// RaceCentralClient instance adds its own set of handlers.
+    /// RaceCentralClient instance adds its own set of handlers, and OnDestroy removes them.
     /// </summary>
     void Awake()
     {
@@ -91,6 +91,15 @@ public class RaceCentralClient : MonoBehaviour
         SignalR.OnConnectionStateChanged += ConnectionStateEventHandler;
         SignalR.OnPlayerUpdated += UpdateProfileEventHandler;
         SignalR.OnStatsUpdated += StatsUpdatedEventHandler;
+    }
+
+    void OnDestroy()
+    {
+        FacebookUtil.OnUserInfoReady -= PlayerApi.ConnectedToFacebook;
+        FacebookUtil.OnLogout -= PlayerApi.DisconnectFacebook;
+        SignalR.OnConnectionStateChanged -= ConnectionStateEventHandler;
+        SignalR.OnPlayerUpdated -= UpdateProfileEventHandler;
+        SignalR.OnStatsUpdated -= StatsUpdatedEventHandler;
     }
 
     void OnGUI()

@@ -29,7 +29,12 @@ public class SmoothCameraControl : MonoBehaviour {
 	{
 		if (target)
 		{
-			Vector3 targetDirection = (target.transform.position + offset - transform.position);
+			Vector3 posNoZ = transform.position;
+			// Copying the target's z makes the direction purely x/y, so the camera never moves
+			// along z toward the target.
+			posNoZ.z = target.transform.position.z;
+
+			Vector3 targetDirection = (target.transform.position + offset - posNoZ);
 
 			// Speed scales with distance, so each step covers a fixed share of the gap: with a gap
 			// of 10 and a 0.02 step, it moves 10*5*0.02 = 1 unit.
@@ -37,7 +42,8 @@ public class SmoothCameraControl : MonoBehaviour {
 
 			targetPos = transform.position + (targetDirection.normalized * interpVelocity * Time.fixedDeltaTime); 
 
-			// The step aims at target + offset, so the camera settles at offset from the target.
+			// The step aims at target + offset, so the camera settles at offset from the target in
+			// x and y and keeps its own z.
 			transform.position = Vector3.Lerp( transform.position, targetPos, 0.95f);
 
 		}

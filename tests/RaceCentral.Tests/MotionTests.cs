@@ -29,20 +29,20 @@ public class MotionTests
     }
 
     [Fact]
-    public void SmoothCamera_StepsOnTheFixedClockAndSettlesAtItsOffsetFromTheTarget()
+    public void SmoothCamera_StepsOnTheFixedClockAndSettlesAtItsOffsetFromTheTargetKeepingItsDepth()
     {
         PlayerLoop.Reset();
-        var cam = Camera(new Vector3(1f, 2f, -4f), out var target);
+        var cam = Camera(new Vector3(1f, 0.5f, 0f), out var target);
 
-        // A 0.1 s frame is five fixed steps, each closing 9.5 % of the gap to target + offset.
+        // A 0.1 s frame is five fixed steps, each closing 9.5 % of the x/y gap to target + offset.
         PlayerLoop.RunFrame(0.1f);
         float left = (float)System.Math.Pow(0.905, 5);
         Assert.Equal(11f * (1 - left), cam.transform.position.x, 3);
-        Assert.Equal(7f * (1 - left), cam.transform.position.y, 3);
-        Assert.Equal(-4f - 6f * left, cam.transform.position.z, 3);
+        Assert.Equal(5.5f * (1 - left), cam.transform.position.y, 3);
+        Assert.Equal(-10f, cam.transform.position.z, 3);
 
         PlayerLoop.RunFrames(300, 1f / 60f);
-        Assert.True((cam.transform.position - new Vector3(11f, 7f, -4f)).magnitude < 1e-3f);
+        Assert.True((cam.transform.position - new Vector3(11f, 5.5f, -10f)).magnitude < 1e-3f);
     }
 
     [Fact]

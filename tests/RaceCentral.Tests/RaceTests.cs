@@ -37,11 +37,13 @@ public class RaceTests
     }
 
     /// <summary>
-    /// The race scene: the result dialog, the HUD, the managers, the car and the finish line with
-    /// its start panels.
+    /// The race scene: the result dialog, the HUD, the managers, the backend client (it keeps the
+    /// connection and takes the players the backend pushes during the race), the car and the
+    /// finish line with its start panels.
     /// </summary>
     static void GameScene()
     {
+        new GameObject("RaceCentral").AddComponent<RaceCentralClient>();
         GameModes mode = GameManager.CurrentGameMode;
         HighscoreDialog dialog = ResultTests.Dialog();
         GameManager.CurrentGameMode = mode;

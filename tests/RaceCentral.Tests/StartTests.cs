@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Bellaria.Azure;
 using Newtonsoft.Json.Linq;
 using RaceCentral.Azure;
@@ -53,6 +55,40 @@ public class StartTests
         SceneManager.LoadScene("SplashScene");
         PlayerLoop.RunFrame(1f / 60f);
         Assert.Equal(1, initLoads);
+    }
+
+    [Fact]
+    public void AfterSeveralMenuLoadsAPushIsHandledOnceAndAConnectionChangeLogsNoError()
+    {
+        using BackendServer backend = new BackendServer();
+        RegisterScenes();
+        int logins = 0, updates = 0;
+        LoginManager.PlayerLoginHandler loginHandler = result => logins++;
+        RaceCentralClient.PlayerUpdateEventHandler playerHandler = player => updates++;
+        LoginManager.OnPlayerLogin += loginHandler;
+        RaceCentralClient.OnPlayerUpdateEvent += playerHandler;
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            for (int i = 1; i <= 3; i++)
+            {
+                SceneManager.LoadScene("MenuScene");
+                BackendServer.Until(() => logins == i && SignalR.IsConnected);
+            }
+            backend.Push("Coins", 7);
+            BackendServer.Until(() => PlayerProgression.Coins == 7);
+            BackendServer.RunFramesUntil(() => false, 0.3);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            LoginManager.OnPlayerLogin -= loginHandler;
+            RaceCentralClient.OnPlayerUpdateEvent -= playerHandler;
+        }
+        Assert.Equal(1, updates);
+        Assert.DoesNotContain("Error:", log.ToString());
     }
 
     [Fact]
