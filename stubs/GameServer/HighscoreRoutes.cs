@@ -81,7 +81,7 @@ namespace GameServer
         {
             Store store = server.Store;
             JObject player = request.RequirePlayer();
-            int? tierBefore = TourRoutes.PlayerTier(store, (string)request.Body["FirstItem"]["MapId"], (string)player["Id"]);
+            int? tierBefore = extra == "RewardTier" ? TourRoutes.PlayerTier(store, (string)request.Body["FirstItem"]["MapId"], (string)player["Id"]) : null;
             bool lapImproved, totalImproved;
             JObject run = Keep(store, player, (JObject)request.Body["FirstItem"], type, out lapImproved, out totalImproved);
             JObject board = Board(store, player, Runs(store, type, (string)run["MapId"], (string)(run["CupPoolId"] ?? run["EventPoolId"])),
