@@ -4,8 +4,8 @@
 public static class Constants
 {
     /// <summary>
-    /// Block codes a level-up can award. PlayerProgression draws with Random.Range(first, last),
-    /// which never returns the last entry, so the last code is only the upper bound.
+    /// Block codes a level-up can award. PlayerProgression draws with Random.Range(first, last + 1),
+    /// so the last code can be drawn too.
     /// </summary>
     public static int[] REWARDBLOCKS = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
 

@@ -259,7 +259,7 @@ public class EventManager : MonoBehaviour
             GameManager.Track_rotates[i] = int.Parse(rotationChars[i]);
         }
 
-        for (int i = 0; i < GameManager.Track_rotates.Length; i++)
+        for (int i = 0; i < GameManager.Track_Block_Type.Length; i++)
         {
             GameManager.Track_Block_Type[i] = int.Parse(typeChars[i]);
         }
@@ -465,7 +465,8 @@ public class EventManager : MonoBehaviour
 
     public void SetGarage()
     {
-        GameManager.selectedCar.Code = ActiveEvent.VehicleData.Code;
+        // Without vehicle data from the event, the fixed car from GetTestCar is used, as in OpenEvent.
+        GameManager.selectedCar.Code = (ActiveEvent.VehicleData ?? GetTestCar()).Code;
         SetRentCost();
         GameManager.selectedCar.CarPerformanceClass = TuningManager.instance.GetCarPerformanceClass(-1, -1, -1);
 

@@ -45,10 +45,12 @@ public class GridScroll : MonoBehaviour
 	
     private void Update()
     {
-        Vector2 inputPos = Vector2.zero;
+        // While the mouse is held with no touches, the mouse is the cursor.
+        Vector2 inputPos = Input.touchCount == 0 && isDragging ? (Vector2)Input.mousePosition : Vector2.zero;
         if (Input.touchCount == 1)
         {
-            if (Input.touches[0].phase == TouchPhase.Moved 
+            if (Input.touches[0].phase == TouchPhase.Began
+                || Input.touches[0].phase == TouchPhase.Moved 
                 || Input.touches[0].phase == TouchPhase.Stationary)
             {
                 // The screen has been touched so store the touch 
@@ -82,8 +84,8 @@ public class GridScroll : MonoBehaviour
             return;
         }
 
-        // With no single moving or stationary touch, inputPos stays at the screen origin, so the
-        // cursor jumps there.
+        // With more than one touch, or a single touch that has ended, inputPos stays at the
+        // screen origin, so the cursor jumps there.
         cursor = UICamera.ScreenToWorldPoint(inputPos);
 
         if (IsFirstFrameCheck == true)

@@ -31,7 +31,7 @@ public class ModelHandler : MonoBehaviour {
 		tempModel.transform.SetParent (paramParentObj.transform);
 		tempModel.GetComponent<Transform> ().localScale = new Vector3 (0.6f, 0.6f, 0.6f);
 		tempModel.GetComponent<Transform> ().localPosition = new Vector3 (0f, 0f, 0f);
-		tempModel.GetComponent<Transform> ().localRotation = new Quaternion (0f, 0f, 0f, 0f);
+		tempModel.GetComponent<Transform> ().localRotation = Quaternion.identity;
 		return tempModel;
 	}
 

@@ -489,9 +489,9 @@ public static class PlayerProgression
 
         while(numOk == false)
         {
-            // The integer Range excludes its upper bound. Draws repeat until the value is one of
-            // REWARDBLOCKS.
-            newRandom = UnityEngine.Random.Range(Constants.REWARDBLOCKS[0], Constants.REWARDBLOCKS[Constants.REWARDBLOCKS.Length - 1]);
+            // The integer Range excludes its upper bound, so it is one past the last block. Draws
+            // repeat until the value is one of REWARDBLOCKS.
+            newRandom = UnityEngine.Random.Range(Constants.REWARDBLOCKS[0], Constants.REWARDBLOCKS[Constants.REWARDBLOCKS.Length - 1] + 1);
 
             for(int i = 0; i < Constants.REWARDBLOCKS.Length; i++)
             {

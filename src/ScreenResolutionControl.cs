@@ -26,7 +26,7 @@ public class ScreenResolutionControl : MonoBehaviour
     {
         // Width over height, so portrait screens give values below 1 and match no branch.
         DeviceResolution = (float)Screen.width / (float)Screen.height;
-        ResolutionString = DeviceResolution.ToString("F1");
+        ResolutionString = DeviceResolution.ToString("F1", System.Globalization.CultureInfo.InvariantCulture);
 
         if (ResolutionString.Equals(RES_43))
         {

@@ -30,9 +30,9 @@ public class SmoothCameraControl : MonoBehaviour {
 		if (target)
 		{
 			Vector3 posNoZ = transform.position;
-			// Copying the target's z makes the direction purely x/y, so the camera never moves
-			// along z toward the target.
-			posNoZ.z = target.transform.position.z;
+			// Copying the target's z plus the offset's makes the direction purely x/y, so the
+			// camera never moves along z toward the target.
+			posNoZ.z = target.transform.position.z + offset.z;
 
 			Vector3 targetDirection = (target.transform.position + offset - posNoZ);
 

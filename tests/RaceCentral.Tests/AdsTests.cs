@@ -79,6 +79,7 @@ public class AdsTests
         AdsSystem.AdFinishedEvent += Finished;
         Play(ads, AdsSystem.AdPlacement.MenuCoins, false);
         Assert.Equal(0, finished);
+        Assert.True(SoundManager.instance.MusicSource.isPlaying);
         Play(ads, AdsSystem.AdPlacement.RaceRetry, false);
         Assert.Equal(1, finished);
         AdsSystem.AdFinishedEvent -= Finished;

@@ -218,6 +218,10 @@ public class EventTests
         CarSelectHandler.instance.SetCarValues(new Car(), new VehicleData { Code = "RALLY1", GripUpgrades = 14, TopSpeedUpgrades = 14, TurnSpeedUpgrades = 14 });
         events.SetGarage();
         Assert.Equal((0, 5), (GameManager.selectedCar.Cost, GameManager.selectedCar.CarPerformanceClass));
+
+        EventManager.ActiveEvent.VehicleData = null;
+        events.SetGarage();
+        Assert.Equal(("Street3", 2), (GameManager.selectedCar.Code, GameManager.selectedCar.Cost));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -32,7 +33,7 @@ public class MotionTests
     public void SmoothCamera_StepsOnTheFixedClockAndSettlesAtItsOffsetFromTheTargetKeepingItsDepth()
     {
         PlayerLoop.Reset();
-        var cam = Camera(new Vector3(1f, 0.5f, 0f), out var target);
+        var cam = Camera(new Vector3(1f, 0.5f, -10f), out var target);
 
         // A 0.1 s frame is five fixed steps, each closing 9.5 % of the x/y gap to target + offset.
         PlayerLoop.RunFrame(0.1f);
@@ -77,6 +78,8 @@ public class MotionTests
         float scrollSize, float guiY, float guiSize)
     {
         PlayerLoop.Reset();
+        CultureInfo old = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Screen.width = w;
         Screen.height = h;
         var scroll = ResolutionCamera("Scroll Camera", new Vector3(1f, 2f, -10f));
@@ -89,5 +92,6 @@ public class MotionTests
         Assert.Equal(new Vector3(1f, guiY, -10f), gui.transform.position);
         Assert.Equal(guiSize, gui.orthographicSize, 3);
         Assert.Equal(new Rect(0f, 0f, 1f, 1f), gui.rect);
+        CultureInfo.CurrentCulture = old;
     }
 }

@@ -82,7 +82,8 @@ public class ProgressionTests
         Assert.Equal(2, levelUps.Count);
         Assert.Equal(400, granted.Coins);
         LevelReward block = levelUps[1].Single(x => x.LevelRewardType == LevelRewardType.TrackBlock);
-        Assert.InRange(block.TrackBlockSprite, Constants.REWARDBLOCKS[0], Constants.REWARDBLOCKS[Constants.REWARDBLOCKS.Length - 2]);
+        Assert.Contains(block.TrackBlockSprite, Constants.REWARDBLOCKS);
+        Assert.Equal(Constants.REWARDBLOCKS, Enumerable.Range(0, 500).Select(_ => PlayerProgression.RandomTrackBlockNum()).Distinct().OrderBy(x => x));
         TrackBlockData owned = PlayerProgression.TrackeditorBlocks.Single(x => x.Code == block.TrackBlockSprite && x.Type == block.TrackBlockType);
         Assert.Equal(block.TrackBlockType == 0 ? 5 : 1, owned.Own);
         Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { PlayerProgression.StreetClassLevel, PlayerProgression.RallyClassLevel, PlayerProgression.RaceClassLevel, PlayerProgression.TrackEditorLevel });

@@ -122,8 +122,9 @@ public class ResultTests
         GameManager.CurrentGameMode = GameModes.Cup;
         GameManager.HighScores = new List<BaseHighscore> { Ui.Score(me, 30, 95), Ui.Score("b", 31, 97), Ui.Score("c", 32, 99) };
         GameManager.CupStandingScores = new[] { "b", me, "d" }.Select((id, i) => new CupStandingItem { Player = new Player { Id = id }, Score = 20 - i }).ToList();
-        GameManagerBackendHandler.FindHighScores = false;
+        GameManagerBackendHandler.FindHighScores = true;
         dialog.ShowResultPanel(FinishedRaceType.CupScoreboards);
+        Assert.True(GameManagerBackendHandler.FindHighScores);
         Assert.False(finish.gameObject.activeSelf);
         HighscoreItem[] rows = dialog.HighscoreList.Items.Cast<HighscoreItem>().ToArray();
         Assert.Equal(new[] { "1", "2", "3" }, rows.Select(x => x.PositionText.text));
@@ -184,6 +185,9 @@ public class ResultTests
         PlayerLoop.RunFrame(1f / 60f);
         board.SetScores(scores, RaceMenu.TabTypes.GlobalScoreList);
         Assert.Equal(0.1736f, board.LeaderboardScrollRect.normalizedPosition.y, 3);
+        board.DeletePreviousScores((int)RaceMenu.TabTypes.GlobalScoreList);
+        PlayerLoop.RunFrame(1f / 60f);
+        Assert.Equal(0, board.GlobalScoreList.transform.childCount);
     }
 
     [Fact]

@@ -224,8 +224,12 @@ public class TrackEditorTests
         scroll.UICamera = Camera.main;
         PlayerLoop.RunFrame(0.02f);
 
+        // A new touch begins while the stored cursor holds another point: the grid stays put.
+        SetTouches(TouchPhase.Stationary, 700, 500);
         scroll.gameObject.SendMessage("OnMouseDown");
         SetTouches(TouchPhase.Began, 500, 500);
+        SetTouches(TouchPhase.Stationary, 500, 500);
+        Assert.Equal(3000, cameraParent.localPosition.x);
         for (int i = 1; i <= 8; i++) SetTouches(TouchPhase.Moved, 500 - 20 * i, 500);
         float released = cameraParent.localPosition.x;
         Assert.True(released > 3100);
@@ -234,6 +238,15 @@ public class TrackEditorTests
         SetTouches(TouchPhase.Ended);
         PlayerLoop.RunFrames(10, 0.02f);
         Assert.True(cameraParent.localPosition.x > released + 20);
+
+        // Without touches the mouse drags the same way.
+        Input.SetTouches();
+        PlayerLoop.RunFrames(200, 0.02f);
+        released = cameraParent.localPosition.x;
+        scroll.gameObject.SendMessage("OnMouseDown");
+        for (int i = 0; i <= 8; i++) { Input.mousePosition = new Vector2(500 - 20 * i, 500); PlayerLoop.RunFrame(0.02f); }
+        Assert.True(cameraParent.localPosition.x > released + 100);
+        scroll.gameObject.SendMessage("OnMouseUp");
 
         scroll.CalculateGridLimits(5);
         cameraParent.localPosition = new Vector3(6300, -2000, 0);

@@ -212,6 +212,9 @@ namespace Bellaria.AdsSystem
         //Your activity will now regain its focus.
         void RewardedVideoAdClosedEvent()
         {
+            if (SoundManager.MusicEnabled)
+                SoundManager.instance.TogglePause(false);
+
             if (currentPlacement == AdPlacement.RaceRetry || currentPlacement == AdPlacement.RaceDouble)
             {
                 AdFinishedEvent();

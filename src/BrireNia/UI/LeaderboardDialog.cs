@@ -332,7 +332,8 @@ namespace RaceCentral.UI
         public void DeletePreviousScores(int paramTabindex)
         {
             print("Delete previous scores!");
-            GameObject tempChildList = null;
+            // The tab index follows RaceMenu.TabTypes.
+            GameObject tempChildList = new List[] { CupRaceList, CupStandingsList, GlobalScoreList, FriendScoreList }[paramTabindex].gameObject;
             var tempChildcount = tempChildList.transform.childCount;
             for (int i = 0; i < tempChildcount; i++)
             {

@@ -545,13 +545,10 @@ namespace RaceCentral.UI
                     break;
                 case Enums.FinishedRaceType.CupScoreboards:
                     GenericFinishPanel.SetActive(false);
-                    // The lists are built only on the first pass. Setting the flag keeps a repeat
-                    // call from rebuilding them.
-                    if (!GameManagerBackendHandler.FindHighScores) {
-                        SetScores(GameManager.HighScores);
-                        SetCupStandings(GameManager.CupStandingScores);
-                        GameManagerBackendHandler.FindHighScores = true;
-                    }
+                    // Both lists clear before they build, so a repeat call rebuilds them. The race
+                    // list comes first, since the standings read race points from it.
+                    SetScores(GameManager.HighScores);
+                    SetCupStandings(GameManager.CupStandingScores);
                     ResultPanel.GetComponent<ResultPanelUI>().Init(true);
                     ResultPanel.SetActive(true);    
                     CupStandingsPanel.SetActive(true);

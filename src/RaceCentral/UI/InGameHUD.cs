@@ -278,14 +278,16 @@ namespace RaceCentral.UI
                 EventMiniScoreItemList[i].PositionText.text = EventMiniScoreItemList[i].Position.ToString();
             }
 
-            // Afterwards the Position values are renumbered upward from playerPos across every
-            // row; playerPos 7 gives 7, 8, 9. The texts written above are left unchanged.
+            // Afterwards the Position values are renumbered so the player's row holds playerPos;
+            // playerPos 7 on the second row gives 6, 7, 8. The texts written above are left
+            // unchanged.
             SetEventHighscorePositions(referecePosition, playerItemIndex);
             ToggleEventScoreboardItems(true);
         }
 
         private void SetEventHighscorePositions(int referencePosition, int playerItemIndex)
         {
+            referencePosition -= playerItemIndex;
             for (int i = 0; i < EventMiniScoreItemList.Count; i++)
             {
                 EventMiniScoreItemList[i].Position = referencePosition;

@@ -44,13 +44,13 @@ namespace RaceCentral.UI
 
             for (int i = 0; i < GameManager.lapTimes.Count; i++)
             {
-                // A zero entry counts as unset, so the first non-zero lap seeds the minimum. For
-                // laps 0, 31.2 and 30.5 the minimum is 30.5.
+                // A zero entry counts as unset, so the first non-zero lap seeds the minimum and a
+                // later zero is skipped. For laps 0, 31.2, 30.5 and 0 the minimum is 30.5.
                 if (initialLap == 0)
                 {
                     initialLap = GameManager.lapTimes[i];
                 }
-                if (GameManager.lapTimes[i] < initialLap)
+                if (GameManager.lapTimes[i] != 0 && GameManager.lapTimes[i] < initialLap)
                 {
                     initialLap = GameManager.lapTimes[i];
                 }

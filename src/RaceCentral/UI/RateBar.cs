@@ -41,9 +41,8 @@ namespace RaceCentral.UI
         {
 
             
-            // A zero target stops animation, so a rate of zero leaves the bar at its current
-            // width.
-            if (newWidth != 0 && isDoneUpdating)
+            // A zero target eases the bar down to empty.
+            if (isDoneUpdating)
             {
                 // Eases toward the target in about half a second; velocity carries between frames.
                 var newSpeed = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);

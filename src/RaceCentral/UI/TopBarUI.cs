@@ -208,9 +208,9 @@ namespace RaceCentral.UI
 
 		private void UpdatePlayerCallback(Azure.Models.Player player)
 		{
-			// Animates only while this object is active; otherwise OnEnable refreshes without
-			// animation.
-			if (gameObject.activeSelf)
+			// Animates only while this object is active in the hierarchy; otherwise OnEnable
+			// refreshes without animation.
+			if (gameObject.activeInHierarchy)
 				UpdateUserCurrencies(true);
 		}
 		#endregion Event Handlers

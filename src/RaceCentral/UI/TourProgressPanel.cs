@@ -70,6 +70,7 @@ namespace RaceCentral.UI
 		private void StartUpdates()
 		{
 			updateRewards = true;
+			barTextTimer = 0;
 
 			UpdateProgressBar();
 		}
