@@ -85,13 +85,13 @@ public class MotionTests
         var scroll = ResolutionCamera("Scroll Camera", new Vector3(1f, 2f, -10f));
         var gui = ResolutionCamera("GUI Camera", new Vector3(1f, 2f, -10f));
 
-        PlayerLoop.RunFrame(0.02f);
+        try { PlayerLoop.RunFrame(0.02f); }
+        finally { CultureInfo.CurrentCulture = old; }
 
         Assert.Equal(new Rect(rx, ry, rw, rh), scroll.rect);
         Assert.Equal(scrollSize, scroll.orthographicSize, 3);
         Assert.Equal(new Vector3(1f, guiY, -10f), gui.transform.position);
         Assert.Equal(guiSize, gui.orthographicSize, 3);
         Assert.Equal(new Rect(0f, 0f, 1f, 1f), gui.rect);
-        CultureInfo.CurrentCulture = old;
     }
 }
