@@ -194,7 +194,7 @@ namespace RaceCentral.UI
 
                             // The player's row overrides the alternating colour. Cup and friend
                             // lists compare with GameManager.UserId, while the global list
-                            // compares with BrireNiaClient.CurrentPlayer.Id.
+                            // compares with RaceCentralClient.CurrentPlayer.Id.
                             if (tempLeaderboardItem.Player.Id == GameManager.UserId)
                             {
                                 tempLeaderboardItem.GetComponent<Image>().color = userItemColor;
