@@ -82,7 +82,7 @@ public class CupManager : MonoBehaviour
     /// <summary>
     /// The map of the current track when it belongs to the cup, otherwise null.
     /// </summary>
-    public MapData GetSelectedMapData
+    public MapData SelectedMapData
     {
         get
         {
@@ -98,7 +98,7 @@ public class CupManager : MonoBehaviour
     {
         for (int i = 0; i < GetCupMapCount(); i++)
         {
-            if (GetCupID(i) == mapId)
+            if (GetCupMapId(i) == mapId)
             {
                 return i;
             }
@@ -114,7 +114,7 @@ public class CupManager : MonoBehaviour
     /// <summary>
     /// Returns the map id of the cup's map at index.
     /// </summary>
-    public string GetCupID(int index)
+    public string GetCupMapId(int index)
     {
         return SelectedCup.MapPreviews[index].MapData.Id;
     }

@@ -14,7 +14,7 @@ public class CupStartPanel : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        var refMapData = CupManager.instance.GetSelectedMapData;
+        var refMapData = CupManager.instance.SelectedMapData;
         if (refMapData != null)
         {
             MapPreview.SetMapPreview(refMapData);

@@ -346,7 +346,7 @@ public class EventManager : MonoBehaviour
         RectTransform[] rectTransforms = new RectTransform[1];
         panel.parent.parent.GetComponent<ScrollRectSnap>().SetBarXposition(0);
 
-        float _trackPositionX = 0;
+        float trackPositionX = 0;
 
         GameObject go = Instantiate(UIManager.instance.OnlinePreview);
         go.transform.SetParent(panel);
@@ -356,9 +356,9 @@ public class EventManager : MonoBehaviour
 
         rectTransforms[0] = go.GetComponent<RectTransform>();
 
-        UIManager.instance.OnlineTrackPanel.parent.parent.GetComponent<ScrollRectSnap>().SetObjectScaleWithDistance(go.transform, _trackPositionX);
+        UIManager.instance.OnlineTrackPanel.parent.parent.GetComponent<ScrollRectSnap>().SetObjectScaleWithDistance(go.transform, trackPositionX);
 
-        go.GetComponent<RectTransform>().anchoredPosition = new Vector2(_trackPositionX, 0f);
+        go.GetComponent<RectTransform>().anchoredPosition = new Vector2(trackPositionX, 0f);
 
         manager.SetMapPreview(ActiveEvent.MapPreview.MapData, null);
 
@@ -541,7 +541,7 @@ public class EventManager : MonoBehaviour
         Debug.Log("Send Ghost!");
         // The ghost data is fetched on a new thread.
         ThreadStart ts = new ThreadStart(() => { GhostManager.Instance.GetGhostDataAsStringAsync(SendGhostAsyncCallback); });
-        System.Threading.Thread t = new System.Threading.Thread(ts);
+        Thread t = new Thread(ts);
         t.Start();
     }
 

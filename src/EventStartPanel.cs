@@ -14,7 +14,7 @@ public class EventStartPanel : MonoBehaviour
     private void OnEnable()
     {
         var refMapData = EventManager.ActiveEvent.MapPreview.MapData;
-        TimeLimitText.text = GameManager.FloatToTime(EventManager.ActiveEvent.SessionLengthSeconds, "0:00").ToString();
+        TimeLimitText.text = GameManager.FloatToTime(EventManager.ActiveEvent.SessionLengthSeconds, "0:00");
         MapPreview.SetMapPreview(refMapData);
     }
 }

@@ -141,8 +141,8 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Renders seconds in one of the patterns the UI passes; the sign is left to the caller.
     /// "#0:00.00" and "0:00.00" give 1:05.30, "#0:00:00" 1:05:30, "00'00'00" 01'05'30, "0:00" 1:05
-    /// (minutes and whole seconds), while "00'00", "00.00" and "split" show seconds and hundredths
-    /// only (05'30, 05.30, 5.30). Any other pattern is treated as "#0:00.00".
+    /// (minutes and whole seconds), while "00'00", "00.00" and "split" show the total seconds and
+    /// hundredths (65'30, 65.30, 65.30). Any other pattern is treated as "#0:00.00".
     /// </summary>
     public static string FloatToTime(float seconds, string format)
     {

@@ -21,22 +21,18 @@ public class InitScene: MonoBehaviour
 		// the setup scene again.
 		m_Initialized = true;
 
-		int hasStartTutorial=PlayerPrefs.GetInt("TUTORIAL_STARTED",0);
 		int hasDoneTutorial=PlayerPrefs.GetInt("TUTORIAL_DONE",0);
 		int hasEditTrackDone = PlayerPrefs.GetInt("TUTORIAL_TRACKEDITOR_DONE", 0);
 		int hasTourProgress = PlayerPrefs.GetInt("KEY_TUTORIAL_TOUR_PROGRESS_DONE", 0);
-		int hasTrackConfig = PlayerPrefs.GetInt("KEY_TUTORIAL_TRACK_PUBLISH_DONE", 0);
-		if(hasStartTutorial==0||hasStartTutorial!=0){
-			// Missing keys read as 0, so a fresh install sees the tutorial. It is skipped only
-			// when TUTORIAL_DONE and all three step flags are nonzero.
-			if(hasDoneTutorial==0){
+		int hasTrackPublishDone = PlayerPrefs.GetInt("KEY_TUTORIAL_TRACK_PUBLISH_DONE", 0);
+		// Missing keys read as 0, so a fresh install sees the tutorial. It is skipped only
+		// when TUTORIAL_DONE and all three step flags are nonzero.
+		if(hasDoneTutorial==0){
+			Instantiate(TutorialObject);
+		}else{
+			 if(hasTourProgress==0 || hasEditTrackDone==0 || hasTrackPublishDone==0){
 				Instantiate(TutorialObject);
-			}else{
-				 if(hasTourProgress==0 || hasEditTrackDone==0 || hasTrackConfig==0){
-					Instantiate(TutorialObject);
-				}
 			}
-
 		}
 	}
 }

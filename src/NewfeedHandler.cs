@@ -16,7 +16,7 @@ public class NewfeedHandler : MonoBehaviour {
 		// Destroy takes effect at the end of the frame, so childCount stays the same while this
 		// loop runs over every child.
 		for (int i = 0; i < transform.childCount; i++) {
-			Destroy (gameObject.transform.GetChild(i).gameObject);
+			Destroy (transform.GetChild(i).gameObject);
 		}
 	}
 }

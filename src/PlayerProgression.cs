@@ -283,17 +283,8 @@ public static class PlayerProgression
 
     public static bool ContainsReward(LevelCap cap, LevelRewardType type)
     {
-        bool result = false;
-
         // True only when every bit of type is set in the cap's mask.
-        if ((cap.LevelRewardType & (int)type) == (int)type)
-        {
-            result = true;
-        }
-        else
-            result = false;
-
-        return result;
+        return (cap.LevelRewardType & (int)type) == (int)type;
     }
 
     public static int[] GetLevelsForType(LevelRewardType type)
@@ -487,7 +478,7 @@ public static class PlayerProgression
         bool numOk = false;
         int newRandom = 0;
 
-        while(numOk == false)
+        while(!numOk)
         {
             // The integer Range excludes its upper bound, so it is one past the last block. Draws
             // repeat until the value is one of REWARDBLOCKS.
@@ -508,8 +499,7 @@ public static class PlayerProgression
     public static int RandomTrackTheme()
     {
         // Returns 0 or 1.
-        int newRandom = UnityEngine.Random.Range(0, 2);
-        return newRandom;
+        return UnityEngine.Random.Range(0, 2);
     }
 
     /// <summary>

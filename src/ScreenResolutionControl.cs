@@ -13,7 +13,7 @@ public class ScreenResolutionControl : MonoBehaviour
     /// <summary>
     /// 16:9 rounds to "1.8", so it matches no branch below and keeps the scene's camera setup.
     /// </summary>
-    private const string RES_95 = "1.8"; //"1.77777779 "
+    private const string RES_169 = "1.8"; //"1.77777779 "
 
     private const string LUMIA_635 = "RM-974_1040";
 

@@ -10,7 +10,6 @@ public class TrackSendStartPanel : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        var refMapData = GameManager.SendTrackValues.GetMapData();
-        MapPreview.SetMapPreview(refMapData);
+        MapPreview.SetMapPreview(GameManager.SendTrackValues.GetMapData());
     }
 }

@@ -47,8 +47,8 @@ namespace RaceCentral.UI
             {
                 var raceMarker = Instantiate(RaceMarkerPrefab);
                 raceMarker.transform.SetParent(ProgressionPanel);
-                raceMarker.transform.localPosition = new Vector3(0, 0, 0);
-                raceMarker.transform.localScale = new Vector3(1, 1, 1);
+                raceMarker.transform.localPosition = Vector3.zero;
+                raceMarker.transform.localScale = Vector3.one;
 
                 // Copies the loop variable so each button's listener keeps its own race index
                 // instead of the loop's final value.
@@ -69,7 +69,7 @@ namespace RaceCentral.UI
             {
                 if (GameManager.CurrentWindow == Enums.Window.RaceMenu)
                 {
-                    if(CupManager.instance.GetCupID(i) == GameManager.CurrentTrackId)
+                    if(CupManager.instance.GetCupMapId(i) == GameManager.CurrentTrackId)
                     {
                         RaceMarkers[i].GetComponent<Image>().sprite = SelectedRaceMarker;
                         RaceMarkers[i].GetComponent<Image>().rectTransform.DOScale(1.4f, 0.2f);
@@ -80,7 +80,7 @@ namespace RaceCentral.UI
                         RaceMarkers[i].GetComponent<Image>().sprite = UnselectedRaceMarker;
                         // The shrink back to 1 only tweens markers that are still enlarged, so
                         // unselected markers are not re-tweened on every update.
-                        if (RaceMarkers[i].GetComponent<Image>().rectTransform.localScale != new Vector3(1, 1, 1))
+                        if (RaceMarkers[i].GetComponent<Image>().rectTransform.localScale != Vector3.one)
                         {
                             RaceMarkers[i].GetComponent<Image>().rectTransform.DOScale(1, 0.2f);
                         }

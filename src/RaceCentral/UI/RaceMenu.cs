@@ -130,7 +130,7 @@ namespace RaceCentral.UI
             }
             else if (GameManager.CurrentGameMode == Enums.GameModes.Cup)
             {
-                GameManager.StartRace(CupManager.instance.GetSelectedMapData);
+                GameManager.StartRace(CupManager.instance.SelectedMapData);
             }
             else
             {
