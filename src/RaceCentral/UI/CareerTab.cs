@@ -1,3 +1,5 @@
+using RaceCentral.Azure.Models;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,12 +30,7 @@ namespace RaceCentral.UI
         {
             get
             {
-                if (PlayerProgression.CurrentUserLevel >= RaceCentralClient.Config.CupUnlockLevel)
-                {
-                    return true;
-                }
-
-                return false;
+                return PlayerProgression.CurrentUserLevel >= RaceCentralClient.Config.CupUnlockLevel;
             }
         }
 
@@ -41,12 +38,7 @@ namespace RaceCentral.UI
         {
             get
             {
-                if (PlayerProgression.CurrentUserLevel >= RaceCentralClient.Config.EventUnlockLevel)
-                {
-                    return true;
-                }
-
-                return false;
+                return PlayerProgression.CurrentUserLevel >= RaceCentralClient.Config.EventUnlockLevel;
             }
         }
 
@@ -64,7 +56,7 @@ namespace RaceCentral.UI
 		/// </summary>
 		private void OnEnable()
 		{
-			GameManager.OnMailboxUpdated += OnNewsUpdatedEventHandler;
+			GameManager.OnMailboxUpdated += OnMailboxUpdatedEventHandler;
             PlayerProgression.LevelUpEvent += Refresh;
             // Buttons and gift markers are rebuilt on every enable to catch changes made while the
             // tab was hidden.
@@ -75,16 +67,16 @@ namespace RaceCentral.UI
 
 		private void OnDisable()
 		{
-			GameManager.OnMailboxUpdated -= OnNewsUpdatedEventHandler;
+			GameManager.OnMailboxUpdated -= OnMailboxUpdatedEventHandler;
             PlayerProgression.LevelUpEvent -= Refresh;
 		}
 
-        private void Refresh(global::System.Collections.Generic.List<LevelReward> rewards, StatsTransaction transaction)
+        private void Refresh(List<LevelReward> rewards, StatsTransaction transaction)
         {
             SetButtons();
         }
 
-		private void OnNewsUpdatedEventHandler(RaceCentral.Azure.Models.Mailbox result)
+		private void OnMailboxUpdatedEventHandler(Mailbox result)
 		{
 			CheckGifts(result);
 		}
@@ -93,7 +85,7 @@ namespace RaceCentral.UI
 		/// Each button needs a child named "RewardIndicatorEffect"; it is shown only while results
 		/// of its kind are waiting.
 		/// </summary>
-		private void CheckGifts(RaceCentral.Azure.Models.Mailbox mailbox)
+		private void CheckGifts(Mailbox mailbox)
 		{
 			if (mailbox.CupResults.Count > 0) {
 				CupButton.transform.FindChild ("RewardIndicatorEffect").gameObject.SetActive (true);

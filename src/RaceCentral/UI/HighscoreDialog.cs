@@ -73,49 +73,49 @@ namespace RaceCentral.UI
             var counter = 1;
             foreach (var score in highscores)
             {
-                var highScoreItem = (GameObject)Instantiate(HighscoreItemPrefab);
-                var aux = highScoreItem.GetComponent<HighscoreItem>();
-                aux.Player = score.Player;
-                aux.BestLap = score.BestLap;
+                var highScoreItem = Instantiate(HighscoreItemPrefab);
+                var scoreItem = highScoreItem.GetComponent<HighscoreItem>();
+                scoreItem.Player = score.Player;
+                scoreItem.BestLap = score.BestLap;
                 
-                aux.Total = score.Total;
-                aux.NickName = score.Player.Nickname;
-                aux.AvatarCode = score.Player.AvatarCode;
-                aux.Position = counter;
+                scoreItem.Total = score.Total;
+                scoreItem.NickName = score.Player.Nickname;
+                scoreItem.AvatarCode = score.Player.AvatarCode;
+                scoreItem.Position = counter;
                 counter++;
-                aux.NameText.text = aux.NickName;
-                aux.PositionText.text = aux.Position.ToString();
-                aux.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(aux.AvatarCode,
-                    score.Player.FacebookId, 80, aux.PictureCallback);
+                scoreItem.NameText.text = scoreItem.NickName;
+                scoreItem.PositionText.text = scoreItem.Position.ToString();
+                scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode,
+                    score.Player.FacebookId, 80, scoreItem.PictureCallback);
 
                 // Cup rows show the total race time. Every other mode shows the best lap.
                 if (GameManager.CurrentGameMode == Enums.GameModes.Cup)
                 {
-                    aux.TimeText.text = GameManager.FloatToTime(aux.Total, "#0:00:00");
+                    scoreItem.TimeText.text = GameManager.FloatToTime(scoreItem.Total, "#0:00:00");
                 }
                 else
                 {
-                    aux.TimeText.text = GameManager.FloatToTime(aux.BestLap, "#0:00.00");
+                    scoreItem.TimeText.text = GameManager.FloatToTime(scoreItem.BestLap, "#0:00.00");
                 }
                 // The counter has already moved past this row. Odd positions hide the background
                 // and even positions show it.
                 if (counter % 2 == 0)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = false;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = false;
                 }
                 else
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = true;
                 }
                 
                 // The local player's row is always shown in playerColor, whatever the stripe.
                 if (score.Player.Id == GameManager.UserId)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
-                    aux.gameObject.GetComponent<Image>().color = playerColor;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = true;
+                    scoreItem.gameObject.GetComponent<Image>().color = playerColor;
                 }
 
-                HighscoreList.AddItem(aux);
+                HighscoreList.AddItem(scoreItem);
             }
         }
 
@@ -125,15 +125,14 @@ namespace RaceCentral.UI
             var counter = 0;
             foreach (var item in cupHighscores)
             {
-                var standingScoreItem = (GameObject) Instantiate(CupStandingPrefab);
-                var aux = standingScoreItem.GetComponent<CupscoreItem>();
-                aux.AvatarCode = item.Player.AvatarCode;
-                aux.Position = counter + 1;
-                aux.Player = item.Player;
-                aux.NickName = item.Player.Nickname;
-                aux.Points = item.Score;
+                var standingScoreItem = Instantiate(CupStandingPrefab);
+                var standingItem = standingScoreItem.GetComponent<CupscoreItem>();
+                standingItem.AvatarCode = item.Player.AvatarCode;
+                standingItem.Position = counter + 1;
+                standingItem.Player = item.Player;
+                standingItem.NickName = item.Player.Nickname;
+                standingItem.Points = item.Score;
 
-                var racePoints = 0;
                 // Race points come from this race's list, which SetScores fills first. A player
                 // absent from it keeps the prefab's RacePoints.
                 for (var j = 0; j < HighscoreList.Items.Count; j++)
@@ -141,41 +140,39 @@ namespace RaceCentral.UI
                     // Entries whose GameObject compares equal to null are skipped.
                     if (HighscoreList.Items[j].gameObject != null)
                     {
-                        if (HighscoreList.Items[j].GetComponent<HighscoreItem>().Player.Id == aux.Player.Id)
+                        if (HighscoreList.Items[j].GetComponent<HighscoreItem>().Player.Id == standingItem.Player.Id)
                         {
-                            racePoints = HighscoreList.Items[j].GetComponent<HighscoreItem>().Position;
-                            racePoints = GetRacePoints(racePoints);
-                            aux.RacePoints = racePoints;
+                            standingItem.RacePoints = GetRacePoints(HighscoreList.Items[j].GetComponent<HighscoreItem>().Position);
                         }
                     }
                 }
                     
                 counter++;
-                aux.Avatar.sprite = AvatarManager.instance.GetPlayerAvatar(aux.AvatarCode,
-                    aux.Player.FacebookId, 80, aux.PictureCallback);
-                aux.NameText.text = aux.NickName;
-                aux.PositionText.text = aux.Position.ToString();
-                aux.RacePointsText.text = "+ " + aux.RacePoints;
-                aux.PointsText.text = aux.Points.ToString();
+                standingItem.Avatar.sprite = AvatarManager.instance.GetPlayerAvatar(standingItem.AvatarCode,
+                    standingItem.Player.FacebookId, 80, standingItem.PictureCallback);
+                standingItem.NameText.text = standingItem.NickName;
+                standingItem.PositionText.text = standingItem.Position.ToString();
+                standingItem.RacePointsText.text = "+ " + standingItem.RacePoints;
+                standingItem.PointsText.text = standingItem.Points.ToString();
 
                 // The counter is incremented before this test and starts at 0. Position 1
                 // therefore keeps its background here, the reverse of the highscore lists.
                 if (counter % 2 == 0)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = false;
+                    standingItem.gameObject.GetComponent<Image>().enabled = false;
                 }
                 else
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
+                    standingItem.gameObject.GetComponent<Image>().enabled = true;
                 }
 
-                if (aux.Player.Id == GameManager.UserId)
+                if (standingItem.Player.Id == GameManager.UserId)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
-                    aux.gameObject.GetComponent<Image>().color = playerColor;
+                    standingItem.gameObject.GetComponent<Image>().enabled = true;
+                    standingItem.gameObject.GetComponent<Image>().color = playerColor;
                 }
 
-                StandingsList.AddItem(aux);
+                StandingsList.AddItem(standingItem);
             }
         }
 
@@ -185,37 +182,37 @@ namespace RaceCentral.UI
             var counter = 1;
             foreach (var score in friendScores)
             {
-                var highScoreItem = (GameObject)Instantiate(HighscoreItemPrefab);
-                var aux = highScoreItem.GetComponent<HighscoreItem>();
-                aux.Player = score.Player;
-                aux.BestLap = score.BestLap;
-                aux.Total = score.Total;
-                aux.NickName = score.Player.Nickname;
-                aux.AvatarCode = score.Player.AvatarCode;
-                aux.Position = counter;
+                var highScoreItem = Instantiate(HighscoreItemPrefab);
+                var scoreItem = highScoreItem.GetComponent<HighscoreItem>();
+                scoreItem.Player = score.Player;
+                scoreItem.BestLap = score.BestLap;
+                scoreItem.Total = score.Total;
+                scoreItem.NickName = score.Player.Nickname;
+                scoreItem.AvatarCode = score.Player.AvatarCode;
+                scoreItem.Position = counter;
                 counter++;
-                aux.NameText.text = aux.NickName;
-                aux.PositionText.text = aux.Position.ToString();
-                aux.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(aux.AvatarCode,
-                    score.Player.FacebookId, 80, aux.PictureCallback);
-                aux.TimeText.text = GameManager.FloatToTime(aux.BestLap, "#0:00.00");
+                scoreItem.NameText.text = scoreItem.NickName;
+                scoreItem.PositionText.text = scoreItem.Position.ToString();
+                scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode,
+                    score.Player.FacebookId, 80, scoreItem.PictureCallback);
+                scoreItem.TimeText.text = GameManager.FloatToTime(scoreItem.BestLap, "#0:00.00");
 
                 if (counter % 2 == 0)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = false;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = false;
                 }
                 else
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = true;
                 }
 
                 if (score.Player.Id == GameManager.UserId)
                 {
-                    aux.gameObject.GetComponent<Image>().enabled = true;
-                    aux.gameObject.GetComponent<Image>().color = playerColor;
+                    scoreItem.gameObject.GetComponent<Image>().enabled = true;
+                    scoreItem.gameObject.GetComponent<Image>().color = playerColor;
                 }
 
-                FriendScoreList.AddItem(aux);
+                FriendScoreList.AddItem(scoreItem);
             }
         }
 
@@ -233,20 +230,19 @@ namespace RaceCentral.UI
             {
                 case Enums.TimeAttackResults.GlobalRecord:
                     currentRewardIndex = GetCurrentRewardTier(sessionBestLap);
-                    taResultElements.SetRewardTierValues((RewardTier)(currentRewardIndex), currentTier);
+                    taResultElements.SetRewardTierValues((RewardTier)currentRewardIndex, currentTier);
                     taResultElements.SetTierTimes(currentRewardIndex, sessionBestLap);
                     StartCoroutine(WaitBeforeResults(2.3f, false));
                     break;
                 case Enums.TimeAttackResults.PersonalRecord:
                     currentRewardIndex = GetCurrentRewardTier(sessionBestLap);
-                    taResultElements.SetRewardTierValues((RewardTier)(currentRewardIndex), currentTier);
+                    taResultElements.SetRewardTierValues((RewardTier)currentRewardIndex, currentTier);
                     taResultElements.SetTierTimes(currentRewardIndex, sessionBestLap);
                     StartCoroutine(WaitBeforeResults(2.3f, false));
                     break;
                 case Enums.TimeAttackResults.NoImprovement:
-                    float splitRemaining = currentPlayerBestLap - sessionBestLap;
                     currentRewardIndex = GetCurrentRewardTier(sessionBestLap);
-                    taResultElements.SetRewardTierValues((RewardTier)(currentRewardIndex), currentTier);
+                    taResultElements.SetRewardTierValues((RewardTier)currentRewardIndex, currentTier);
                     taResultElements.SetNoRewardsFinishValues();
                     taResultElements.SetTierTimes(currentRewardIndex, sessionBestLap);
                     // Passing true hides the reward panel, since no improvement earns no reward.
@@ -403,7 +399,7 @@ namespace RaceCentral.UI
                     HighscoreList.Items[i].gameObject.SetActive(true);
                 }
             }
-            else if (!toggle)
+            else
             {
                 for (int i = 0; i < HighscoreList.Items.Count; i++)
                 {
@@ -462,7 +458,7 @@ namespace RaceCentral.UI
             if (timeDiff > GameManager.RaceHighScore[iteration].TotalRaceTime)
             {
                 timeDiff = (GameManager.RaceHighScore[0].TotalRaceTime -
-                            GameManager.RaceHighScore[iteration].TotalRaceTime)*1;
+                            GameManager.RaceHighScore[iteration].TotalRaceTime);
             }
 
             // An equal time appends only a line break, so the rows stay aligned with the list.
@@ -475,12 +471,12 @@ namespace RaceCentral.UI
                 // Under a minute uses the seconds-only format. Longer gaps add minutes.
                 if (Mathf.Abs(timeDiff) < 60)
                 {
-                    tdTextField.text += " -" + GameManager.FloatToTime((Mathf.Abs(timeDiff)), "00.00") + "\n";
+                    tdTextField.text += " -" + GameManager.FloatToTime(Mathf.Abs(timeDiff), "00.00") + "\n";
                     tdTextField.color = Color.green;
                 }
                 else
                 {
-                    tdTextField.text += " -" + GameManager.FloatToTime((Mathf.Abs(timeDiff)), "#0:00.00") + "\n";
+                    tdTextField.text += " -" + GameManager.FloatToTime(Mathf.Abs(timeDiff), "#0:00.00") + "\n";
                     tdTextField.color = Color.green;
                 }
             }
@@ -652,15 +648,13 @@ namespace RaceCentral.UI
         private int GetCurrentRewardTier(float sessionBest)
         {
             int rewardTier = 0;
-            float tStart = 0;
-
-            tStart = GameManager.selectedTrackTargetTime;
+            float targetTime = GameManager.selectedTrackTargetTime;
 
             if (sessionBest != 0)
             {
                 for (var i = 0; i < Constants.SingleRaceLapCheckDifference.Length; i++)
                 {
-                    if (sessionBest < (tStart * Constants.SingleRaceLapCheckDifference[i]))
+                    if (sessionBest < (targetTime * Constants.SingleRaceLapCheckDifference[i]))
                     {
                         rewardTier = i;
                         break;

@@ -58,7 +58,7 @@ namespace RaceCentral.UI
             // Captures the resting position and colours so ResetHUDEffects can restore them after
             // each tween. InitHud must run before any feedback is shown.
             origFeedbackImagePos = LapFeedbackImage.rectTransform.anchoredPosition;
-            origSplitPos = SplitTime.gameObject.GetComponent<RectTransform>().anchoredPosition;
+            origSplitPos = SplitTime.rectTransform.anchoredPosition;
             origSplitColor = SplitTime.color;
             oldBestLapColor = BestLapTime.color;
 
@@ -248,7 +248,6 @@ namespace RaceCentral.UI
         /// </summary>
         public void UpdateEventHudScoreboard(int playerPos)
         {
-            var referecePosition = playerPos;
             var playerItemIndex = 0;
             var loopMax = Mathf.Min(EventMiniScoreItemList.Count, _eventSessionMiniScoreBoard.Count);
 
@@ -281,7 +280,7 @@ namespace RaceCentral.UI
             // Afterwards the Position values are renumbered so the player's row holds playerPos;
             // playerPos 7 on the second row gives 6, 7, 8. The texts written above are left
             // unchanged.
-            SetEventHighscorePositions(referecePosition, playerItemIndex);
+            SetEventHighscorePositions(playerPos, playerItemIndex);
             ToggleEventScoreboardItems(true);
         }
 
@@ -373,7 +372,7 @@ namespace RaceCentral.UI
             RaceCentralClient.HighscoreApi.SendEventScore(EventManager.ActiveEvent.MapPreview.MapData.Id, EventManager.ActiveEvent.EventId, EventManager.ActiveEvent.EventPoolId, bestLap, EventManager.ActiveEvent.VehicleData, RefreshSessionScoreCallBack);
         }
 
-        public void RefreshSessionScoreCallBack(Bellaria.Azure.Result<RaceCentral.Azure.Models.PostEventScoreResult> response)
+        public void RefreshSessionScoreCallBack(Bellaria.Azure.Result<PostEventScoreResult> response)
         {
             // The new board replaces the stored one before the redraw, and the highscore id is
             // stored before SendGhost is called. On failure the previous board stays and only a

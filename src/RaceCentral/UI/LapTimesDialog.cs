@@ -40,19 +40,19 @@ namespace RaceCentral.UI
             LapNumber.text = string.Empty;
             LapTime.text = string.Empty;
             LapTimeDifference.text = string.Empty;
-            float initialLap = 0;
+            float fastestLap = 0;
 
             for (int i = 0; i < GameManager.lapTimes.Count; i++)
             {
                 // A zero entry counts as unset, so the first non-zero lap seeds the minimum and a
                 // later zero is skipped. For laps 0, 31.2, 30.5 and 0 the minimum is 30.5.
-                if (initialLap == 0)
+                if (fastestLap == 0)
                 {
-                    initialLap = GameManager.lapTimes[i];
+                    fastestLap = GameManager.lapTimes[i];
                 }
-                if (GameManager.lapTimes[i] != 0 && GameManager.lapTimes[i] < initialLap)
+                if (GameManager.lapTimes[i] != 0 && GameManager.lapTimes[i] < fastestLap)
                 {
-                    initialLap = GameManager.lapTimes[i];
+                    fastestLap = GameManager.lapTimes[i];
                 }
             }
 
@@ -64,7 +64,7 @@ namespace RaceCentral.UI
                 // The minimum lap gives zero and reads "Best Lap". A slower lap shows "+" and its
                 // gap, so 31.2 against 30.5 gives 0.7 s. Once the gap reaches 60 s, minutes are
                 // added.
-                float diff = GameManager.lapTimes[i] - initialLap;
+                float diff = GameManager.lapTimes[i] - fastestLap;
                 if (diff == 0)
                 {
                     LapTimeDifference.text += "Best Lap" + "\n";

@@ -115,7 +115,7 @@ namespace RaceCentral.UI
             {
                 // Positions 1 to 10 already appear in the list itself, so a second row would
                 // duplicate the player.
-                if (playerPosition > 10)
+                if (playerPosition > UIManagerBackendHandler.SCORE_LIMIT)
                 {
                     LeaderboardItem tempLeaderBoardItem = PlayerItem.GetComponent<LeaderboardItem>();
                     tempLeaderBoardItem.AvatarCode = score.Player.AvatarCode;
@@ -305,7 +305,7 @@ namespace RaceCentral.UI
                     tempStandingsItemScript.PositionText.text = tempStandingsItemScript.Position.ToString();
                     tempStandingsItemScript.PointsText.text = tempStandingsItemScript.Points.ToString();
                     tempStandingsItemScript.LeaguePointsText.text = tempStandingsItemScript.LeaguePoints.ToString();
-                    tempStandingsItemScript.Avatar.sprite = AvatarManager.instance.GetPlayerAvatar(tempStandingsItemScript.AvatarCode, tempStandingsItemScript.Player.FacebookId, 80, new Bellaria.Facebook.GlobalUser.PictureFetchEventHandler(tempStandingsItemScript.PictureCallback));
+                    tempStandingsItemScript.Avatar.sprite = AvatarManager.instance.GetPlayerAvatar(tempStandingsItemScript.AvatarCode, tempStandingsItemScript.Player.FacebookId, 80, tempStandingsItemScript.PictureCallback);
                     tempStandingsItemScript.LeagueIcon.sprite = AvatarManager.instance.GetLeagueIcon(tempStandingsItemScript.LeaguePoints);
 
                     if (i % 2 == 0)
@@ -333,11 +333,11 @@ namespace RaceCentral.UI
         {
             print("Delete previous scores!");
             // The tab index follows RaceMenu.TabTypes.
-            GameObject tempChildList = new List[] { CupRaceList, CupStandingsList, GlobalScoreList, FriendScoreList }[paramTabindex].gameObject;
-            var tempChildcount = tempChildList.transform.childCount;
+            GameObject listObject = new List[] { CupRaceList, CupStandingsList, GlobalScoreList, FriendScoreList }[paramTabindex].gameObject;
+            var tempChildcount = listObject.transform.childCount;
             for (int i = 0; i < tempChildcount; i++)
             {
-                Destroy(tempChildList.transform.GetChild(i).gameObject);
+                Destroy(listObject.transform.GetChild(i).gameObject);
             }
         }
 
@@ -471,10 +471,10 @@ namespace RaceCentral.UI
 
             switch (paramSort)
             {
-                case RaceCentral.Azure.Models.SortBy.BestLap:
+                case SortBy.BestLap:
                     paramLeaderboardItem.TimeText.text = GameManager.FloatToTime(paramLeaderboardItem.BestLap, "#0:00.00");
                     break;
-                case RaceCentral.Azure.Models.SortBy.Total:
+                case SortBy.Total:
                     paramLeaderboardItem.TimeText.text = GameManager.FloatToTime(paramLeaderboardItem.Total, "#0:00.00");
                     break;
                 default:
@@ -575,9 +575,7 @@ namespace RaceCentral.UI
 
         public bool IsScoreWithIndexFound(int paramIndex)
         {
-            bool tempBool = false;
-            tempBool = ListScoresFound[paramIndex];
-            return tempBool;
+            return ListScoresFound[paramIndex];
         }
 
         /// <summary>
@@ -592,7 +590,7 @@ namespace RaceCentral.UI
             RectTransform viewRect = LeaderboardScrollRect.GetComponent<RectTransform>();
 
             // Half the view size is used as the offset that centres the row.
-            Vector2 viewSize = viewRect.rect.size * 0.5f;
+            Vector2 halfViewSize = viewRect.rect.size * 0.5f;
             Vector2 contentSize = contentRect.rect.size;
 
             var targetCornerPos = contentRect.InverseTransformPoint(snapTarget.position);
@@ -605,13 +603,13 @@ namespace RaceCentral.UI
             // example, a content height of 2000 and half view of 300 give 1700. A row at y -850
             // gives 1 - 0.5 = 0.5.
             Vector2 newPosition = new Vector2(
-                Mathf.Clamp01(targetCornerPos.x / (contentSize.x - viewSize.x)),
-                1f - Mathf.Clamp01(targetCornerPos.y / -(contentSize.y - viewSize.y))
+                Mathf.Clamp01(targetCornerPos.x / (contentSize.x - halfViewSize.x)),
+                1f - Mathf.Clamp01(targetCornerPos.y / -(contentSize.y - halfViewSize.y))
             );
 
             Vector2 centerOffset = new Vector2(
-                (viewSize.x / contentSize.x),
-                (viewSize.y / contentSize.y)
+                (halfViewSize.x / contentSize.x),
+                (halfViewSize.y / contentSize.y)
             );
 
             // Pushes the position by the view-to-content ratio so the row lands closer to the
