@@ -121,7 +121,6 @@ public class RaceCentralClient : MonoBehaviour
 
     void TestCallback(Result<List<TourMapPreview>> result)
     {
-        Result<List<TourMapPreview>> W = result;
     }
 
     #region Static properties
@@ -160,9 +159,7 @@ public class RaceCentralClient : MonoBehaviour
     {
         get
         {
-            string tempNickName = null;
-
-            tempNickName = PlayerPrefs.GetString("CHOSEN_NICKNAME");
+            string tempNickName = PlayerPrefs.GetString("CHOSEN_NICKNAME");
 
             if (string.IsNullOrEmpty(tempNickName))
             {
@@ -435,7 +432,7 @@ public class RaceCentralClient : MonoBehaviour
     {
         public static void GetId(VehicleData vehicleData, System.Action<Result<string>> callback)
         {
-            MobileApp.Instance.Post<VehicleData, string>("vehicle/getid", vehicleData, callback);
+            MobileApp.Instance.Post<VehicleData, string>(VEHICLE_API + "getid", vehicleData, callback);
         }
 
         public static void IsOwned(string vehicleId, System.Action<Result<bool>> callback)
@@ -551,19 +548,19 @@ public class RaceCentralClient : MonoBehaviour
         public static void GetCompactPlayer(string userId, System.Action<Result<CompactPlayer>> callback)
         {
             string url = AzureHelper.QueryBuilder("userIds", userId);
-            MobileApp.Instance.Get<CompactPlayer>("player/compact/", url, callback);
+            MobileApp.Instance.Get<CompactPlayer>(PLAYER_API + "compact/", url, callback);
         }
 
         public static void GetCompactPlayers(string[] userIds, System.Action<Result<List<CompactPlayer>>> callback)
         {
             string url = AzureHelper.QueryBuilder("userIds", Utilities.GetCommaSeparatedFromArray(userIds));
-            MobileApp.Instance.Get<List<CompactPlayer>>("player/compact/", url, callback);
+            MobileApp.Instance.Get<List<CompactPlayer>>(PLAYER_API + "compact/", url, callback);
         }
 
         public static void GetGamerCard(string userId, System.Action<Result<PublicPlayer>> callback)
         {
             string url = AzureHelper.QueryBuilder("userId", userId);
-            MobileApp.Instance.Get<PublicPlayer>("player/gamercard/", url, callback);
+            MobileApp.Instance.Get<PublicPlayer>(PLAYER_API + "gamercard/", url, callback);
         }
 
         public static void GetMyTrack(string userId, int slot, System.Action<Result<MyTrack>> callback)
@@ -573,13 +570,13 @@ public class RaceCentralClient : MonoBehaviour
             dict.Add("slot", slot);
 
             string url = AzureHelper.QueryBuilder(dict);
-            MobileApp.Instance.Get<MyTrack>("player/mytracks/", url, callback);
+            MobileApp.Instance.Get<MyTrack>(PLAYER_API + "mytracks/", url, callback);
         }
 
         public static void Search(string userName, System.Action<Result<List<Player>>> callback)
         {
             string url = AzureHelper.QueryBuilder("userName", userName);
-            MobileApp.Instance.Get<List<Player>>("player/search/", url, callback);
+            MobileApp.Instance.Get<List<Player>>(PLAYER_API + "search/", url, callback);
         }
 
         /// <summary>
@@ -611,7 +608,7 @@ public class RaceCentralClient : MonoBehaviour
         {
             public static void UpdateGarage(VehicleData vehicleData, System.Action<Result<string>> callback)
             {
-                MobileApp.Instance.Post<VehicleData, string>("player/vehicle/", vehicleData, callback);
+                MobileApp.Instance.Post<VehicleData, string>(PLAYER_API + "vehicle/", vehicleData, callback);
             }
         }
     }
@@ -855,14 +852,14 @@ public class RaceCentralClient : MonoBehaviour
                 Version = GhostManager.Version
             };
 
-            PublishData push = new PublishData()
+            PublishData publishData = new PublishData()
             {
                 Highscore = highscore,
                 GhostCarData = ghostCarData,
                 MapData = mapData,
                 Slot = slot
             };
-            MobileApp.Instance.Post<PublishData, MapData>(MAP_API, push, callback);
+            MobileApp.Instance.Post<PublishData, MapData>(MAP_API, publishData, callback);
         }
 
         public static void Clear(int slot, System.Action<Result<MapData>> callback)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text;
 using Bellaria.System;
 using UnityEngine;
 using Newtonsoft.Json;
@@ -16,10 +18,7 @@ namespace Bellaria
         /// </summary>
         public static string GetPlatform()
         {
-            string platform = "other";
-
-            platform = "android";
-            return platform;
+            return "android";
         }
 
         public static string GetCountryCode(SystemLanguage language)
@@ -33,7 +32,7 @@ namespace Bellaria
 
         public static DeviceInfo GenerateDeviceInfo()
         {
-            DeviceInfo returnInfo = new DeviceInfo
+            return new DeviceInfo
             {
                 ClientVersion = "1.0.0",
                 UniqueId = "provide",
@@ -43,22 +42,16 @@ namespace Bellaria
                 Manufacturer = SystemInfo.deviceName,
                 Model = SystemInfo.deviceModel
             };
-            
-            return returnInfo;
         }
 
         public static string GenerateId()
         {
-            return global::System.Guid.NewGuid().ToString();
+            return Guid.NewGuid().ToString();
         }
         internal static string SerializeObject<X>(X requestData)
         {
-            object myObject = requestData;
-
-            var jsonSerialized =
-                JsonConvert.SerializeObject(myObject, Formatting.None,
+            return JsonConvert.SerializeObject(requestData, Formatting.None,
                     new JsonSerializerSettings {NullValueHandling = NullValueHandling.Ignore});
-            return jsonSerialized;
         }
         internal static Azure.Result<T> DeserializeObject<T>(HTTPResponse httpResponse)
         {
@@ -93,38 +86,34 @@ namespace Bellaria
             return string.Join(",", array);
         }
 
-        public static String[] GetListFromCommaSeparated(string array)
+        public static String[] GetListFromCommaSeparated(string commaSeparated)
         {
             char[] splitChar = { ',' };
 
             // Splitting an empty string yields one empty element; null input throws.
-            return StringSplitter(array, splitChar);
+            return StringSplitter(commaSeparated, splitChar);
         }
 
-        public static T[] GetArrayFromCommaSeparated<T>(string array, char separator = ',')
+        public static T[] GetArrayFromCommaSeparated<T>(string commaSeparated, char separator = ',')
         {
-            List<T> newArray = new List<T>();
+            List<T> values = new List<T>();
 
             char[] splitChar = { separator };
 
-            string[] items = StringSplitter(array, splitChar).ToArray();
+            string[] items = StringSplitter(commaSeparated, splitChar).ToArray();
 
             foreach (String item in items)
             {
-                newArray.Add((T) global::System.Convert.ChangeType(item, typeof (T),
-                    global::System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
+                values.Add((T) Convert.ChangeType(item, typeof (T),
+                    CultureInfo.InvariantCulture.NumberFormat));
             }
 
-            return newArray.ToArray();
+            return values.ToArray();
         }
 
         public static String[] StringSplitter(string textToSplit, char[] splitter)
         {
-            string[] splitted = null;
-
-            splitted = textToSplit.Split(splitter);
-
-            return splitted;
+            return textToSplit.Split(splitter);
         }
 
         /// <summary>
@@ -133,9 +122,7 @@ namespace Bellaria
         /// </summary>
         public static String GetTimeFormat(TimeSpan time, int maxItems = 2)
         {
-            string returnString = null;
-
-            global::System.Text.StringBuilder sb = new global::System.Text.StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             int i = 0;
 
@@ -164,8 +151,7 @@ namespace Bellaria
                 i++;
             }
 
-            returnString = sb.ToString();
-            return returnString;
+            return sb.ToString();
         }
     }
 }

@@ -27,8 +27,8 @@ namespace RaceCentral.Azure.Models
             TourFinishRewardCoins = Bellaria.Utilities.GetArrayFromCommaSeparated<int>(conf.TourFinishRewardCoins, ',');
             TourFinishRewardExperiences = Bellaria.Utilities.GetArrayFromCommaSeparated<int>(conf.TourFinishRewardExperiences, ',');
             TourFinishRewardLeaguePoints = Bellaria.Utilities.GetArrayFromCommaSeparated<int>(conf.TourFinishRewardLeaguePoints, ',');
-            // RandomNames uses the overload without an explicit separator, unlike the numeric
-            // lists.
+            // RandomNames is split by GetListFromCommaSeparated, which always splits at commas,
+            // unlike the numeric lists.
             RandomNames = Bellaria.Utilities.GetListFromCommaSeparated(conf.RandomNames);
             CupRewardLeaguePoints = Bellaria.Utilities.GetArrayFromCommaSeparated<int>(conf.CupRewardLeaguePoints, ',');
             CupRewardExperiences = Bellaria.Utilities.GetArrayFromCommaSeparated<int>(conf.CupRewardExperiences, ',');
