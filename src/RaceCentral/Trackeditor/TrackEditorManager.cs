@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace RaceCentral.Trackeditor
@@ -107,7 +108,7 @@ namespace RaceCentral.Trackeditor
 
         public int getSelectedBlockSize()
         {
-            return global::System.Array.IndexOf(LargeBlocks, selectedBlock) >= 0 ? 2 : 1;
+            return Array.IndexOf(LargeBlocks, selectedBlock) >= 0 ? 2 : 1;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace RaceCentral.UI
             if (IsTrackEditorUnlocked)
             {
                 CurrentUserId = userId;
-                this.SlotContainer.Initialize(userId);
+                SlotContainer.Initialize(userId);
 
                 if (LockMask != null)
                 {

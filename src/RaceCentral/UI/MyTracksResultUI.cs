@@ -36,7 +36,7 @@ namespace RaceCentral.UI
             else
             {
                 SetRecordTimeField(sessionBest, Color.green);
-                PBTimeField.text = PBTimeField.text = GameManager.FloatToTime(sessionBest, "#0:00.00");
+                PBTimeField.text = GameManager.FloatToTime(sessionBest, "#0:00.00");
             }
         }
 

@@ -18,15 +18,15 @@ namespace RaceCentral.UI
         /// </summary>
         public void SetResultsToFields()
         {
-            var i = 0;
-            for (var l = 0; l < GameManager.RaceHighScore.Count; l++)
+            var position = 0;
+            for (var i = 0; i < GameManager.RaceHighScore.Count; i++)
             {
-                if(GameManager.RaceHighScore[l].Lap < GameManager.LapsInRace) { continue; }
-                i++;
-                PositionField.text += i + "\n";
-                NameField.text += GameManager.RaceHighScore[l].Name + "\n";
-                TotalTimeField.text += GameManager.FloatToTime(GameManager.RaceHighScore[l].TotalRaceTime, "#0:00.00") + "\n";
-                BestLapField.text += GameManager.FloatToTime(GameManager.RaceHighScore[l].bestSingleLapTime, "#0:00.00") + "\n";
+                if(GameManager.RaceHighScore[i].Lap < GameManager.LapsInRace) { continue; }
+                position++;
+                PositionField.text += position + "\n";
+                NameField.text += GameManager.RaceHighScore[i].Name + "\n";
+                TotalTimeField.text += GameManager.FloatToTime(GameManager.RaceHighScore[i].TotalRaceTime, "#0:00.00") + "\n";
+                BestLapField.text += GameManager.FloatToTime(GameManager.RaceHighScore[i].bestSingleLapTime, "#0:00.00") + "\n";
                 GameManager.instance.IsShowingRaceResults = true;
             }
         }

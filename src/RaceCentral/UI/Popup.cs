@@ -65,7 +65,7 @@ namespace RaceCentral.UI
         /// </summary>
         public void SetPopUpSize(Enums.Size paramSize)
         {
-            RectTransform rect = this.gameObject.GetComponent<RectTransform>();
+            RectTransform rect = GetComponent<RectTransform>();
             if (paramSize == Enums.Size.Large)
             {
                 rect.sizeDelta = new Vector2(rect.sizeDelta.x, 200);

@@ -28,8 +28,6 @@ namespace RaceCentral.UI
             // In Cup mode the target is left unchanged, so the bar keeps its previous value.
             if (GameManager.CurrentGameMode != Enums.GameModes.Cup)
             {
-                
-                newWidth = 0;
                 // The rate is a fraction of the full width, clamped to 0..1 by Lerp; 0.5 on a 200
                 // wide bar gives 100.
                 newWidth = Mathf.Lerp(0, barWidth, OnlineTrackHandler.instance.GetTrackRate(GameManager.CurrentTrackId));
@@ -45,9 +43,9 @@ namespace RaceCentral.UI
             if (isDoneUpdating)
             {
                 // Eases toward the target in about half a second; velocity carries between frames.
-                var newSpeed = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);
+                var width = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);
 
-                MovingBar.rectTransform.sizeDelta = new Vector2(newSpeed, barHeight);
+                MovingBar.rectTransform.sizeDelta = new Vector2(width, barHeight);
             }
         }
     }

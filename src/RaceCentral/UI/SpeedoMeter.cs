@@ -37,8 +37,8 @@ namespace RaceCentral.UI
             newMaskWidth = Mathf.Lerp(maskWidth, 0, currentSpeedValue);
 
             //damp the width value
-            float mask_width = Mathf.SmoothDamp(SpeedoMask.rectTransform.sizeDelta.x, newMaskWidth, ref velocity, 0.1f);
-            SpeedoMask.rectTransform.sizeDelta = new Vector2(mask_width, maskHeight);
+            float dampedWidth = Mathf.SmoothDamp(SpeedoMask.rectTransform.sizeDelta.x, newMaskWidth, ref velocity, 0.1f);
+            SpeedoMask.rectTransform.sizeDelta = new Vector2(dampedWidth, maskHeight);
         }
     }
 }

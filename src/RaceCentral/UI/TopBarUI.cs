@@ -24,7 +24,7 @@ namespace RaceCentral.UI
 		#region Avatar Image & Level Bar
 		public Image PlayerAvatar;
 		public Image LeagueIcon;
-		public RectTransform LevelBar; //LevelBar, used as reference to calculate real size of LevelBackImage
+		public RectTransform LevelBar; //LevelBar, used as reference to calculate real size of BarFill
 		public RectTransform BarFill; //Level bar filling
 		#endregion
 
@@ -58,7 +58,7 @@ namespace RaceCentral.UI
 			AvatarManager.OnAvatarChange += ChangePicture;
 			RaceCentralClient.OnPlayerUpdateEvent += UpdatePlayerCallback;
 			PlayerProgression.OnStatsUpdate += UiUpdateUserCurrencies;
-			Azure.LoginManager.OnPlayerLogin += LoginEventHandler;
+			LoginManager.OnPlayerLogin += LoginEventHandler;
 			// CurrentPlayer can be null before login; LoginEventHandler fills the bar once login
 			// completes.
 			if (RaceCentralClient.CurrentPlayer != null)
@@ -88,7 +88,7 @@ namespace RaceCentral.UI
 			AvatarManager.OnAvatarChange -= ChangePicture;
 			RaceCentralClient.OnPlayerUpdateEvent -= UpdatePlayerCallback;
 			PlayerProgression.OnStatsUpdate -= UiUpdateUserCurrencies;
-			Azure.LoginManager.OnPlayerLogin -= LoginEventHandler;
+			LoginManager.OnPlayerLogin -= LoginEventHandler;
 		}
 
 		private void ChangePicture(Sprite newAvatar)
@@ -104,11 +104,11 @@ namespace RaceCentral.UI
 				// The text still shows the previous value and is the baseline for the gain or loss
 				// effect. If it doesn't parse as an integer, it is reset to the current coins, so
 				// no effect is shown this time.
-				currentCoins = int.Parse(CoinsText.GetComponent<Text>().text);
+				currentCoins = int.Parse(CoinsText.text);
 			}
 			catch (Exception)
 			{
-				CoinsText.GetComponent<Text>().text = PlayerProgression.Coins.ToString();
+				CoinsText.text = PlayerProgression.Coins.ToString();
 				currentCoins = PlayerProgression.Coins;
 			}
 
@@ -134,7 +134,7 @@ namespace RaceCentral.UI
 				}
 			}
 			// Written last so the next call compares against this value.
-			CoinsText.GetComponent<Text>().text = PlayerProgression.Coins.ToString();
+			CoinsText.text = PlayerProgression.Coins.ToString();
 		}
 
 		private void SetTickets(bool animate = false)
@@ -142,11 +142,11 @@ namespace RaceCentral.UI
 			int currentTickets = 0;
 			try
 			{
-				currentTickets = int.Parse(TicketsText.GetComponent<Text>().text);
+				currentTickets = int.Parse(TicketsText.text);
 			}
 			catch (Exception)
 			{
-				TicketsText.GetComponent<Text>().text = PlayerProgression.Tickets.ToString();
+				TicketsText.text = PlayerProgression.Tickets.ToString();
 				currentTickets = PlayerProgression.Tickets;
 			}
 			
@@ -169,7 +169,7 @@ namespace RaceCentral.UI
 					}
 				}
 			}
-			TicketsText.GetComponent<Text>().text = PlayerProgression.Tickets.ToString();
+			TicketsText.text = PlayerProgression.Tickets.ToString();
 		}
 
 		private void SetAvatar()

@@ -39,9 +39,7 @@ namespace RaceCentral.UI
                 bool tourStarted = false;
                 for (int i = 0; i < OnlineTrackHandler.NumOfTracks; i++)
                 {
-                    if (OnlineTrackHandler.OnlineTracks[i].PlayerTier.HasValue == false)
-                        continue;
-                    else
+                    if (OnlineTrackHandler.OnlineTracks[i].PlayerTier.HasValue)
                     {
                         tourStarted = true;
                         break;
@@ -61,13 +59,11 @@ namespace RaceCentral.UI
                 bool tourFinished = true;
                 for (int i = 0; i < OnlineTrackHandler.NumOfTracks; i++)
                 {
-                    if (OnlineTrackHandler.OnlineTracks[i].PlayerTier.HasValue == false)
+                    if (!OnlineTrackHandler.OnlineTracks[i].PlayerTier.HasValue)
                     {
                         tourFinished = false;
                         break;
                     }
-                    else
-                        continue;
                 }
                 return tourFinished;
             }
@@ -207,23 +203,23 @@ namespace RaceCentral.UI
         /// TierTrophieSprites must hold at least four sprites, ordered First to Fourth; other tier
         /// values leave the sprite unchanged.
         /// </summary>
-        private void SetTierMarkers(RaceCentral.Azure.Models.RewardTier? tier, int trackIndex)
+        private void SetTierMarkers(RewardTier? tier, int trackIndex)
         {
             if (!tier.HasValue)
                 return;
 
             switch (tier.Value)
             {
-                case RaceCentral.Azure.Models.RewardTier.First:
+                case RewardTier.First:
                     TierMarkers[trackIndex].sprite = TierTrophieSprites[0];
                     break;
-                case RaceCentral.Azure.Models.RewardTier.Second:
+                case RewardTier.Second:
                     TierMarkers[trackIndex].sprite = TierTrophieSprites[1];
                     break;
-                case RaceCentral.Azure.Models.RewardTier.Third:
+                case RewardTier.Third:
                     TierMarkers[trackIndex].sprite = TierTrophieSprites[2];
                     break;
-                case RaceCentral.Azure.Models.RewardTier.Fourth:
+                case RewardTier.Fourth:
                     TierMarkers[trackIndex].sprite = TierTrophieSprites[3];
                     break;
             }

@@ -77,7 +77,6 @@ namespace RaceCentral.UI
 
 		private void UpdateProgressBar()
 		{
-			float newBarSize = 0f;
 			// Tiers give 10, 8, 6 or 4 points out of 50. E.g. two first tiers give 20 points, 0.4,
 			// a bar about 47.6 of 119 wide and about 40%.
 			float progressValue = ProgressPoints / TOUR_TIER_MAX_POINTS;
@@ -86,7 +85,7 @@ namespace RaceCentral.UI
 			// Width is zeroed first so the tween always grows from empty.
 			ProgressBar.rectTransform.sizeDelta = new Vector2(0, barHeight);
 
-			newBarSize = Mathf.Lerp(0, progressBarWidth, progressValue);
+			float newBarSize = Mathf.Lerp(0, progressBarWidth, progressValue);
 			targetTotal = Mathf.FloorToInt(progressValue * 100);
 
 			ProgressBar.rectTransform.DOSizeDelta(new Vector2(newBarSize, barHeight), 1.5f);

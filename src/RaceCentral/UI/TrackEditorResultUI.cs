@@ -48,10 +48,10 @@ namespace RaceCentral.UI
 
 			for(int i = 0; i < trackTypes.Length; i++) {
 				if(int.Parse(trackTypes[i]) == TRACK_TYPE_TARMAC){
-					MapType.sprite = TrackTypes[0];
+					MapType.sprite = TrackTypes[TRACK_TYPE_TARMAC];
 					break;
 				}else if(int.Parse(trackTypes[i]) == TRACK_TYPE_GRAVEL){
-					MapType.sprite = TrackTypes[1];
+					MapType.sprite = TrackTypes[TRACK_TYPE_GRAVEL];
 					break;
 				}
 			}
