@@ -33,7 +33,7 @@ public class BarScrollControl : MonoBehaviour
         print("scrollYLimit: " + ScrollYLimit.ToString("f2"));
     }
     bool firstFrame;
-    Vector2 tV = Vector2.zero;
+    Vector2 touchPosition = Vector2.zero;
     void Update()
     {
         // Scrolling is frozen while the mask is shown.
@@ -42,13 +42,13 @@ public class BarScrollControl : MonoBehaviour
             if (Input.touchCount > 0 && (Input.touches[0].phase == TouchPhase.Began || Input.touches[0].phase == TouchPhase.Moved))
             {
 
-                tV = Input.GetTouch(0).position;
+                touchPosition = Input.GetTouch(0).position;
                 // The start point is captured once per touch, and firstFrame is re-armed when no
                 // touch is active.
                 if (firstFrame)
                 {
-                    oldCursor = Camera.main.ScreenToWorldPoint(tV);
-                    mouseStarty = tV.y;
+                    oldCursor = Camera.main.ScreenToWorldPoint(touchPosition);
+                    mouseStarty = touchPosition.y;
                     firstFrame = false;
 
 
@@ -65,9 +65,9 @@ public class BarScrollControl : MonoBehaviour
                 firstFrame = true;
             }
 
-            // tV keeps the last touch position after release, so the cursor stops moving and only
-            // the easing branch changes speed.
-            cursor = Camera.main.ScreenToWorldPoint(tV);
+            // touchPosition keeps the last touch position after release, so the cursor stops
+            // moving and only the easing branch changes speed.
+            cursor = Camera.main.ScreenToWorldPoint(touchPosition);
 
             if (!isDrag && isScrolling)
             {

@@ -1,13 +1,10 @@
 using UnityEngine;
+using UnityEngine.UI;
 using static RaceCentral.Enums;
 using RaceCentral.Trackeditor;
 
 public class BlockBarControl : MonoBehaviour
 {
-
-    public BlockBarControl()
-    {
-    }
 
     /// <summary>
     /// Sprites are looked up by each object's name; Asphalt uses variant 0, Gravel variant 1, and
@@ -19,14 +16,14 @@ public class BlockBarControl : MonoBehaviour
         {
             for (int index = 0; index < BlockObjects.Length; index++)
             {
-                BlockObjects[index].GetComponent<UnityEngine.UI.Image>().sprite = TrackBlockSpriteHandler.getSprite(BlockObjects[index].name, 0);
+                BlockObjects[index].GetComponent<Image>().sprite = TrackBlockSpriteHandler.getSprite(BlockObjects[index].name, 0);
             }
         }
         else if (paramCategory == TrackBlockCategory.Gravel)
         {
             for (int index = 0; index < BlockObjects.Length; index++)
             {
-                BlockObjects[index].GetComponent<UnityEngine.UI.Image>().sprite = TrackBlockSpriteHandler.getSprite(BlockObjects[index].name, 1);
+                BlockObjects[index].GetComponent<Image>().sprite = TrackBlockSpriteHandler.getSprite(BlockObjects[index].name, 1);
             }
         }
     }

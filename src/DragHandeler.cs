@@ -43,9 +43,9 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
         // SetUpDone limits setup to once per drag. Only OnEndDrag clears it.
         if (Input.mousePosition.y > startYPoint && !SetUpDone) {
 
-            // While TEM.isStartLine is set, block number 2 is refused unless the selected block
+            // While TEM.isStartLine is set, the start line block is refused unless the selected block
             // type is 2.
-            if (!TEM.isStartLine || (TEM.isStartLine && blockNum != 2) || TEM.selectedBlock_type == 2) {
+            if (!TEM.isStartLine || (TEM.isStartLine && blockNum != TrackEditorManager.START_LINE) || TEM.selectedBlock_type == 2) {
                 if (TrackEditorManager.EraserMode)
                 {
                     TrackEditorManager.instance.setEraserMode();
@@ -62,7 +62,7 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
                 TEM.SetStartDragBlock(true);
 
                 TrackEditorManager.instance.ScrollingGrid = false;
-                DragItem.GetComponent<Transform>().localScale = new Vector3(blocksize, blocksize, blocksize);
+                DragItem.transform.localScale = new Vector3(blocksize, blocksize, blocksize);
                 BSC.setIsDrag(true);
 
                 SetUpDone = true;
@@ -121,7 +121,8 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
     }
 
     /// <summary>
-    /// Types 0 and 1 share the track bar. Any other type leaves BSC as it was.
+    /// Types 0 and 1 share the track bar and type 2 uses the decoration bar; any other type leaves
+    /// BSC as it was.
     /// </summary>
     private void SetPrefab() {
         Prefab = Resources.Load("editor/Prefabs/TrackBlockPrefab");

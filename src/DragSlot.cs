@@ -35,7 +35,7 @@ public class DragSlot : MonoBehaviour {
         get { return _active; }
         set {
             _active = value;
-            if (value == true) {
+            if (value) {
                 Renderer.material = DefaultMat;
             }
             else {
@@ -69,13 +69,13 @@ public class DragSlot : MonoBehaviour {
 
             // A lift needs all four: held over 0.3 s, grid not scrolling, slot content other than
             // 18, and the pointer still over this cell.
-            if (pressDownTime + DRAG_TIME < Time.time && !TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != 18 && TEM.MouseOverObj == gameObject) {
+            if (pressDownTime + DRAG_TIME < Time.time && !TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != TrackEditorManager.EMPTY_BLOCK && TEM.MouseOverObj == gameObject) {
                 // The block and type are read before placing block 18 on this cell, because
                 // CurrentBlockInSlot reads track at this same index.
                 DragingBlock = CurrentBlockInSlot;
                 TEM.SlotSelectRotation = gameObject.transform.GetChild(0).rotation;
                 DragBlockType = TEM.track_block_type[int.Parse(name)];
-                TEM.selectBlock(18, TEM.BlockUsingHandler.FindTrackIntCategory(TEM.track_block_type));
+                TEM.selectBlock(TrackEditorManager.EMPTY_BLOCK, TEM.BlockUsingHandler.FindTrackIntCategory(TEM.track_block_type));
                 TEM.selectedBlock_rotate = GetComponent<TrackEditor_selectBlockControl>().getRotate();
                 TEM.SetStartDragBlock(true);
 
@@ -125,10 +125,7 @@ public class DragSlot : MonoBehaviour {
                 TEM.SetStartDragBlock(false);
                 if (DragObject != null) {
                     DragSetup = false;
-                    DragingSlot = false;
-                    if (DragObject != null) {
-                        Destroy(DragObject);
-                    }
+                    Destroy(DragObject);
                     TEM.isDragingSlot = false;
                 }
             }
@@ -141,7 +138,7 @@ public class DragSlot : MonoBehaviour {
         TEM.isDragingSlot = true;
         DragObject = Instantiate(GetPrefab(DragingBlock.ToString()), Input.mousePosition, TEM.SlotSelectRotation) as GameObject;
         TrackEditorManager.instance.TrackGrid.GetComponent<Block3dModelsControl>().SetModelOnDragObj(DragObject, DragingBlock, DragBlockType);
-        DragObject.GetComponent<Transform>().localScale = new Vector3(1f, 1f, 1f);
+        DragObject.transform.localScale = Vector3.one;
         DragObject.GetComponent<CanvasGroup>().blocksRaycasts = false;
         TEM.SetStartDragBlock(true);
     }

@@ -38,7 +38,7 @@ public class GridScroll : MonoBehaviour
         {
             // Sensitivity grows as the camera moves back in z; at z = -940, zCurr is -1000 and the
             // result is 3 + 1000 * 0.002 = 5.
-            float zCurr = GridCameraParent.transform.localPosition.z - 60;
+            float zCurr = GridCameraParent.localPosition.z - 60;
             return Sensitivity + (-zCurr * SensChangeSpeed);
         }
     }
@@ -88,11 +88,11 @@ public class GridScroll : MonoBehaviour
         // screen origin, so the cursor jumps there.
         cursor = UICamera.ScreenToWorldPoint(inputPos);
 
-        if (IsFirstFrameCheck == true)
+        if (IsFirstFrameCheck)
         {
-            if (TrackEditorManager.instance.startDragBlock == false)
+            if (!TrackEditorManager.instance.startDragBlock)
             {
-                if (isDragging == true)
+                if (isDragging)
                 {
                     // Cursor delta is negated so the grid follows the finger; SmoothDamp filters
                     // out jitter between frames.

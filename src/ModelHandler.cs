@@ -13,25 +13,23 @@ public class ModelHandler : MonoBehaviour {
 		if (paramParentObj.transform.childCount > 0) {
 			DeletePreviousBlock (paramParentObj);
 		}
-		GameObject tempModel = InstantiateModel (paramParentObj, paramModelPrefab);
-		TurnOffBlocksCollidersAndPhysics (tempModel);
+		TurnOffBlocksCollidersAndPhysics (InstantiateModel (paramParentObj, paramModelPrefab));
 	}
 
 	/// <summary>
 	/// Nothing is cleared here; every call adds another model under the parent.
 	/// </summary>
 	public void PlaceDragModel(GameObject paramParentObj, GameObject paramModelPrefab){
-		GameObject tempModel = InstantiateModel (paramParentObj, paramModelPrefab);
-		TurnOffBlocksCollidersAndPhysics (tempModel);
+		TurnOffBlocksCollidersAndPhysics (InstantiateModel (paramParentObj, paramModelPrefab));
 	}
 
 	private GameObject InstantiateModel(GameObject paramParentObj, GameObject paramModelPrefab){
-		GameObject tempModel = (GameObject)Instantiate (paramModelPrefab);
+		GameObject tempModel = Instantiate (paramModelPrefab);
 
 		tempModel.transform.SetParent (paramParentObj.transform);
-		tempModel.GetComponent<Transform> ().localScale = new Vector3 (0.6f, 0.6f, 0.6f);
-		tempModel.GetComponent<Transform> ().localPosition = new Vector3 (0f, 0f, 0f);
-		tempModel.GetComponent<Transform> ().localRotation = Quaternion.identity;
+		tempModel.transform.localScale = new Vector3 (0.6f, 0.6f, 0.6f);
+		tempModel.transform.localPosition = Vector3.zero;
+		tempModel.transform.localRotation = Quaternion.identity;
 		return tempModel;
 	}
 
@@ -55,28 +53,28 @@ public class ModelHandler : MonoBehaviour {
 		Rigidbody2D[] tempRigid = paramObj.GetComponentsInChildren<Rigidbody2D> ();
 
 		if (paramObj.transform.FindChild (WHEELPILES)) {
-			MeshRenderer[] playerRenederer = paramObj.transform.FindChild (WHEELPILES).GetComponentsInChildren<MeshRenderer> ();
-			for (int i = 0; i < playerRenederer.Length; i++) {
-				playerRenederer [i].enabled = false;
+			MeshRenderer[] renderers = paramObj.transform.FindChild (WHEELPILES).GetComponentsInChildren<MeshRenderer> ();
+			for (int i = 0; i < renderers.Length; i++) {
+				renderers [i].enabled = false;
 			}
 		}
 		if (paramObj.transform.FindChild (HAYPILES)) {
-			MeshRenderer[] playerRenederer = paramObj.transform.FindChild (HAYPILES).GetComponentsInChildren<MeshRenderer> ();
-			for (int i = 0; i < playerRenederer.Length; i++) {
-				playerRenederer [i].enabled = false;
+			MeshRenderer[] renderers = paramObj.transform.FindChild (HAYPILES).GetComponentsInChildren<MeshRenderer> ();
+			for (int i = 0; i < renderers.Length; i++) {
+				renderers [i].enabled = false;
 			}
 		}
 		// A path lookup, so it only matches Pines under a child named Graphics.
 		if (paramObj.transform.FindChild ("Graphics/Pines")) {
-			MeshRenderer[] playerRenederer = paramObj.transform.FindChild ("Graphics/Pines").GetComponentsInChildren<MeshRenderer> ();
-			for (int i = 0; i < playerRenederer.Length; i++) {
-				playerRenederer [i].enabled = false;
+			MeshRenderer[] renderers = paramObj.transform.FindChild ("Graphics/Pines").GetComponentsInChildren<MeshRenderer> ();
+			for (int i = 0; i < renderers.Length; i++) {
+				renderers [i].enabled = false;
 			}
 		}
 		if (paramObj.transform.FindChild (TREES)) {
-			MeshRenderer[] playerRenederer = paramObj.transform.FindChild (TREES).GetComponentsInChildren<MeshRenderer> ();
-			for (int i = 0; i < playerRenederer.Length; i++) {
-				playerRenederer [i].enabled = false;
+			MeshRenderer[] renderers = paramObj.transform.FindChild (TREES).GetComponentsInChildren<MeshRenderer> ();
+			for (int i = 0; i < renderers.Length; i++) {
+				renderers [i].enabled = false;
 			}
 		}
 

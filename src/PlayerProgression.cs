@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using RaceCentral.Azure.Models;
+using RaceCentral.Trackeditor;
 
 public static class PlayerProgression
 {
@@ -510,8 +511,8 @@ public static class PlayerProgression
         for (int i = 0; i < paramTrack.Length; i++)
         {
 
-            // Pieces with code 18 are returned only when their type is 2.
-            if (paramTrack[i] != 18 || paramTrackType[i] == 2)
+            // Empty pieces are returned only when their type is 2.
+            if (paramTrack[i] != TrackEditorManager.EMPTY_BLOCK || paramTrackType[i] == 2)
             {
                 AddNewTrackBlock(paramTrack[i], paramTrackType[i], 1);
             }

@@ -37,7 +37,8 @@ public class SmoothCameraControl : MonoBehaviour {
 			Vector3 targetDirection = (target.transform.position + offset - posNoZ);
 
 			// Speed scales with distance, so each step covers a fixed share of the gap: with a gap
-			// of 10 and a 0.02 step, it moves 10*5*0.02 = 1 unit.
+			// of 10 and a 0.02 step, the step is 10*5*0.02 = 1 unit, and the Lerp below moves 95%
+			// of it.
 			interpVelocity = targetDirection.magnitude * 5f;
 
 			targetPos = transform.position + (targetDirection.normalized * interpVelocity * Time.fixedDeltaTime); 

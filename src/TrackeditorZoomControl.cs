@@ -18,7 +18,7 @@ public class TrackeditorZoomControl : MonoBehaviour {
     private Vector2 oldTouchPositionZero;
     private Vector2 oldTouchPositionOne;
 
-    private Vector3 newPosition = Vector2.zero;
+    private Vector3 zoomStep = Vector3.zero;
     private Vector3 pinchVelocity;
     private Vector3 pinchTranslate;
     public Transform CameraTrans;
@@ -57,12 +57,12 @@ public class TrackeditorZoomControl : MonoBehaviour {
                 Debug.Log("cursor: " + cursor);
 
                 // A new step is set only when the target z stays strictly inside the limits.
-                // Otherwise newPosition keeps its last value.
+                // Otherwise zoomStep keeps its last value.
                 if (CameraTrans.localPosition.z - deltaMagnitudeDiff * ZOOM_SPEED > MIN_SCALE) {
                     if (CameraTrans.localPosition.z - deltaMagnitudeDiff * ZOOM_SPEED < MAX_SCALE) {
                         // Example: difference 2 and scale.y 1 give (1-0.1)*-(0.1) = -0.09. Times
                         // MOVE_SPEED, that moves z by -9 on that frame.
-                        newPosition = new Vector3(0, 0, CameraTrans.localScale.y - deltaMagnitudeDiff * ZOOM_SPEED) * -(deltaMagnitudeDiff * ZOOM_SPEED);
+                        zoomStep = new Vector3(0, 0, CameraTrans.localScale.y - deltaMagnitudeDiff * ZOOM_SPEED) * -(deltaMagnitudeDiff * ZOOM_SPEED);
                     }
                 }
 
@@ -77,9 +77,9 @@ public class TrackeditorZoomControl : MonoBehaviour {
 
         // SmoothDamp decays the step toward zero over about 0.25 s, so the camera keeps moving
         // briefly after the fingers stop.
-        if (newPosition != Vector3.zero) {
-            CameraTrans.localPosition += (newPosition * MOVE_SPEED);
-            newPosition = Vector3.SmoothDamp(newPosition, Vector3.zero, ref pinchTranslate, 0.25f);
+        if (zoomStep != Vector3.zero) {
+            CameraTrans.localPosition += (zoomStep * MOVE_SPEED);
+            zoomStep = Vector3.SmoothDamp(zoomStep, Vector3.zero, ref pinchTranslate, 0.25f);
         }
 
         // This catches overshoot from the decaying step.

@@ -10,8 +10,8 @@ namespace RaceCentral.Trackeditor
     /// </summary>
     public class TrackEditorManager : MonoBehaviour
     {
-        private const int EMPTY_BLOCK = 18;
-        private const int START_LINE = 2;
+        public const int EMPTY_BLOCK = 18;
+        public const int START_LINE = 2;
 
         public static TrackEditorManager instance;
         public static bool EraserMode;
