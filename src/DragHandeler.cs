@@ -43,8 +43,8 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
         // SetUpDone limits setup to once per drag. Only OnEndDrag clears it.
         if (Input.mousePosition.y > startYPoint && !SetUpDone) {
 
-            // While TEM.isStartLine is set, the start line block is refused unless the selected block
-            // type is 2.
+            // While TEM.isStartLine is set, the start line block is refused unless the selected
+            // block type is 2.
             if (!TEM.isStartLine || (TEM.isStartLine && blockNum != TrackEditorManager.START_LINE) || TEM.selectedBlock_type == 2) {
                 if (TrackEditorManager.EraserMode)
                 {

@@ -68,9 +68,9 @@ public class DragSlot : MonoBehaviour {
             }
 
             // A lift needs all four: held over 0.3 s, grid not scrolling, slot content other than
-            // 18, and the pointer still over this cell.
+            // the empty block, and the pointer still over this cell.
             if (pressDownTime + DRAG_TIME < Time.time && !TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != TrackEditorManager.EMPTY_BLOCK && TEM.MouseOverObj == gameObject) {
-                // The block and type are read before placing block 18 on this cell, because
+                // The block and type are read before placing the empty block on this cell, because
                 // CurrentBlockInSlot reads track at this same index.
                 DragingBlock = CurrentBlockInSlot;
                 TEM.SlotSelectRotation = gameObject.transform.GetChild(0).rotation;
